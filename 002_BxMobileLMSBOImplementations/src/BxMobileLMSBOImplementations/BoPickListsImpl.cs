@@ -1,0 +1,606 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BxDALInterfaces;
+using BxDALforSBODIAPI;
+using BxLibCore;
+using BxMobileLMSBOInterfaces;
+using BxMobileLMSDataSets;
+using SAPbobsCOM;
+using BxMobileLMSLocalization;
+
+namespace BxMobileLMSBOImplementations
+{
+    public partial class BoPickListsImpl
+    {
+        /// <summary>
+        /// Writes picked batch and serial numbers back onto the base documents behind each pick
+        /// list. It only looks at rows that are not failed, not synchronized, and batch- or
+        /// serial-managed. The three ref collections are shared state across all base documents
+        /// handled here. A serial used for one row is removed from serialQtys and serialsOnBins and
+        /// recorded in emptySerials, so no later row in this run can take it again.
+        /// </summary>
+        private void SetBaseDocAllocations(ref BxDictionary<int, string> emptySerials, ref List<BxMobileLMSDataSet.SerialNumberQuantitiesRow> serialQtys, ref BxDictionary<string, BxDictionary<Tuple<int, string>, Tuple<int, string>>> serialsOnBins)
+        {
+            try
+            {
+                // The two index caches are rebuilt from scratch on every call, so entries left
+                // from an earlier sync cannot point at the wrong line index.
+                BaseDocIdxForBaseDocDataCache.Clear();
+                PickListIdxForBaseDocDataCache.Clear();
+
+                // Holds distinct (pick list AbsEntry, line number) pairs, so the line cache is
+                // refreshed once per pick list line even when several picking rows share that
+                // line.
+                var plls = new List<Tuple<int, int>>();
+
+                foreach (BxMobileLMSDataSet.MobilePickingDataRow mp in myMPTable)
+                {
+                    if (mp.IsFailed || mp.IsSynchronized)
+                        continue;
+                    if (!mp.ManageBatchNumbersTrans && !mp.ManageSerialNumbersTrans)
+                        continue;
+
+                    if (plls.Any(t => t.Item1 == mp.PickListAbsEntry && t.Item2 == mp.PickListLineNumber))
+                        continue;
+
+                    plls.Add(Tuple.Create(mp.PickListAbsEntry, mp.PickListLineNumber));
+                }
+
+                // This must run before the loop below, because that loop and the update helpers
+                // work from the refreshed pick list lines.
+                RefreshPickListLinesCache(plls);
+
+                // These lists make sure each base document and each pick list is loaded from the
+                // DI API only once, however many picking rows point at it.
+                var saleOrderDocEntries = new List<int>();
+                var pllAbsEntries = new List<int>();
+                var mps = new List<BxMobileLMSDataSet.MobilePickingDataRow>();
+                var itemCodes = new List<string>();
+                foreach (var mp in myMPTable)
+                {
+                    if (mp.IsFailed || mp.IsSynchronized)
+                        continue;
+                    if (!mp.ManageBatchNumbersTrans && !mp.ManageSerialNumbersTrans)
+                        continue;
+
+                    var documentType = GetPickListBaseType(mp);
+
+                    mps.Add(mp);
+
+                    if (!itemCodes.Contains(mp.ItemCode))
+                        itemCodes.Add(mp.ItemCode);
+
+                    if (!saleOrderDocEntries.Contains(mp.SalesOrderDocEntry))
+                    {
+                        // Only sales orders are read as orders. Every other base type is read
+                        // through the invoice object here.
+                        using (var ord = documentType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.SaleOrders
+                                                                                        ? new COMObjRef<Documents>(myTransaction, BoObjectTypes.oOrders)
+                                                                                        : new COMObjRef<Documents>(myTransaction, BoObjectTypes.oInvoices))
+                        {
+                            ord.Obj.GetByKey(mp.SalesOrderDocEntry);
+                            for (int i = 0; i < ord.Obj.Lines.Count; i++)
+                            {
+                                ord.Obj.Lines.SetCurrentLine(i);
+
+                                // The key is "type*DocEntry*LineNum". For example, type 1,
+                                // DocEntry 120 and LineNum 3 give "1*120*3". The value stored is
+                                // the line's position i, which is what SetCurrentLine needs, not
+                                // the LineNum.
+                                var key = BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(documentType) + "*" + ord.Obj.Lines.DocEntry + "*" + ord.Obj.Lines.LineNum;
+                                // The first position seen for a key wins, so a duplicate key never
+                                // overwrites an earlier index.
+                                if (BaseDocIdxForBaseDocDataCache.ContainsKey(key))
+                                    continue;
+
+                                BaseDocIdxForBaseDocDataCache.Add(key, i);
+                            }
+
+                            saleOrderDocEntries.Add(mp.SalesOrderDocEntry);
+                        }
+                    }
+
+                    if (!pllAbsEntries.Contains(mp.PickListAbsEntry))
+                    {
+                        using (var pickListForBasedoc = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
+                        {
+                            pickListForBasedoc.Obj.GetReleasedAllocation(mp.PickListAbsEntry);
+
+                            for (int i = 0; i < pickListForBasedoc.Obj.Lines.Count; i++)
+                            {
+                                pickListForBasedoc.Obj.Lines.SetCurrentLine(i);
+
+                                // This key uses the same "type*entry*row" shape as the base
+                                // document cache, built from OrderEntry and OrderRowID. That lets
+                                // a pick list line and its base document line be matched by one
+                                // string.
+                                var key = BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(documentType) + "*" + pickListForBasedoc.Obj.Lines.OrderEntry + "*" + pickListForBasedoc.Obj.Lines.OrderRowID;
+                                if (PickListIdxForBaseDocDataCache.ContainsKey(key))
+                                    continue;
+
+                                PickListIdxForBaseDocDataCache.Add(key, i);
+                            }
+
+                            pllAbsEntries.Add(mp.PickListAbsEntry);
+
+                        } //Using pickListForBasedoc
+                    }
+                }
+
+                //1434604 Added query for allocation and set index
+                var itemsDt = BxMobileLMSBOFactoryImpl.Me.GetItems(myTransaction).QueryByItemCodes(itemCodes);
+
+                // Grouping by "type*DocEntry" means each base document is loaded once, changed for
+                // all of its picking rows, and saved with a single Update().
+                var groupKeys = mps.GroupBy(p => BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(GetPickListBaseType(p)) + "*" + p.SalesOrderDocEntry,
+                                            (key, rows) => new
+                                            {
+                                                BaseDoc = key,
+                                                PickingRows = rows
+                                            });
+                foreach (var group in groupKeys)
+                {
+                    // Type and DocEntry are parsed back out of the group key. That relies on the
+                    // "type*entry" format built in the GroupBy just above.
+                    myPLLType = BxMobileLMSDataSet.VVPickListBaseObjectType.ToEnum(int.Parse(group.BaseDoc.Split(new char[] { '*' })[0]));
+                    var baseDocEntry = int.Parse(group.BaseDoc.Split(new char[] { '*' })[1]);
+                    var toSaveBaseDoc = false;
+                    if (myPLLType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.SaleOrders
+                     || myPLLType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.Invoices)
+                    {
+                        using (var baseDoc = myPLLType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.SaleOrders
+                                                             ? new COMObjRef<Documents>(myTransaction, BoObjectTypes.oOrders)
+                                                             : new COMObjRef<Documents>(myTransaction, BoObjectTypes.oInvoices))
+                        {
+                            baseDoc.Obj.GetByKey(baseDocEntry);
+                            using (var gobjPickListForBasedocReleased = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
+                            using (var gobjPickListForBasedocPicked = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
+                            {
+                                // Zero means no pick list is loaded yet. The released and picked
+                                // views are reloaded only when the pick list changes between rows,
+                                // which saves DI API calls for consecutive rows of the same list.
+                                int lastPickListAbsEntryDone = 0;
+                                foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)
+                                {
+                                    if (tmpMPRow.IsFailed || tmpMPRow.IsSynchronized)
+                                        continue;
+                                    if (!tmpMPRow.ManageBatchNumbersTrans && !tmpMPRow.ManageSerialNumbersTrans)
+                                        continue;
+
+                                    // The current row is kept in a field so the catch block can
+                                    // flag the exact row that failed.
+                                    myMPRow = tmpMPRow;
+                                    var pickListAbsEntry = myMPRow.PickListAbsEntry;
+                                    //1434604 Added query for allocation and set index
+                                    if (pickListAbsEntry != lastPickListAbsEntryDone)
+                                    {
+                                        gobjPickListForBasedocReleased.Obj.GetReleasedAllocation(pickListAbsEntry);
+                                        gobjPickListForBasedocPicked.Obj.GetByKey(pickListAbsEntry);
+                                        // The mappings are rebuilt together with the reloaded pick
+                                        // list objects, so line numbers always resolve against the
+                                        // pick list currently loaded.
+                                        myPLLNumToIndexReleased = GetLineNumberToIndexMapping(gobjPickListForBasedocReleased.Obj);
+                                        myPLLNumToIndexPicked = GetLineNumberToIndexMapping(gobjPickListForBasedocPicked.Obj);
+                                        lastPickListAbsEntryDone = pickListAbsEntry;
+                                    }
+
+                                    // This expects every item code to be present in itemsDt,
+                                    // because itemCodes was collected from these same rows.
+                                    var itemRow = itemsDt.FindByItemCode(tmpMPRow.ItemCode);
+                                    myMPRow.ItemName = itemRow.ItemNameSBO;
+                                    // When the item is issued primarily by base quantity, that
+                                    // fact decides whether an unchanged batch on a real bin can be
+                                    // skipped.
+                                    bool isIssueByPrimByBase = (itemRow.IssuePrimarilyBySBO == BxMobileLMSDataSet.VVItemPrimaryIssueTypeEnum.BaseItemQty);
+
+                                    //Set Batch or Serial Data                                    
+                                    if (itemRow.ManageBatchNumbersSBO)
+                                    {
+                                        //1470861 update batches on picking 
+                                        if (myMPRow.RecBinInternalNumber == myMPRow.BinInternalNumber
+                                         && myMPRow.RecBatchNumber == myMPRow.BatchNumber
+                                         && isIssueByPrimByBase == true
+                                         && myMPRow.BinInternalNumber > 0)
+                                            continue;
+
+                                        // A batch-managed item always continues here, so it never
+                                        // reaches the serial branch below.
+                                        UpdateBaseDocumentBatchIfNeeded(baseDoc, isIssueByPrimByBase, gobjPickListForBasedocReleased, gobjPickListForBasedocPicked);
+                                        toSaveBaseDoc = true;
+                                        continue;
+                                    }
+
+                                    //ManageSerialNumbers
+                                    if (itemRow.ManageSerialNumbersSBO)
+                                    {
+                                        // Nothing is written when the recorded bin and serial
+                                        // already match what was picked.
+                                        if (myMPRow.RecBinInternalNumber == myMPRow.BinInternalNumber
+                                         && myMPRow.RecSerialNumber == myMPRow.SerialNumber)
+                                            continue;
+
+                                        // One serial is assigned per picked unit. For example,
+                                        // PickedQuantity 3 runs three times and uses up three
+                                        // serial entries.
+                                        for (int j = 0; j < myMPRow.PickedQuantity; j++)
+                                        {
+                                            //SBO: Fefo: Jump to next serial.
+                                            BxMobileLMSDataSet.SerialNumberQuantitiesRow serialQty = String.IsNullOrEmpty(myMPRow.SerialNumber) ? null :
+                                                serialQtys.FirstOrDefault(s => s.ItemCodeSBO == myMPRow.ItemCode && s.SerialNumberTrans == myMPRow.SerialNumber);
+                                            // Fallback path, taken when no serial was scanned or
+                                            // the scanned serial is no longer in serialQtys.
+                                            if (serialQty == null)
+                                            {
+                                                // A negative bin number is looked up as bin 0.
+                                                var binNum = myMPRow.BinInternalNumber < 0 ? 0 : myMPRow.BinInternalNumber;
+                                                // First try: the same bin, the same serial text, and
+                                                // either not reserved or reserved to this document
+                                                // as "type*DocEntry". A serialsOnBins that is empty
+                                                // as a whole skips the lookup entirely. A non-empty
+                                                // one that lacks this item code throws on the
+                                                // indexer.
+                                                var serial = serialsOnBins.Count >= 1
+                                                           ? serialsOnBins[myMPRow.ItemCode]
+                                                                 .FirstOrDefault(sob => sob.Value.Item1 == binNum
+                                                                                    && sob.Key.Item2 == myMPRow.SerialNumber
+                                                                                    && (String.IsNullOrEmpty(sob.Value.Item2) || sob.Value.Item2 == String.Format("{0}*{1}", BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType), baseDocEntry))
+                                                                                        )
+                                                           : default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>);
+
+                                                // Second try: any entry on the same bin that has no
+                                                // serial text, under the same reservation rule.
+                                                if (serial.Equals(default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>)))
+                                                    serial = serialsOnBins.Count >= 1
+                                                           ? serialsOnBins[myMPRow.ItemCode]
+                                                                 .FirstOrDefault(sob => sob.Value.Item1 == binNum
+                                                                                    && System.String.IsNullOrEmpty(sob.Key.Item2)
+                                                                                    && (String.IsNullOrEmpty(sob.Value.Item2) || sob.Value.Item2 == String.Format("{0}*{1}", BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType), baseDocEntry))
+                                                                                        )
+                                                           : default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>);
+
+                                                // A default KeyValuePair, with null key and value,
+                                                // means neither try found anything.
+                                                if (serial.Equals(default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>)))
+                                                    serialQty = null;
+                                                else
+                                                {
+                                                    serialQty = serialQtys.FirstOrDefault(s => s.MDAbsEntrySBO == serial.Key.Item1);
+                                                    // The chosen entry is removed so no later unit or
+                                                    // row can take it again.
+                                                    serialsOnBins[myMPRow.ItemCode].Remove(serial.Key);
+                                                }
+
+                                                // The sync fails when no quantity row matches, or
+                                                // when that quantity row was already used in this
+                                                // run.
+                                                if (serialQty == null || emptySerials.ContainsKey(serialQty.MDAbsEntrySBO))
+                                                {
+                                                    throw new Exception(String.Format("Not enough serial quantity for item {0}", myMPRow.ItemCode));
+                                                }
+
+                                                // Recording the entry here keeps the ContainsKey
+                                                // check above true for later units. Because of that
+                                                // guard, this Add never sees a duplicate key.
+                                                emptySerials.Add(serialQty.MDAbsEntrySBO, myMPRow.SerialNumber);
+                                            }
+
+                                            //Update serial
+                                            myMPRow.SystemSerialNumber = serialQty.SysNumberSBO;
+                                            // The helper reads SystemSerialNumber from myMPRow, so
+                                            // this must run after the assignment above.
+                                            UpdateBaseDocumentSerialIfNeeded(baseDoc);
+                                            toSaveBaseDoc = true;
+
+                                            //remove serial from list
+                                            serialQtys.Remove(serialQty);
+                                        }
+
+                                        continue;
+                                    }
+
+                                } //foreach MobilePicking(SaleOrder)
+
+                            } //Using PickListForBasedoc
+
+                            //Save Doc
+                            if (!toSaveBaseDoc)
+                                continue;
+
+                            DateTime t1 = System.DateTime.Now;
+                            // The time spent in Update() is measured and passed to the DI API call
+                            // log.
+                            int returnCode = baseDoc.Obj.Update();
+                            TimeSpan t2 = System.DateTime.Now - t1;
+                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), t2);
+
+                            // A return code of 0 means success. Any other code is turned into an
+                            // exception carrying the company's last error text.
+                            if (returnCode == 0)
+                                continue;
+
+                            var sErrMsg = myTransaction.Company.GetLastErrorDescription();
+                            throw new Exception("***SBO***" + sErrMsg);
+
+                        } //Using Ord
+
+                    }
+                    else if (myPLLType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.InventoryTransferRequest)
+                    {
+                        // Transfer requests are loaded through the StockTransfer object. They use
+                        // the same skip rules and serial allocation as orders, but not the pick
+                        // list views.
+                        using (var stockTransferRequest = new COMObjRef<StockTransfer>(this.myTransaction, BoObjectTypes.oStockTransfer))
+                        {
+                            stockTransferRequest.Obj.GetByKey(baseDocEntry);
+                            foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)
+                            {
+                                if (tmpMPRow.IsFailed || tmpMPRow.IsSynchronized)
+                                    continue;
+                                if (!tmpMPRow.ManageBatchNumbersTrans && !tmpMPRow.ManageSerialNumbersTrans)
+                                    continue;
+
+                                myMPRow = tmpMPRow;
+
+                                var itemRow = itemsDt.FindByItemCode(tmpMPRow.ItemCode);
+                                myMPRow.ItemName = itemRow.ItemNameSBO;
+                                bool isIssueByPrimByBase = (itemRow.IssuePrimarilyBySBO == BxMobileLMSDataSet.VVItemPrimaryIssueTypeEnum.BaseItemQty);
+
+                                if (itemRow.ManageBatchNumbersSBO)
+                                {
+                                    //1470861 update batches on picking 
+                                    if (myMPRow.RecBinInternalNumber == myMPRow.BinInternalNumber
+                                     && myMPRow.RecBatchNumber == myMPRow.BatchNumber
+                                     && isIssueByPrimByBase == true
+                                     && myMPRow.BinInternalNumber > 0)
+                                        continue;
+
+                                    // Every batch item continues here, so batch and serial
+                                    // handling never both apply to one row.
+                                    UpdateBaseTransferRequestBatchIfNeeded(stockTransferRequest, isIssueByPrimByBase);
+                                    toSaveBaseDoc = true;
+                                    continue;
+                                }
+
+                                //ManageSerialNumbers
+                                if (itemRow.ManageSerialNumbersSBO)
+                                {
+                                    // Nothing is written when the recorded bin and serial already
+                                    // match what was picked.
+                                    if (myMPRow.RecBinInternalNumber == myMPRow.BinInternalNumber
+                                     && myMPRow.RecSerialNumber == myMPRow.SerialNumber)
+                                        continue;
+
+                                    // One serial is assigned per picked unit, with the same
+                                    // two-step bin lookup and the same consumption rules as the
+                                    // order branch.
+                                    for (int j = 0; j < myMPRow.PickedQuantity; j++)
+                                    {
+                                        //SBO: Fefo: Jump to next serial.
+                                        BxMobileLMSDataSet.SerialNumberQuantitiesRow serialQty = String.IsNullOrEmpty(myMPRow.SerialNumber) ? null :
+                                            serialQtys.FirstOrDefault(s => s.ItemCodeSBO == myMPRow.ItemCode && s.SerialNumberTrans == myMPRow.SerialNumber);
+                                        if (serialQty == null)
+                                        {
+                                            // A negative bin number is looked up as bin 0.
+                                            var binNum = myMPRow.BinInternalNumber < 0 ? 0 : myMPRow.BinInternalNumber;
+                                            var serial = serialsOnBins.Count >= 1
+                                                       ? serialsOnBins[myMPRow.ItemCode]
+                                                             .FirstOrDefault(sob => sob.Value.Item1 == binNum
+                                                                                && sob.Key.Item2 == myMPRow.SerialNumber
+                                                                                && (String.IsNullOrEmpty(sob.Value.Item2) || sob.Value.Item2 == String.Format("{0}*{1}", BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType), baseDocEntry))
+                                                                                    )
+                                                       : default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>);
+
+                                            // Second try: an entry with no serial text on the same
+                                            // bin, either unreserved or reserved to this document.
+                                            if (serial.Equals(default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>)))
+                                                serial = serialsOnBins.Count >= 1
+                                                       ? serialsOnBins[myMPRow.ItemCode]
+                                                             .FirstOrDefault(sob => sob.Value.Item1 == binNum
+                                                                                && System.String.IsNullOrEmpty(sob.Key.Item2)
+                                                                                && (String.IsNullOrEmpty(sob.Value.Item2) || sob.Value.Item2 == String.Format("{0}*{1}", BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType), baseDocEntry))
+                                                                                    )
+                                                       : default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>);
+
+                                            if (serial.Equals(default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>)))
+                                                serialQty = null;
+                                            else
+                                            {
+                                                serialQty = serialQtys.FirstOrDefault(s => s.MDAbsEntrySBO == serial.Key.Item1);
+                                                // The chosen entry is removed so it cannot be handed
+                                                // out twice.
+                                                serialsOnBins[myMPRow.ItemCode].Remove(serial.Key);
+                                            }
+
+                                            // The sync fails when nothing is available or the
+                                            // entry was already used in this run.
+                                            if (serialQty == null || emptySerials.ContainsKey(serialQty.MDAbsEntrySBO))
+                                            {
+                                                throw new Exception(String.Format("Not enough serial quantity for item {0}", myMPRow.ItemCode));
+                                            }
+
+                                            emptySerials.Add(serialQty.MDAbsEntrySBO, myMPRow.SerialNumber);
+                                        }
+
+                                        //Update serial
+                                        myMPRow.SystemSerialNumber = serialQty.SysNumberSBO;
+                                        // This runs after SystemSerialNumber is set, because the
+                                        // helper reads it from myMPRow.
+                                        this.UpdateBaseTransferRequestSerialIfNeeded(stockTransferRequest);
+                                        toSaveBaseDoc = true;
+
+                                        //remove serial from list
+                                        serialQtys.Remove(serialQty);
+                                    }
+                                }
+
+                            } //foreach MobilePicking(StockTransfer)	
+
+                            //Save Doc
+                            if (!toSaveBaseDoc)
+                                continue;
+
+                            DateTime t1 = System.DateTime.Now;
+                            // The transfer request is saved only when some row changed it. A
+                            // non-zero return code throws below.
+                            int returnCode = stockTransferRequest.Obj.Update();
+                            TimeSpan t2 = System.DateTime.Now - t1;
+                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), t2);
+
+                            if (returnCode == 0)
+                                continue;
+
+                            var sErrMsg = myTransaction.Company.GetLastErrorDescription();
+                            throw new Exception("***SBO***" + sErrMsg);
+
+                        }//using StockTransfer
+
+                    } //InventoryTransferRequest 
+                    else if (myPLLType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.ProductionOrder)
+                    {
+                        //Update batch/Sn into order 
+                        using (var gobjProductionOrder = new COMObjRef<ProductionOrders>(myTransaction, BoObjectTypes.oProductionOrders))
+                        {
+                            // Production orders follow the same row filters, skip rules and serial
+                            // allocation as the other base types.
+                            gobjProductionOrder.Obj.GetByKey(baseDocEntry);
+                            foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)
+                            {
+                                if (tmpMPRow.IsFailed || tmpMPRow.IsSynchronized)
+                                    continue;
+                                if (!tmpMPRow.ManageBatchNumbersTrans && !tmpMPRow.ManageSerialNumbersTrans)
+                                    continue;
+
+                                myMPRow = tmpMPRow;
+
+                                var itemRow = itemsDt.FindByItemCode(tmpMPRow.ItemCode);
+                                myMPRow.ItemName = itemRow.ItemNameSBO;
+                                bool isIssueByPrimByBase = (itemRow.IssuePrimarilyBySBO == BxMobileLMSDataSet.VVItemPrimaryIssueTypeEnum.BaseItemQty);
+
+                                if (itemRow.ManageBatchNumbersSBO)
+                                {
+                                    //1470861 update batches on picking 
+                                    if (myMPRow.RecBinInternalNumber == myMPRow.BinInternalNumber
+                                     && myMPRow.RecBatchNumber == myMPRow.BatchNumber
+                                     && isIssueByPrimByBase == true
+                                     && myMPRow.BinInternalNumber > 0)
+                                        continue;
+
+                                    //Update Batch
+                                    UpdateBaseProductionOrderBatchIfNeeded(gobjProductionOrder, isIssueByPrimByBase);
+                                    // Every batch item continues here and never reaches the serial
+                                    // branch.
+                                    toSaveBaseDoc = true;
+                                    continue;
+                                }
+
+                                //ManageSerialNumbers
+                                if (itemRow.ManageSerialNumbersSBO)
+                                {
+                                    // Nothing is written when the recorded bin and serial already
+                                    // match what was picked.
+                                    if (myMPRow.RecBinInternalNumber == myMPRow.BinInternalNumber
+                                     && myMPRow.RecSerialNumber == myMPRow.SerialNumber)
+                                        continue;
+
+                                    // One serial is assigned per picked unit. Each one is removed
+                                    // from the shared pools once it is used.
+                                    for (int j = 0; j < myMPRow.PickedQuantity; j++)
+                                    {
+                                        //SBO: Fefo: Jump to next serial.
+                                        var serialQty = String.IsNullOrEmpty(myMPRow.SerialNumber) ? null :
+                                            serialQtys.FirstOrDefault(s => s.ItemCodeSBO == myMPRow.ItemCode && s.SerialNumberTrans == myMPRow.SerialNumber);
+                                        if (serialQty == null)
+                                        {
+                                            // A negative bin number is looked up as bin 0.
+                                            var binNum = myMPRow.BinInternalNumber < 0 ? 0 : myMPRow.BinInternalNumber;
+                                            var serial = serialsOnBins.Count >= 1
+                                                       ? serialsOnBins[myMPRow.ItemCode]
+                                                             .FirstOrDefault(sob => sob.Value.Item1 == binNum
+                                                                                && sob.Key.Item2 == myMPRow.SerialNumber
+                                                                                && (String.IsNullOrEmpty(sob.Value.Item2) || sob.Value.Item2 == String.Format("{0}*{1}", BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType), baseDocEntry))
+                                                                                    )
+                                                       : default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>);
+
+                                            // Second try: an entry with no serial text on the same
+                                            // bin, either unreserved or reserved to this document.
+                                            if (serial.Equals(default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>)))
+                                                serial = serialsOnBins.Count >= 1
+                                                       ? serialsOnBins[myMPRow.ItemCode]
+                                                             .FirstOrDefault(sob => sob.Value.Item1 == binNum
+                                                                                && System.String.IsNullOrEmpty(sob.Key.Item2)
+                                                                                && (String.IsNullOrEmpty(sob.Value.Item2) || sob.Value.Item2 == String.Format("{0}*{1}", BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType), baseDocEntry))
+                                                                                    )
+                                                       : default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>);
+
+                                            if (serial.Equals(default(KeyValuePair<Tuple<int, string>, Tuple<int, string>>)))
+                                                serialQty = null;
+                                            else
+                                            {
+                                                serialQty = serialQtys.FirstOrDefault(s => s.MDAbsEntrySBO == serial.Key.Item1);
+                                                // The chosen entry is removed so it cannot be handed
+                                                // out twice.
+                                                serialsOnBins[myMPRow.ItemCode].Remove(serial.Key);
+                                            }
+
+                                            // The sync fails when nothing is available or the
+                                            // entry was already used in this run.
+                                            if (serialQty == null || emptySerials.ContainsKey(serialQty.MDAbsEntrySBO))
+                                            {
+                                                throw new Exception(String.Format("Not enough serial quantity for item {0}", myMPRow.ItemCode));
+                                            }
+
+                                            emptySerials.Add(serialQty.MDAbsEntrySBO, myMPRow.SerialNumber);
+                                        }
+
+                                        //Update Serial
+                                        myMPRow.SystemSerialNumber = serialQty.SysNumberSBO;
+                                        // This runs after SystemSerialNumber is set, because the
+                                        // helper reads it from myMPRow.
+                                        UpdateBaseProductionOrderSerialIfNeeded(gobjProductionOrder);
+                                        toSaveBaseDoc = true;
+
+                                        //remove serial from list
+                                        serialQtys.Remove(serialQty);
+                                    }
+                                }
+
+                            } //foreach MobilePicking(ProductionOrder)
+
+                            //Save Doc
+                            if (!toSaveBaseDoc)
+                                continue;
+
+                            DateTime t1 = System.DateTime.Now;
+                            // The production order is saved once, after all of its rows have been
+                            // applied. A non-zero return code throws below.
+                            int returnCode = gobjProductionOrder.Obj.Update();
+                            TimeSpan t2 = System.DateTime.Now - t1;
+                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), t2);
+
+                            if (returnCode == 0)
+                                continue;
+
+                            var sErrMsg = myTransaction.Company.GetLastErrorDescription();
+                            throw new Exception("***SBO***" + sErrMsg);
+
+                        }//Using ProductionOrder
+
+                    }//ProductionOrder
+
+                } // groupKeys
+
+            }//Try
+            catch (Exception ex)
+            {
+                // The last row being processed is marked as failed before the exception is
+                // rethrown. A bare throw keeps the original stack trace.
+                if (myMPRow != null)
+                {
+                    SetMobilePickingError(new List<string>(new string[] {myMPRow.Code}));
+                }
+                throw;
+            }
+        }
+    }
+}
