@@ -423,8 +423,8 @@ namespace BxMobileLMSBOImplementations
             filter += " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.SerialBinAccumulator.SerialInternalNumberSBOColumn,
                     absEntries);
 
-            BxMobileLMSDataSet.SerialBinAccumulatorDataTable dt = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialBinAccumulatorDataTable>(filter, null);
-            foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in dt)
+            BxMobileLMSDataSet.SerialBinAccumulatorDataTable dtBin = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialBinAccumulatorDataTable>(filter, null);
+            foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in dtBin)
             {
                 if (result.Contains(row.SerialInternalNumberSBO))
                     continue;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using BxDALInterfaces;
-using BxDALInterfaces.BOInterfaces;
 using BxLibCore;
 using BxMobileLMSDataSets;
-using BxMobileLMSDataSets.BxMobileLMSDataSetTableAdapters;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
 namespace BxMobileLMSBOImplementations

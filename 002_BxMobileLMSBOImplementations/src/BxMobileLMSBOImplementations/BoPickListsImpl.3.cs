@@ -1,8 +1,6 @@
 using BxDALforADONET;
-using BxDALInterfaces.BOInterfaces;
 using BxLibCore;
 using BxMobileLMSDataSets;
-using BxMobileLMSDataSets.BxMobileLMSDataSetTableAdapters;
 using System;
 using System.Linq;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;

@@ -4,7 +4,6 @@ using System.Linq;
 using BxDALInterfaces;
 using BxDALforSBODIAPI;
 using BxLibCore;
-using BxMobileLMSBOInterfaces;
 using BxMobileLMSDataSets;
 using SAPbobsCOM;
 using BxMobileLMSLocalization;
@@ -13,6 +12,95 @@ namespace BxMobileLMSBOImplementations
 {
     public partial class BoPickListsImpl
     {
+        private readonly BxIDALTransaction myTransaction;
+
+        // The mobile picking rows to synchronise, and the one being processed.
+        private IEnumerable<BxMobileLMSDataSet.MobilePickingDataRow> myMPTable;
+        private BxMobileLMSDataSet.MobilePickingDataRow myMPRow;
+        private BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum myPLLType;
+
+        // Pick list line number to line index, for the released and the picked view.
+        private BxDictionary<int, int> myPLLNumToIndexReleased;
+        private BxDictionary<int, int> myPLLNumToIndexPicked;
+
+        // The current pick list line and its collections.
+        private PickLists_Lines myPLLs;
+        private BatchNumbers myPLLBatchNums;
+        private SerialNumbers myPLLSerialNums;
+        private DocumentLinesBinAllocations myPLLBinAllocs;
+
+        // Quantities per mobile picking row code, saved so they can be restored later.
+        private readonly Dictionary<string, double> myBaseDocBatchQtysTaken = new Dictionary<string, double>();
+        private readonly Dictionary<string, double> mySavedRlsdBatchRecQtys = new Dictionary<string, double>();
+        private readonly Dictionary<string, double> mySavedRlsdBinRecQtysForBatch = new Dictionary<string, double>();
+        private readonly Dictionary<string, double> mySavedPkdBatchRecQtys = new Dictionary<string, double>();
+        private readonly Dictionary<string, double> mySavedPkdBinRecQtysForBatch = new Dictionary<string, double>();
+
+        private int myQuantitiesAccuracySBO;
+
+        public BoPickListsImpl(BxIDALTransaction transaction)
+        {
+            myTransaction = transaction;
+        }
+
+        /// <summary>
+        /// The pick lists with the given entries; entries that do not exist are left out.
+        /// </summary>
+        public virtual BxMobileLMSDataSet.PickListsDataTable QueryByAbsEntries(List<int> absEntries)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private void RefreshPickListLinesCache(List<Tuple<int, int>> pickListLines)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum GetPickListBaseType(BxMobileLMSDataSet.MobilePickingDataRow mobilePickingRow)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private BxDictionary<int, int> GetLineNumberToIndexMapping(PickLists pickList)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private void UpdateBaseDocumentSerialIfNeeded(COMObjRef<Documents> baseDocument)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private void UpdateBaseTransferRequestSerialIfNeeded(COMObjRef<StockTransfer> stockTransferRequest)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private void UpdateBaseProductionOrderSerialIfNeeded(COMObjRef<ProductionOrders> productionOrder)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private void SetMobilePickingError(List<string> mobilePickingCodes)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private double GetAllocatedBatchQtyForPickListLine(COMObjRef<PickLists> pickList, int lineIndex, string batchNumber)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private double GetAllocatedBinQtyForPickListLine(COMObjRef<PickLists> pickList, int lineIndex, int serialAndBatchBaseLine)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
+        private int GetBatchBaseLine(string batchNumber)
+        {
+            throw new NotImplementedException("issue 6");
+        }
+
         /// <summary>
         /// Writes picked batch and serial numbers back onto the base documents behind each pick
         /// list. It only looks at rows that are not failed, not synchronized, and batch- or
@@ -319,7 +407,7 @@ namespace BxMobileLMSBOImplementations
                             if (returnCode == 0)
                                 continue;
 
-                            var sErrMsg = myTransaction.Company.GetLastErrorDescription();
+                            var sErrMsg = ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription();
                             throw new Exception("***SBO***" + sErrMsg);
 
                         } //Using Ord
@@ -450,7 +538,7 @@ namespace BxMobileLMSBOImplementations
                             if (returnCode == 0)
                                 continue;
 
-                            var sErrMsg = myTransaction.Company.GetLastErrorDescription();
+                            var sErrMsg = ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription();
                             throw new Exception("***SBO***" + sErrMsg);
 
                         }//using StockTransfer
@@ -581,7 +669,7 @@ namespace BxMobileLMSBOImplementations
                             if (returnCode == 0)
                                 continue;
 
-                            var sErrMsg = myTransaction.Company.GetLastErrorDescription();
+                            var sErrMsg = ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription();
                             throw new Exception("***SBO***" + sErrMsg);
 
                         }//Using ProductionOrder

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BxMobileLMSBOInterfaces;
 using BxMobileLMSBOImplementations;
 using BxMobileLMSDataSets;
 using SAPbobsCOM;
@@ -288,7 +287,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                     // An invoice reservation uses Invoices as the primary hint, and a plain
                     // delivery uses Orders. DeliveryNotes is the alternative hint in both cases.
                     transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickList,
-                        hintTransactionType: isReserveInvoice ? BxMobileLMSDataSet.VVDocumentTypeEnum.Invoices : BxMobileLMSDataSet.VVDocumentTypeEnum.Orders, hintTransactionTypeAlt: BxMobileLMSDataSet.VVDocumentTypeEnum.DeliveryNotes, branchId: branchId);
+                        warehouseCodeTo: null, binCodeTo: null, binNumberTo: 0, transLineBaseDocType: isReserveInvoice ? BxMobileLMSDataSet.VVDocumentTypeEnum.Invoices : BxMobileLMSDataSet.VVDocumentTypeEnum.Orders, transLineDocType: BxMobileLMSDataSet.VVDocumentTypeEnum.DeliveryNotes, branchId: branchId);
                     // Only the commit is wrapped by the bottleneck detector, so its timing
                     // excludes the generation step above.
                     using (BxLibCore.BXPerformanceBottleneckDetector detectCommit = new BxLibCore.BXPerformanceBottleneckDetector("Deliveries_PostForPickLists__tx.Commit()"))
@@ -326,7 +325,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 try
                 {
                     transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickList,
-                        hintTransactionType: VVDocumentTypeEnum.ProductionOrders, hintTransactionTypeAlt: VVDocumentTypeEnum.ProductionIssue, branchId: branchId);
+                        warehouseCodeTo: null, binCodeTo: null, binNumberTo: 0, transLineBaseDocType: VVDocumentTypeEnum.ProductionOrders, transLineDocType: VVDocumentTypeEnum.ProductionIssue, branchId: branchId);
                     tx.Commit();
                 }
                 catch
@@ -360,7 +359,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 try
                 {
                     transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickList,warehouseCode, null, binNumber
-                        , hintTransactionType: VVDocumentTypeEnum.InventoryTransferRequest, hintTransactionTypeAlt: VVDocumentTypeEnum.StockTransfers, branchId: branchId);
+                        , transLineBaseDocType: VVDocumentTypeEnum.InventoryTransferRequest, transLineDocType: VVDocumentTypeEnum.StockTransfers, branchId: branchId);
                     tx.Commit();
                 }
                 catch
