@@ -1,13 +1,11 @@
-using System;
-using System.Collections.Generic;
+using System.Linq;
 using BxDALInterfaces;
-using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
 namespace BxMobileLMSBOImplementations
 {
     /// <summary>
-    /// Business places (branches, OBPL).
+    /// Business places (branches, OBPL) and the places the employees may work in (EmployeeBusinessPlaces).
     /// </summary>
     public class BoBusinessPlacesImpl
     {
@@ -18,19 +16,26 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The business place with the id, or null.</summary>
         public virtual BusinessPlacesRow GetBusinessPlaceByBPLId(int bplId)
         {
-            throw new NotImplementedException("issue 4");
+            return myTransaction.QueryDataTableWithParameters<BusinessPlacesDataTable>("SELECT * FROM [OBPL] WHERE [BPLId] = @p0", bplId).FirstOrDefault();
         }
 
+        /// <summary>The business places assigned to the employee that are not disabled; an employee without places gets an empty table.</summary>
         public virtual BusinessPlacesDataTable QueryBusinessPlacesForEmployeeID(int employeeID)
         {
-            throw new NotImplementedException("issue 4");
+            return myTransaction.QueryDataTableWithParameters<BusinessPlacesDataTable>("SELECT [OBPL].* FROM [OBPL]"
+                + " JOIN [EmployeeBusinessPlaces] ON [EmployeeBusinessPlaces].[BPLId] = [OBPL].[BPLId]"
+                + " WHERE [EmployeeBusinessPlaces].[EmployeeID] = @p0 AND ([OBPL].[Disabled] IS NULL OR [OBPL].[Disabled] <> @p1)"
+                + " ORDER BY [OBPL].[BPLId]", employeeID, true);
         }
 
+        /// <summary>The number of business places of the company; none means no branch mode.</summary>
         public virtual int GetBusinessPlaceCount()
         {
-            throw new NotImplementedException("issue 4");
+            using (TxISQLRecordset rs = myTransaction.GetRecordset("SELECT COUNT(*) AS [Places] FROM [OBPL]"))
+                return rs.GetFieldInt("Places");
         }
     }
 }

@@ -364,7 +364,7 @@ namespace BxMobileLMSDataSets
 
         public class InventoryCountingDataTable : BxDataTable<InventoryCountingRow>
         {
-            public InventoryCountingDataTable() : base("OINC", "DocEntry:i! DocNum:i CountDate:t Status:s BPLId:i")
+            public InventoryCountingDataTable() : base("OINC", "DocEntry:i! DocNum:i CountDate:t Status:s BPLId:i Taker1Id:i CounterName:s")
             {
             }
         }

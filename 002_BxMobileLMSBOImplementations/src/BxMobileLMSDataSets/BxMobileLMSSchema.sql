@@ -72,6 +72,9 @@ CREATE TABLE [OADM] ([Code] INTEGER, [QtyDec] INTEGER, [BackOrdr] TEXT, PRIMARY 
 -- BusinessPlaces
 CREATE TABLE [OBPL] ([BPLId] INTEGER, [BPLName] TEXT, [Disabled] TEXT, PRIMARY KEY ([BPLId]));
 
+-- The business places the employees may work in
+CREATE TABLE [EmployeeBusinessPlaces] ([EmployeeID] INTEGER, [BPLId] INTEGER, PRIMARY KEY ([EmployeeID], [BPLId]));
+
 -- Printers
 CREATE TABLE [Printers] ([Code] TEXT, [Name] TEXT, [Active] TEXT, PRIMARY KEY ([Code]));
 
@@ -144,7 +147,7 @@ CREATE TABLE [PKL2] ([AbsEntry] INTEGER, [PickEntry] INTEGER, [SnBMDAbs] INTEGER
 
 -- InventoryCounting
 CREATE TABLE [OINC] ([DocEntry] INTEGER, [DocNum] INTEGER, [CountDate] TEXT, [Status] TEXT, [BPLId] INTEGER,
-    PRIMARY KEY ([DocEntry]));
+    [Taker1Id] INTEGER, [CounterName] TEXT, PRIMARY KEY ([DocEntry]));
 
 -- GoodsReceipt
 CREATE TABLE [OIGN] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [CardCode] TEXT, [CardName] TEXT,
