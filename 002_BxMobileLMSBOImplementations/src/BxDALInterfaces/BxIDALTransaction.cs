@@ -9,7 +9,7 @@ namespace BxDALInterfaces
     /// </summary>
     public interface BxIDALTransaction : IDisposable
     {
-        /// <summary>Runs a full SELECT and loads its fields into the typed table by column name.</summary>
+        /// <summary>Runs a full SELECT and loads its fields into the typed table by column name (a plain DataTable takes every field).</summary>
         T QueryDataTable<T>(string sql) where T : DataTable, new();
 
         /// <summary>Reads the table's rows that match the filter, in the given order; either may be null.</summary>

@@ -183,10 +183,12 @@ namespace BxDALforADONET
             using (SqliteDataReader reader = command.ExecuteReader())
             {
                 // A field fills the column of its name; when a join repeats a name, the first field wins.
+                // A table without columns (a plain DataTable) takes every field as it comes.
+                bool untyped = table.Columns.Count == 0;
                 var columns = new DataColumn[reader.FieldCount];
                 for (int i = 0; i < reader.FieldCount; i++)
                 {
-                    DataColumn column = table.Columns[reader.GetName(i)];
+                    DataColumn column = table.Columns[reader.GetName(i)] ?? (untyped ? table.Columns.Add(reader.GetName(i), typeof(object)) : null);
                     if (column != null && !columns.Contains(column))
                         columns[i] = column;
                 }
@@ -231,7 +233,7 @@ namespace BxDALforADONET
 
         private static object FromDBValue(object value, Type type)
         {
-            if (value is DBNull)
+            if (value is DBNull || type == typeof(object))
                 return value;
             if (type == typeof(bool))
                 return value is string s ? s == "Y" || s == "y" || s == "1" : Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0;
