@@ -7,11 +7,9 @@ using BxMobileLMSBusinessLogicTransactions;
 using BxDALInterfaces;
 using BXMobileLMSData;
 using BLServicesBaseInterfaces;
-using BxServiceBroker;
 using BxLibCore;
 using BxMobileLMSDataSets;
 using BXMobileLMSData.Enums;
-using System.Linq.Expressions;
 
 using TxBOImplementations;
 

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using BxDALInterfaces;
+using BxLibCore;
 using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
@@ -72,6 +76,33 @@ namespace BxMobileLMSBOImplementations
         public static string GetOffsetQuery(int pageNum, int pageSize)
         {
             return " LIMIT " + pageSize + " OFFSET " + (Math.Max(pageNum - 1, 0) * pageSize);
+        }
+
+        /// <summary>
+        /// One page of the table's rows that meet the filter, in the given order, and the count of all
+        /// of them. The filter's values are the parameters (see <see cref="Parameter"/>).
+        /// </summary>
+        public virtual Tuple<T, int> QueryPage<T>(string filter, List<object> parameters, string orderBy, int pageNum, int pageSize) where T : DataTable, new()
+        {
+            string from = " FROM " + BxCoreUtility.QDBTableName(new T()) + " WHERE " + filter;
+            int total;
+            using (TxISQLRecordset rs = myTransaction.GetRecordset("SELECT COUNT(*) AS [TotalCount]" + from, parameters.ToArray()))
+                total = rs.GetFieldInt("TotalCount");
+            T page = myTransaction.QueryDataTableWithParameters<T>("SELECT *" + from + " ORDER BY " + orderBy + GetOffsetQuery(pageNum, pageSize), parameters.ToArray());
+            return Tuple.Create(page, total);
+        }
+
+        /// <summary>Adds the value to the parameters of a statement and gives its name (@p0, @p1, ...).</summary>
+        public static string Parameter(List<object> parameters, object value)
+        {
+            parameters.Add(value);
+            return "@p" + (parameters.Count - 1);
+        }
+
+        /// <summary>Adds the values to the parameters and gives their names for an IN list ("@p0, @p1").</summary>
+        public static string Parameters<T>(List<object> parameters, IEnumerable<T> values)
+        {
+            return string.Join(", ", values.Select(v => Parameter(parameters, v)));
         }
     }
 }

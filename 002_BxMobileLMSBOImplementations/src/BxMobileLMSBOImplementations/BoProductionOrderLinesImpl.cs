@@ -22,5 +22,27 @@ namespace BxMobileLMSBOImplementations
         {
             throw new NotImplementedException("issue 3");
         }
+
+        /// <summary>The lines of the production order, by line number.</summary>
+        public virtual List<ProductionOrders_LinesRow> GetForOrder(int absEntry)
+        {
+            return QueryForOrder(absEntry, string.Empty);
+        }
+
+        /// <summary>
+        /// The lines of the production order that are issued by hand: manual issue (M) item lines
+        /// (type 4); for returns only those with an issued quantity.
+        /// </summary>
+        public virtual List<ProductionOrders_LinesRow> GetManualLines(int absEntry, bool forReturn)
+        {
+            return QueryForOrder(absEntry, " AND [IssueType] = 'M' AND [ItemType] = 4" + (forReturn ? " AND [IssuedQty] > 0" : string.Empty));
+        }
+
+        private List<ProductionOrders_LinesRow> QueryForOrder(int absEntry, string condition)
+        {
+            ProductionOrders_LinesDataTable lines = myTransaction.QueryDataTableWithParameters<ProductionOrders_LinesDataTable>(
+                "SELECT * FROM [WOR1] WHERE [DocEntry] = @p0" + condition + " ORDER BY [LineNum]", absEntry);
+            return new List<ProductionOrders_LinesRow>(lines);
+        }
     }
 }

@@ -40,6 +40,16 @@ namespace BxMobileLMSBOImplementations
             return new BoDeliveriesImpl(transaction);
         }
 
+        public virtual BoDocumentDraftsImpl GetDocumentDrafts(BxIDALTransaction transaction)
+        {
+            return new BoDocumentDraftsImpl(transaction);
+        }
+
+        public virtual BoDocumentLinesImpl GetDocumentLines(BxIDALTransaction transaction)
+        {
+            return new BoDocumentLinesImpl(transaction);
+        }
+
         public virtual BoGeneralImpl GetGeneral(BxIDALTransaction transaction)
         {
             return new BoGeneralImpl(transaction);

@@ -16,7 +16,8 @@ namespace BxMobileLMSDataSets
 
         public abstract class DocumentsDataTable<TRow> : BxDataTable<TRow> where TRow : DataRow
         {
-            protected DocumentsDataTable(string dbTableName) : base(dbTableName, DocumentColumns)
+            protected DocumentsDataTable(string dbTableName, string extraColumns = null)
+                : base(dbTableName, extraColumns == null ? DocumentColumns : DocumentColumns + " " + extraColumns)
             {
             }
 
@@ -47,7 +48,8 @@ namespace BxMobileLMSDataSets
 
         public abstract class DocumentLinesDataTable<TRow> : BxDataTable<TRow> where TRow : DataRow
         {
-            protected DocumentLinesDataTable(string dbTableName) : base(dbTableName, DocumentLineColumns)
+            protected DocumentLinesDataTable(string dbTableName, string extraColumns = null)
+                : base(dbTableName, extraColumns == null ? DocumentLineColumns : DocumentLineColumns + " " + extraColumns)
             {
             }
 
@@ -77,10 +79,20 @@ namespace BxMobileLMSDataSets
             public string AddressSBO { get => S("Address"); set => Set("Address", value); }
         }
 
+        /// <summary>A line of a transfer document (request or draft), which has a from warehouse of its own.</summary>
+        public abstract class TransferLineRow : DocumentLineRow
+        {
+            protected TransferLineRow(DataRowBuilder builder) : base(builder)
+            {
+            }
+
+            public string FromWarehouseCodeSBO { get => S("FromWhsCod"); set => Set("FromWhsCod", value); }
+        }
+
         /// <summary>A document header table that the code only reads as a DataTable (numbers by entry).</summary>
         public class DocumentHeadersDataTable : DocumentsDataTable<DocumentHeadersRow>
         {
-            public DocumentHeadersDataTable(string dbTableName) : base(dbTableName)
+            public DocumentHeadersDataTable(string dbTableName, string extraColumns = null) : base(dbTableName, extraColumns)
             {
             }
         }
@@ -178,7 +190,7 @@ namespace BxMobileLMSDataSets
 
         public class InventoryTransferRequestDataTable : DocumentsDataTable<InventoryTransferRequestRow>
         {
-            public InventoryTransferRequestDataTable() : base("OWTQ")
+            public InventoryTransferRequestDataTable() : base("OWTQ", "Filler:s ToWhsCode:s")
             {
             }
         }
@@ -192,14 +204,59 @@ namespace BxMobileLMSDataSets
 
         public class InventoryTransferRequest_LinesDataTable : DocumentLinesDataTable<InventoryTransferRequest_LinesRow>
         {
-            public InventoryTransferRequest_LinesDataTable() : base("WTQ1")
+            public InventoryTransferRequest_LinesDataTable() : base("WTQ1", "FromWhsCod:s")
             {
             }
         }
 
-        public class InventoryTransferRequest_LinesRow : DocumentLineRow
+        public class InventoryTransferRequest_LinesRow : TransferLineRow
         {
             public InventoryTransferRequest_LinesRow(DataRowBuilder builder) : base(builder)
+            {
+            }
+        }
+
+        /// <summary>Drafts (ODRF): ObjType is the type of the document drafted, TransferType the kind of transfer.</summary>
+        public class DocumentDraftDataTable : DocumentsDataTable<DocumentDraftRow>
+        {
+            public DocumentDraftDataTable() : base("ODRF", "Filler:s ToWhsCode:s ObjType:i TransferType:s")
+            {
+            }
+        }
+
+        public class DocumentDraftRow : DocumentRow
+        {
+            public DocumentDraftRow(DataRowBuilder builder) : base(builder)
+            {
+            }
+        }
+
+        /// <summary>Draft lines (DRF1): BaseType is the type of the line's base document.</summary>
+        public class DocumentDraft_LinesDataTable : DocumentLinesDataTable<DocumentDraft_LinesRow>
+        {
+            public DocumentDraft_LinesDataTable() : base("DRF1", "FromWhsCod:s BaseType:i")
+            {
+            }
+        }
+
+        public class DocumentDraft_LinesRow : TransferLineRow
+        {
+            public DocumentDraft_LinesRow(DataRowBuilder builder) : base(builder)
+            {
+            }
+        }
+
+        /// <summary>A/P invoice lines (PCH1); the reserve invoices among them are those whose head has isIns Y.</summary>
+        public class PurchaseInvoice_LinesDataTable : DocumentLinesDataTable<PurchaseInvoice_LinesRow>
+        {
+            public PurchaseInvoice_LinesDataTable() : base("PCH1")
+            {
+            }
+        }
+
+        public class PurchaseInvoice_LinesRow : DocumentLineRow
+        {
+            public PurchaseInvoice_LinesRow(DataRowBuilder builder) : base(builder)
             {
             }
         }

@@ -36,6 +36,25 @@ namespace BxMobileLMSDataSets
             public bool InventoryItemSBO { get => B("InvntItem"); set => Set("InvntItem", value); }
         }
 
+        /// <summary>Stock of items per warehouse (OITW).</summary>
+        public class WarehouseItemsDataTable : BxDataTable<WarehouseItemsRow>
+        {
+            public WarehouseItemsDataTable() : base("OITW", "ItemCode:s50! WhsCode:s! OnHand:d")
+            {
+            }
+        }
+
+        public class WarehouseItemsRow : BxDataRow
+        {
+            public WarehouseItemsRow(DataRowBuilder builder) : base(builder)
+            {
+            }
+
+            public string ItemCodeSBO { get => S("ItemCode"); set => Set("ItemCode", value); }
+            public string WarehouseCodeSBO { get => S("WhsCode"); set => Set("WhsCode", value); }
+            public decimal OnHandSBO { get => D("OnHand"); set => Set("OnHand", value); }
+        }
+
         public class BusinessPartnersDataTable : BxDataTable<BusinessPartnersRow>
         {
             public BusinessPartnersDataTable() : base("OCRD", "CardCode:s50! CardName:s CardType:s")

@@ -44,17 +44,20 @@ namespace BxMobileLMSDataSets
         public PickLists_LinesDataTable PickLists_Lines { get; } = new PickLists_LinesDataTable();
         public PickLists_SerialBatchBinDetailsDataTable PickLists_SerialBatchBinDetails { get; } = new PickLists_SerialBatchBinDetailsDataTable();
         public InventoryCountingDataTable InventoryCounting { get; } = new InventoryCountingDataTable();
+        public WarehouseItemsDataTable WarehouseItems { get; } = new WarehouseItemsDataTable();
+        public PurchaseInvoice_LinesDataTable PurchaseInvoice_Lines { get; } = new PurchaseInvoice_LinesDataTable();
+        public DocumentDraft_LinesDataTable DocumentDraft_Lines { get; } = new DocumentDraft_LinesDataTable();
         public DocumentHeadersDataTable GoodsReceipt { get; } = new DocumentHeadersDataTable("OIGN");
         public DocumentHeadersDataTable GoodsIssue { get; } = new DocumentHeadersDataTable("OIGE");
         public DocumentHeadersDataTable GoodsReceiptPO { get; } = new DocumentHeadersDataTable("OPDN");
-        public DocumentHeadersDataTable PurchaseInvoice { get; } = new DocumentHeadersDataTable("OPCH");
+        public DocumentHeadersDataTable PurchaseInvoice { get; } = new DocumentHeadersDataTable("OPCH", "isIns:b");
         public DocumentHeadersDataTable APCreditMemo { get; } = new DocumentHeadersDataTable("ORPC");
         public DocumentHeadersDataTable GoodsReturnPO { get; } = new DocumentHeadersDataTable("ORPD");
         public DocumentHeadersDataTable DeliveryNote { get; } = new DocumentHeadersDataTable("ODLN");
         public DocumentHeadersDataTable InventoryTransfer { get; } = new DocumentHeadersDataTable("OWTR");
         public DocumentHeadersDataTable Returns { get; } = new DocumentHeadersDataTable("ORDN");
         public DocumentHeadersDataTable ARCreditMemo { get; } = new DocumentHeadersDataTable("ORIN");
-        public DocumentHeadersDataTable DocumentDraft { get; } = new DocumentHeadersDataTable("ODRF");
+        public DocumentDraftDataTable DocumentDraft { get; } = new DocumentDraftDataTable();
 
         public MobileTransactionHeadDataTable NewMobileTransactionHeadDataTable()
         {

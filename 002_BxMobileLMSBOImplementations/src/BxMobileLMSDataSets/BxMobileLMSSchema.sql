@@ -40,6 +40,9 @@ CREATE TABLE [MobilePickingData] ([Code] TEXT, [Name] TEXT, [PickListAbsEntry] I
 CREATE TABLE [OITM] ([ItemCode] TEXT, [ItemName] TEXT, [ManBtchNum] TEXT, [ManSerNum] TEXT, [MngMethod] TEXT,
     [IssuePriBy] INTEGER, [InvntItem] TEXT, PRIMARY KEY ([ItemCode]));
 
+-- WarehouseItems
+CREATE TABLE [OITW] ([ItemCode] TEXT, [WhsCode] TEXT, [OnHand] NUMERIC, PRIMARY KEY ([ItemCode], [WhsCode]));
+
 -- BusinessPartners
 CREATE TABLE [OCRD] ([CardCode] TEXT, [CardName] TEXT, [CardType] TEXT, PRIMARY KEY ([CardCode]));
 
@@ -115,12 +118,12 @@ CREATE TABLE [INV1] ([DocEntry] INTEGER, [LineNum] INTEGER, [ItemCode] TEXT, [Ds
 
 -- InventoryTransferRequest
 CREATE TABLE [OWTQ] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [CardCode] TEXT, [CardName] TEXT,
-    [DocDate] TEXT, [ShipToCode] TEXT, [BPLId] INTEGER, PRIMARY KEY ([DocEntry]));
+    [DocDate] TEXT, [ShipToCode] TEXT, [BPLId] INTEGER, [Filler] TEXT, [ToWhsCode] TEXT, PRIMARY KEY ([DocEntry]));
 
 -- InventoryTransferRequest_Lines
 CREATE TABLE [WTQ1] ([DocEntry] INTEGER, [LineNum] INTEGER, [ItemCode] TEXT, [Dscription] TEXT, [Quantity] NUMERIC,
     [OpenQty] NUMERIC, [WhsCode] TEXT, [LineStatus] TEXT, [UomEntry] INTEGER, [UomCode] TEXT, [NumPerMsr] NUMERIC,
-    [ShipToCode] TEXT, [ShipToDesc] TEXT, [Address] TEXT, PRIMARY KEY ([DocEntry], [LineNum]));
+    [ShipToCode] TEXT, [ShipToDesc] TEXT, [Address] TEXT, [FromWhsCod] TEXT, PRIMARY KEY ([DocEntry], [LineNum]));
 
 -- ProductionOrders
 CREATE TABLE [OWOR] ([DocEntry] INTEGER, [DocNum] INTEGER, [Status] TEXT, [DueDate] TEXT, [ItemCode] TEXT,
@@ -160,7 +163,12 @@ CREATE TABLE [OPDN] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [Ca
 
 -- PurchaseInvoice
 CREATE TABLE [OPCH] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [CardCode] TEXT, [CardName] TEXT,
-    [DocDate] TEXT, [ShipToCode] TEXT, [BPLId] INTEGER, PRIMARY KEY ([DocEntry]));
+    [DocDate] TEXT, [ShipToCode] TEXT, [BPLId] INTEGER, [isIns] TEXT, PRIMARY KEY ([DocEntry]));
+
+-- PurchaseInvoice_Lines
+CREATE TABLE [PCH1] ([DocEntry] INTEGER, [LineNum] INTEGER, [ItemCode] TEXT, [Dscription] TEXT, [Quantity] NUMERIC,
+    [OpenQty] NUMERIC, [WhsCode] TEXT, [LineStatus] TEXT, [UomEntry] INTEGER, [UomCode] TEXT, [NumPerMsr] NUMERIC,
+    [ShipToCode] TEXT, [ShipToDesc] TEXT, [Address] TEXT, PRIMARY KEY ([DocEntry], [LineNum]));
 
 -- APCreditMemo
 CREATE TABLE [ORPC] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [CardCode] TEXT, [CardName] TEXT,
@@ -188,7 +196,14 @@ CREATE TABLE [ORIN] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [Ca
 
 -- DocumentDraft
 CREATE TABLE [ODRF] ([DocEntry] INTEGER, [DocNum] INTEGER, [DocStatus] TEXT, [CardCode] TEXT, [CardName] TEXT,
-    [DocDate] TEXT, [ShipToCode] TEXT, [BPLId] INTEGER, PRIMARY KEY ([DocEntry]));
+    [DocDate] TEXT, [ShipToCode] TEXT, [BPLId] INTEGER, [Filler] TEXT, [ToWhsCode] TEXT, [ObjType] INTEGER,
+    [TransferType] TEXT, PRIMARY KEY ([DocEntry]));
+
+-- DocumentDraft_Lines
+CREATE TABLE [DRF1] ([DocEntry] INTEGER, [LineNum] INTEGER, [ItemCode] TEXT, [Dscription] TEXT, [Quantity] NUMERIC,
+    [OpenQty] NUMERIC, [WhsCode] TEXT, [LineStatus] TEXT, [UomEntry] INTEGER, [UomCode] TEXT, [NumPerMsr] NUMERIC,
+    [ShipToCode] TEXT, [ShipToDesc] TEXT, [Address] TEXT, [FromWhsCod] TEXT, [BaseType] INTEGER,
+    PRIMARY KEY ([DocEntry], [LineNum]));
 
 -- The settings of the add-on by code (bools as Y/N)
 CREATE TABLE [Settings] ([Code] TEXT, [Value] TEXT, PRIMARY KEY ([Code]));
