@@ -168,6 +168,12 @@ namespace BxLibCore
                 row["Name"] = code;
         }
 
+        /// <summary>The names @pN, ... of count parameters from the first one on, for an IN list of new SQL.</summary>
+        public static string ParameterNames(int first, int count)
+        {
+            return string.Join(", ", Enumerable.Range(first, count).Select(i => "@p" + i));
+        }
+
         public static List<List<T>> SplitList<T>(List<T> list, int size)
         {
             var result = new List<List<T>>();

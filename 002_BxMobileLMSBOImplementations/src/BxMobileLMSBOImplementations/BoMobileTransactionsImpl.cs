@@ -1920,7 +1920,7 @@ namespace BxMobileLMSBOImplementations
                         // MobileTransactionHead_GetHeadCodeForReceiptFromProd.
                         bool check = t.Item2 >= 0 ? true : false;
                         if (check)
-                            sb.Append(BxCoreUtility.ClauseGT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, -1));
+                            sb.Append(" AND " + BxCoreUtility.ClauseGT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, -1));
                         else
                             sb.Append("(" + BxCoreUtility.ClauseLT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, 0) + " OR " + BxCoreUtility.ClauseIsNull(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn) + ")");
                     }
@@ -2594,10 +2594,9 @@ namespace BxMobileLMSBOImplementations
             // Cache view was replaced by direct query
             string filter;
             string sqlStr;
-            // The key joins document type and entry, for example "17*250". isDraft is not part of
-            // it, so a draft and a posted document with the same type and entry share one cached
-            // number.
-            string cacheKey = BxMobileLMSDataSet.VVDocumentType.ToInt(docType) + "*" + docEntry;
+            // The key joins document type and entry, for example "17*250", and marks drafts, whose
+            // entries are numbered apart from the posted documents.
+            string cacheKey = BxMobileLMSDataSet.VVDocumentType.ToInt(docType) + "*" + docEntry + (isDraft ? "*Draft" : "");
 
             int docNum;
 

@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using BxDALInterfaces;
-using BxMobileLMSDataSets;
+using BxLibCore;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
 namespace BxMobileLMSBOImplementations
@@ -18,9 +18,11 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The lines of the given production orders, by order and line number.</summary>
         public virtual List<ProductionOrders_LinesRow> GetForOrders(List<int> absEntries)
         {
-            throw new NotImplementedException("issue 3");
+            string sql = "SELECT * FROM [WOR1] WHERE [DocEntry] IN (" + BxCoreUtility.ParameterNames(0, absEntries.Count) + ") ORDER BY [DocEntry], [LineNum]";
+            return myTransaction.QueryDataTableWithParameters<ProductionOrders_LinesDataTable>(sql, absEntries.Cast<object>().ToArray()).ToList();
         }
     }
 }

@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
 using BxDALInterfaces;
-using BxMobileLMSDataSets;
+using BxLibCore;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
 namespace BxMobileLMSBOImplementations
@@ -18,9 +16,12 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The purchase order with the document number, in the business place unless branchId is NULL_Int; null when not found.</summary>
         public virtual PurchaseOrdersRow GetByDocNumber(int docNumber, int branchId)
         {
-            throw new NotImplementedException("issue 3");
+            string sql = "SELECT * FROM [OPOR] WHERE [DocNum] = @p0" + (BxCoreUtility.IsNullInt(branchId) ? "" : " AND [BPLId] = @p1");
+            PurchaseOrdersDataTable table = myTransaction.QueryDataTableWithParameters<PurchaseOrdersDataTable>(sql, docNumber, branchId);
+            return table.Count > 0 ? table[0] : null;
         }
     }
 }

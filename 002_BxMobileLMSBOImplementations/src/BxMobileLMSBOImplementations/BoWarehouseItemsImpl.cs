@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using BxDALInterfaces;
-using BxMobileLMSDataSets;
+using BxLibCore;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
 namespace BxMobileLMSBOImplementations
@@ -18,9 +18,28 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>
+        /// The serial quantities (OSRQ) of the items' serials that have no serial number yet, oldest first. Only the
+        /// free quantity counts unless includeAllocated is set. Without a warehouse the warehouses of the business
+        /// place are taken, unless branchId is not above 0 or the company has no business places.
+        /// </summary>
         public virtual List<SerialNumberQuantitiesRow> GetStockForEmptySerialItem(string warehouseCode, List<string> itemCodes, bool includeAllocated, int branchId)
         {
-            throw new NotImplementedException("issue 3");
+            List<object> values = new List<object>(itemCodes);
+            string sql = "SELECT [OSRQ].*, [OSRN].[MnfSerial] AS [SerialNumberTrans] FROM [OSRQ] INNER JOIN [OSRN] ON [OSRN].[AbsEntry] = [OSRQ].[MdAbsEntry]"
+                + " WHERE [OSRQ].[ItemCode] IN (" + BxCoreUtility.ParameterNames(0, values.Count) + ") AND ([OSRN].[MnfSerial] IS NULL OR [OSRN].[MnfSerial] = '')"
+                + (includeAllocated ? " AND [OSRQ].[Quantity] > 0" : " AND [OSRQ].[Quantity] - [OSRQ].[CommitQty] > 0");
+
+            List<string> warehouseCodes = !BxCoreUtility.IsEmpty(warehouseCode) ? new List<string> { warehouseCode }
+                : branchId > 0 && !BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).SkipBranchInConditions ? BxMobileLMSBOFactoryImpl.Me.GetWarehouses(myTransaction).GetBranchWarehouseCodes(branchId)
+                : null;
+            if (warehouseCodes != null)
+            {
+                sql += " AND [OSRQ].[WhsCode] IN (" + BxCoreUtility.ParameterNames(values.Count, warehouseCodes.Count) + ")";
+                values.AddRange(warehouseCodes);
+            }
+
+            return myTransaction.QueryDataTableWithParameters<SerialNumberQuantitiesDataTable>(sql + " ORDER BY [OSRN].[SysNumber]", values.ToArray()).ToList();
         }
     }
 }

@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
 using BxDALInterfaces;
-using BxMobileLMSDataSets;
-using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
 namespace BxMobileLMSBOImplementations
 {
@@ -18,9 +15,19 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The codes of the warehouses that belong to the business place (branch), in code order.</summary>
         public virtual List<string> GetBranchWarehouseCodes(int branchId)
         {
-            throw new NotImplementedException("issue 3");
+            List<string> codes = new List<string>();
+            using (TxISQLRecordset rs = myTransaction.GetRecordset("SELECT [WhsCode] FROM [OWHS] WHERE [BPLid] = @p0 ORDER BY [WhsCode]", branchId))
+            {
+                while (!rs.EoF)
+                {
+                    codes.Add(rs.GetFieldString("WhsCode"));
+                    rs.MoveNext();
+                }
+            }
+            return codes;
         }
     }
 }

@@ -72,6 +72,9 @@ CREATE TABLE [OADM] ([Code] INTEGER, [QtyDec] INTEGER, [BackOrdr] TEXT, PRIMARY 
 -- BusinessPlaces
 CREATE TABLE [OBPL] ([BPLId] INTEGER, [BPLName] TEXT, [Disabled] TEXT, PRIMARY KEY ([BPLId]));
 
+-- Warehouses and their business place
+CREATE TABLE [OWHS] ([WhsCode] TEXT, [BPLid] INTEGER, PRIMARY KEY ([WhsCode]));
+
 -- Printers
 CREATE TABLE [Printers] ([Code] TEXT, [Name] TEXT, [Active] TEXT, PRIMARY KEY ([Code]));
 
