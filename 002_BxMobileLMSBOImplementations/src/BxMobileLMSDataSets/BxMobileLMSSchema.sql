@@ -78,6 +78,9 @@ CREATE TABLE [OBPL] ([BPLId] INTEGER, [BPLName] TEXT, [Disabled] TEXT, PRIMARY K
 -- The business places the employees may work in
 CREATE TABLE [EmployeeBusinessPlaces] ([EmployeeID] INTEGER, [BPLId] INTEGER, PRIMARY KEY ([EmployeeID], [BPLId]));
 
+-- Warehouses and their business place
+CREATE TABLE [OWHS] ([WhsCode] TEXT, [BPLid] INTEGER, PRIMARY KEY ([WhsCode]));
+
 -- Printers
 CREATE TABLE [Printers] ([Code] TEXT, [Name] TEXT, [Active] TEXT, PRIMARY KEY ([Code]));
 
