@@ -168,10 +168,17 @@ namespace BxLibCore
                 row["Name"] = code;
         }
 
-        /// <summary>The names @pN, ... of count parameters from the first one on, for an IN list of new SQL.</summary>
-        public static string ParameterNames(int first, int count)
+        /// <summary>Adds the value to the parameters of a statement and gives its name (@p0, @p1, ...).</summary>
+        public static string Parameter(List<object> parameters, object value)
         {
-            return string.Join(", ", Enumerable.Range(first, count).Select(i => "@p" + i));
+            parameters.Add(value);
+            return "@p" + (parameters.Count - 1);
+        }
+
+        /// <summary>Adds the values to the parameters and gives their names for an IN list ("@p0, @p1").</summary>
+        public static string Parameters<T>(List<object> parameters, IEnumerable<T> values)
+        {
+            return string.Join(", ", values.Select(v => Parameter(parameters, v)));
         }
 
         public static List<List<T>> SplitList<T>(List<T> list, int size)

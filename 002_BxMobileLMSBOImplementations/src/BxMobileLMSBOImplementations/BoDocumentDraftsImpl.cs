@@ -29,11 +29,11 @@ namespace BxMobileLMSBOImplementations
             var parameters = new List<object>();
             string filter = BxMobileLMSBOFactoryImpl.Me.GetInventoryTransferRequests(myTransaction).GetOpenFilter(parameters, docNum, warehouseFrom, warehouseTo, branchId);
             if (docType > 0)
-                filter += " AND [ObjType] = " + BoGeneralImpl.Parameter(parameters, docType);
+                filter += " AND [ObjType] = " + BxCoreUtility.Parameter(parameters, docType);
             if (baseDocType > 0)
-                filter += " AND EXISTS (SELECT 1 FROM [DRF1] WHERE [DRF1].[DocEntry] = [ODRF].[DocEntry] AND [DRF1].[BaseType] = " + BoGeneralImpl.Parameter(parameters, baseDocType) + ")";
+                filter += " AND EXISTS (SELECT 1 FROM [DRF1] WHERE [DRF1].[DocEntry] = [ODRF].[DocEntry] AND [DRF1].[BaseType] = " + BxCoreUtility.Parameter(parameters, baseDocType) + ")";
             if (!BxCoreUtility.IsEmpty(transferType))
-                filter += " AND [TransferType] = " + BoGeneralImpl.Parameter(parameters, transferType);
+                filter += " AND [TransferType] = " + BxCoreUtility.Parameter(parameters, transferType);
 
             return BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).QueryPage<DocumentDraftDataTable>(filter, parameters, "[DocNum]", pageNum, maxCount);
         }

@@ -38,7 +38,7 @@ namespace BxMobileLMSBOImplementations
         private T QueryOpenForDocEntries<T>(List<int> docEntries, string condition) where T : DataTable, new()
         {
             var parameters = new List<object>();
-            string sql = "SELECT * FROM " + BxCoreUtility.QDBTableName(new T()) + " WHERE [DocEntry] IN (" + BoGeneralImpl.Parameters(parameters, docEntries) + ")"
+            string sql = "SELECT * FROM " + BxCoreUtility.QDBTableName(new T()) + " WHERE [DocEntry] IN (" + BxCoreUtility.Parameters(parameters, docEntries) + ")"
                 + " AND [LineStatus] = 'O' AND [OpenQty] > 0" + condition + " ORDER BY [DocEntry], [LineNum]";
             return myTransaction.QueryDataTableWithParameters<T>(sql, parameters.ToArray());
         }

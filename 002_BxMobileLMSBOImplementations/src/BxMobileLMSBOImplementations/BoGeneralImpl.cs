@@ -80,7 +80,7 @@ namespace BxMobileLMSBOImplementations
 
         /// <summary>
         /// One page of the table's rows that meet the filter, in the given order, and the count of all
-        /// of them. The filter's values are the parameters (see <see cref="Parameter"/>).
+        /// of them. The filter's values are the parameters (see <see cref="BxCoreUtility.Parameter"/>).
         /// </summary>
         public virtual Tuple<T, int> QueryPage<T>(string filter, List<object> parameters, string orderBy, int pageNum, int pageSize) where T : DataTable, new()
         {
@@ -90,19 +90,6 @@ namespace BxMobileLMSBOImplementations
                 total = rs.GetFieldInt("TotalCount");
             T page = myTransaction.QueryDataTableWithParameters<T>("SELECT *" + from + " ORDER BY " + orderBy + GetOffsetQuery(pageNum, pageSize), parameters.ToArray());
             return Tuple.Create(page, total);
-        }
-
-        /// <summary>Adds the value to the parameters of a statement and gives its name (@p0, @p1, ...).</summary>
-        public static string Parameter(List<object> parameters, object value)
-        {
-            parameters.Add(value);
-            return "@p" + (parameters.Count - 1);
-        }
-
-        /// <summary>Adds the values to the parameters and gives their names for an IN list ("@p0, @p1").</summary>
-        public static string Parameters<T>(List<object> parameters, IEnumerable<T> values)
-        {
-            return string.Join(", ", values.Select(v => Parameter(parameters, v)));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace BxMobileLMSBOImplementations
         public virtual InventoryTransferRequestDataTable QueryByDocEntries(List<int> docEntries, int branchId)
         {
             var parameters = new List<object>();
-            string filter = "[DocEntry] IN (" + BoGeneralImpl.Parameters(parameters, docEntries) + ")" + GetBranchFilter(parameters, branchId);
+            string filter = "[DocEntry] IN (" + BxCoreUtility.Parameters(parameters, docEntries) + ")" + GetBranchFilter(parameters, branchId);
             return myTransaction.QueryDataTableWithParameters<InventoryTransferRequestDataTable>("SELECT * FROM [OWTQ] WHERE " + filter, parameters.ToArray());
         }
 
@@ -51,11 +51,11 @@ namespace BxMobileLMSBOImplementations
         {
             string filter = "[DocStatus] = 'O'";
             if (docNum > 0)
-                filter += " AND [DocNum] = " + BoGeneralImpl.Parameter(parameters, docNum);
+                filter += " AND [DocNum] = " + BxCoreUtility.Parameter(parameters, docNum);
             if (!BxCoreUtility.IsEmpty(warehouseFrom))
-                filter += " AND [Filler] = " + BoGeneralImpl.Parameter(parameters, warehouseFrom);
+                filter += " AND [Filler] = " + BxCoreUtility.Parameter(parameters, warehouseFrom);
             if (!BxCoreUtility.IsEmpty(warehouseTo))
-                filter += " AND [ToWhsCode] = " + BoGeneralImpl.Parameter(parameters, warehouseTo);
+                filter += " AND [ToWhsCode] = " + BxCoreUtility.Parameter(parameters, warehouseTo);
             return filter + GetBranchFilter(parameters, branchId);
         }
 
@@ -64,7 +64,7 @@ namespace BxMobileLMSBOImplementations
         {
             if (branchId <= 0 || BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).SkipBranchInConditions)
                 return string.Empty;
-            return " AND [BPLId] = " + BoGeneralImpl.Parameter(parameters, branchId);
+            return " AND [BPLId] = " + BxCoreUtility.Parameter(parameters, branchId);
         }
     }
 }

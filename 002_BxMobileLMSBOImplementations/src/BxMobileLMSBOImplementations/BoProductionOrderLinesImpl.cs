@@ -21,8 +21,9 @@ namespace BxMobileLMSBOImplementations
         /// <summary>The lines of the given production orders, by order and line number.</summary>
         public virtual List<ProductionOrders_LinesRow> GetForOrders(List<int> absEntries)
         {
-            string sql = "SELECT * FROM [WOR1] WHERE [DocEntry] IN (" + BxCoreUtility.ParameterNames(0, absEntries.Count) + ") ORDER BY [DocEntry], [LineNum]";
-            return myTransaction.QueryDataTableWithParameters<ProductionOrders_LinesDataTable>(sql, absEntries.Cast<object>().ToArray()).ToList();
+            var parameters = new List<object>();
+            string sql = "SELECT * FROM [WOR1] WHERE [DocEntry] IN (" + BxCoreUtility.Parameters(parameters, absEntries) + ") ORDER BY [DocEntry], [LineNum]";
+            return myTransaction.QueryDataTableWithParameters<ProductionOrders_LinesDataTable>(sql, parameters.ToArray()).ToList();
         }
 
         /// <summary>The lines of the production order, by line number.</summary>

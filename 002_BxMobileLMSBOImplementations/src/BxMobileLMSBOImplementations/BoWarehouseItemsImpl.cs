@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using BxDALInterfaces;
@@ -25,9 +26,9 @@ namespace BxMobileLMSBOImplementations
         /// </summary>
         public virtual List<SerialNumberQuantitiesRow> GetStockForEmptySerialItem(string warehouseCode, List<string> itemCodes, bool includeAllocated, int branchId)
         {
-            List<object> values = new List<object>(itemCodes);
+            List<object> values = new List<object>();
             string sql = "SELECT [OSRQ].*, [OSRN].[MnfSerial] AS [SerialNumberTrans] FROM [OSRQ] INNER JOIN [OSRN] ON [OSRN].[AbsEntry] = [OSRQ].[MdAbsEntry]"
-                + " WHERE [OSRQ].[ItemCode] IN (" + BxCoreUtility.ParameterNames(0, values.Count) + ") AND ([OSRN].[MnfSerial] IS NULL OR [OSRN].[MnfSerial] = '')"
+                + " WHERE [OSRQ].[ItemCode] IN (" + BxCoreUtility.Parameters(values, itemCodes) + ") AND ([OSRN].[MnfSerial] IS NULL OR [OSRN].[MnfSerial] = '')"
                 + (includeAllocated ? " AND [OSRQ].[Quantity] > 0" : " AND [OSRQ].[Quantity] - [OSRQ].[CommitQty] > 0");
 
             List<string> warehouseCodes = !BxCoreUtility.IsEmpty(warehouseCode) ? new List<string> { warehouseCode }
@@ -35,8 +36,7 @@ namespace BxMobileLMSBOImplementations
                 : null;
             if (warehouseCodes != null)
             {
-                sql += " AND [OSRQ].[WhsCode] IN (" + BxCoreUtility.ParameterNames(values.Count, warehouseCodes.Count) + ")";
-                values.AddRange(warehouseCodes);
+                sql += " AND [OSRQ].[WhsCode] IN (" + BxCoreUtility.Parameters(values, warehouseCodes) + ")";
             }
 
             return myTransaction.QueryDataTableWithParameters<SerialNumberQuantitiesDataTable>(sql + " ORDER BY [OSRN].[SysNumber]", values.ToArray()).ToList();
@@ -50,7 +50,7 @@ namespace BxMobileLMSBOImplementations
 
             var parameters = new List<object>();
             string filter = string.Join(" OR ", warehouseItems.Select(t =>
-                "([WhsCode] = " + BoGeneralImpl.Parameter(parameters, t.Item1) + " AND [ItemCode] = " + BoGeneralImpl.Parameter(parameters, t.Item2) + ")"));
+                "([WhsCode] = " + BxCoreUtility.Parameter(parameters, t.Item1) + " AND [ItemCode] = " + BxCoreUtility.Parameter(parameters, t.Item2) + ")"));
             return myTransaction.QueryDataTableWithParameters<WarehouseItemsDataTable>("SELECT * FROM [OITW] WHERE " + filter, parameters.ToArray());
         }
     }
