@@ -10,11 +10,29 @@ namespace SAPbobsCOM
     public enum BoObjectTypes
     {
         oInvoices = 13,
+        oCreditNotes = 14,
+        oDeliveryNotes = 15,
+        oReturns = 16,
         oOrders = 17,
+        oPurchaseInvoices = 18,
+        oPurchaseDeliveryNotes = 20,
         oPurchaseOrders = 22,
+        oInventoryGenEntry = 59,
+        oInventoryGenExit = 60,
         oStockTransfer = 67,
         oPickLists = 156,
         oProductionOrders = 202
+    }
+
+    public enum InvBaseDocTypeEnum
+    {
+        InventoryTransferRequest = 1250000001
+    }
+
+    public enum BinActionTypeEnum
+    {
+        batToWarehouse = 1,
+        batFromWarehouse = 2
     }
 
     public enum BoStatus
@@ -88,6 +106,8 @@ namespace SAPbobsCOM
         {
             DILines copy = (DILines)base.Copy();
             copy.Lines = Lines.Select(CopyBag).ToList();
+            // A loaded object starts at its first line.
+            copy.CurrentLine = 0;
             return copy;
         }
     }
@@ -116,6 +136,16 @@ namespace SAPbobsCOM
 
         public int Add()
         {
+            // A line may refer to a base document only when the company holds it.
+            if (Values.TryGetValue("Lines", out object lines))
+            {
+                foreach (Dictionary<string, object> line in ((DILines)lines).Lines)
+                {
+                    if (line.TryGetValue("BaseEntry", out object baseEntry) && line.TryGetValue("BaseType", out object baseType)
+                        && !myCompany.Store.Of((BoObjectTypes)Convert.ToInt32(baseType)).ContainsKey((int)baseEntry))
+                        return myCompany.SetError(-2028, "The base document " + baseType + " " + baseEntry + " does not exist");
+                }
+            }
             int key = Stored.Keys.DefaultIfEmpty(0).Max() + 1;
             Values[myKeyName] = key;
             Stored[key] = CopyBag(Values);
@@ -153,6 +183,16 @@ namespace SAPbobsCOM
 
         public BoStatus DocumentStatus => Get<BoStatus>();
 
+        public string CardCode { get => Get<string>(); set => Set(value); }
+        public DateTime DocDate { get => Get<DateTime>(); set => Set(value); }
+        public string Comments { get => Get<string>(); set => Set(value); }
+        public string Reference2 { get => Get<string>(); set => Set(value); }
+        public int DocumentsOwner { get => Get<int>(); set => Set(value); }
+        public int BPL_IDAssignedToInvoice { get => Get<int>(); set => Set(value); }
+        public UserFields UserFields => Child<UserFields>();
+        public DocumentsAdditionalExpenses Expenses => Child<DocumentsAdditionalExpenses>();
+        public DocumentPackages Packages => Child<DocumentPackages>();
+
         public Document_Lines Lines
         {
             get
@@ -179,7 +219,78 @@ namespace SAPbobsCOM
 
         public int LineNum => CurrentLine;
 
+        public string ItemCode { get => Get<string>(); set => Set(value); }
+        public double Quantity { get => Get<double>(); set => Set(value); }
+        public string WarehouseCode { get => Get<string>(); set => Set(value); }
+        public int UoMEntry { get => Get<int>(); set => Set(value); }
+        public int BaseType { get => Get<int>(); set => Set(value); }
+        public int BaseEntry { get => Get<int>(); set => Set(value); }
+        public int BaseLine { get => Get<int>(); set => Set(value); }
         public BatchNumbers BatchNumbers => Child<BatchNumbers>();
+        public SerialNumbers SerialNumbers => Child<SerialNumbers>();
+        public DocumentLinesBinAllocations BinAllocations => Child<DocumentLinesBinAllocations>();
+        public DocumentLinesAdditionalExpenses Expenses => Child<DocumentLinesAdditionalExpenses>();
+    }
+
+    public class DocumentsAdditionalExpenses : DILines
+    {
+        public int ExpenseCode { get => Get<int>(); set => Set(value); }
+        public double LineTotal { get => Get<double>(); set => Set(value); }
+        public string Remarks { get => Get<string>(); set => Set(value); }
+    }
+
+    public class DocumentLinesAdditionalExpenses : DILines
+    {
+        public int ExpenseCode { get => Get<int>(); set => Set(value); }
+        public double LineTotal { get => Get<double>(); set => Set(value); }
+    }
+
+    public class DocumentPackages : DILines
+    {
+        public int Number { get => Get<int>(); set => Set(value); }
+        public DocumentPackageItems Items => Child<DocumentPackageItems>();
+    }
+
+    public class DocumentPackageItems : DILines
+    {
+        public string ItemCode { get => Get<string>(); set => Set(value); }
+        public double Quantity { get => Get<double>(); set => Set(value); }
+    }
+
+    /// <summary>The user-defined fields of a business object.</summary>
+    public class UserFields : DIFields
+    {
+        public Fields Fields => Child<Fields>();
+    }
+
+    /// <summary>User-defined fields by name (or by position, in the order they were written).</summary>
+    public class Fields : DIFields
+    {
+        public int Count => Values.Count;
+
+        public Field Item(object index)
+        {
+            return new Field(Values, index is int position ? Values.Keys.ElementAt(position) : (string)index);
+        }
+    }
+
+    public class Field
+    {
+        private readonly Dictionary<string, object> myValues;
+
+        internal Field(Dictionary<string, object> values, string name)
+        {
+            myValues = values;
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public object Value
+        {
+            get => myValues.TryGetValue(Name, out object value) ? value : null;
+            set => myValues[Name] = value;
+        }
     }
 
     public class PickLists : DIBusinessObject
@@ -238,6 +349,12 @@ namespace SAPbobsCOM
 
         public int DocEntry => Get<int>();
 
+        public string CardCode { get => Get<string>(); set => Set(value); }
+        public DateTime DocDate { get => Get<DateTime>(); set => Set(value); }
+        public string Comments { get => Get<string>(); set => Set(value); }
+        public string FromWarehouse { get => Get<string>(); set => Set(value); }
+        public string ToWarehouse { get => Get<string>(); set => Set(value); }
+        public UserFields UserFields => Child<UserFields>();
         public StockTransfer_Lines Lines => Child<StockTransfer_Lines>();
     }
 
@@ -245,17 +362,39 @@ namespace SAPbobsCOM
     {
         public int LineNum => CurrentLine;
         public double RemainingOpenInventoryQuantity { get => Get<double>(); set => Set(value); }
+        public string ItemCode { get => Get<string>(); set => Set(value); }
+        public double Quantity { get => Get<double>(); set => Set(value); }
+        public string FromWarehouseCode { get => Get<string>(); set => Set(value); }
+        public string WarehouseCode { get => Get<string>(); set => Set(value); }
+        public InvBaseDocTypeEnum BaseType { get => Get<InvBaseDocTypeEnum>(); set => Set(value); }
+        public int BaseEntry { get => Get<int>(); set => Set(value); }
+        public int BaseLine { get => Get<int>(); set => Set(value); }
         public BatchNumbers BatchNumbers => Child<BatchNumbers>();
+        public SerialNumbers SerialNumbers => Child<SerialNumbers>();
+        public StockTransferLinesBinAllocations BinAllocations => Child<StockTransferLinesBinAllocations>();
+    }
+
+    public class StockTransferLinesBinAllocations : DILines
+    {
+        public int BinAbsEntry { get => Get<int>(); set => Set(value); }
+        public int SerialAndBatchNumbersBaseLine { get => Get<int>(); set => Set(value); }
+        public double Quantity { get => Get<double>(); set => Set(value); }
+        public BinActionTypeEnum BinActionType { get => Get<BinActionTypeEnum>(); set => Set(value); }
     }
 
     public class BatchNumbers : DILines
     {
         public string BatchNumber { get => Get<string>(); set => Set(value); }
         public double Quantity { get => Get<double>(); set => Set(value); }
+        public DateTime ExpiryDate { get => Get<DateTime>(); set => Set(value); }
+        public DateTime ManufacturingDate { get => Get<DateTime>(); set => Set(value); }
+        public DateTime AddmisionDate { get => Get<DateTime>(); set => Set(value); }
+        public string Notes { get => Get<string>(); set => Set(value); }
     }
 
     public class SerialNumbers : DILines
     {
+        public string InternalSerialNumber { get => Get<string>(); set => Set(value); }
     }
 
     public class DocumentLinesBinAllocations : DILines

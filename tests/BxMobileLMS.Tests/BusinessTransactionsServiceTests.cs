@@ -37,7 +37,7 @@ namespace BxMobileLMS.Tests
             }
         }
 
-        private static void AddUserQuery(TestDatabase db, string name, string group, string sql)
+        internal static void AddUserQuery(TestDatabase db, string name, string group, string sql)
         {
             db.Execute("INSERT OR IGNORE INTO [OQCN] ([CategoryId], [CatName]) VALUES ((SELECT COUNT(*) + 1 FROM [OQCN]), @p0)", group);
             db.Execute("INSERT INTO [OUQR] ([IntrnalKey], [QCategory], [QName], [QString]) VALUES ((SELECT COUNT(*) + 1 FROM [OUQR]),"

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BxDALInterfaces;
+using SAPbobsCOM;
 using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
@@ -18,9 +19,13 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>
+        /// Posts the head as one goods issue (issue for production), its lines based on production order lines.
+        /// </summary>
+        /// <returns>The DocEntry of the goods issue.</returns>
         public virtual int IssueForProduction_Post(MobileTransactionHeadRow transactionHeadRow, int empId, Dictionary<string, object> userFields, int branchId)
         {
-            throw new NotImplementedException("issue 5");
+            return BoPostingHelper.PostDocument(myTransaction, BoObjectTypes.oInventoryGenExit, BOMobileTransactionType.mttProductionIssue, new List<MobileTransactionHeadRow> { transactionHeadRow }, empId, userFields, branchId);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BxDALInterfaces;
+using SAPbobsCOM;
 using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
@@ -18,9 +19,14 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>
+        /// Posts the head as one goods receipt from production: a line with a negative base line receives the
+        /// finished product of the production order, others receive its by-product lines.
+        /// </summary>
+        /// <returns>The DocEntry of the goods receipt.</returns>
         public virtual int ReceiptFromProductions_Post(MobileTransactionHeadRow transactionHeadRow, int empId, Dictionary<string, object> userFields, int branchId)
         {
-            throw new NotImplementedException("issue 5");
+            return BoPostingHelper.PostDocument(myTransaction, BoObjectTypes.oInventoryGenEntry, BOMobileTransactionType.mttProductionReceipt, new List<MobileTransactionHeadRow> { transactionHeadRow }, empId, userFields, branchId);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BxDALInterfaces;
+using SAPbobsCOM;
 using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
@@ -18,9 +19,13 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>
+        /// Posts the head as one goods receipt that returns components to their production order lines.
+        /// </summary>
+        /// <returns>The DocEntry of the goods receipt.</returns>
         public virtual int ReturnComponents_Post(MobileTransactionHeadRow transactionHeadRow, int empID, Dictionary<string, object> userFields, int branchId)
         {
-            throw new NotImplementedException("issue 5");
+            return BoPostingHelper.PostDocument(myTransaction, BoObjectTypes.oInventoryGenEntry, BOMobileTransactionType.mttProductionReturn, new List<MobileTransactionHeadRow> { transactionHeadRow }, empID, userFields, branchId);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BxDALInterfaces;
+using SAPbobsCOM;
 using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
@@ -18,9 +19,15 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>
+        /// Posts the head as one sales return; the user fields are not written when
+        /// <paramref name="udfDisableForDocTypeARAndSTS"/> disables them for A/R documents.
+        /// </summary>
+        /// <returns>The DocEntry of the return.</returns>
         public virtual int SalesReturn_Post(MobileTransactionHeadRow transactionHeadRow, int empId, Dictionary<string, object> userFields, int branchId, bool udfDisableForDocTypeARAndSTS)
         {
-            throw new NotImplementedException("issue 5");
+            return BoPostingHelper.PostDocument(myTransaction, BoObjectTypes.oReturns, VVDocumentTypeEnum.itReturns, new List<MobileTransactionHeadRow> { transactionHeadRow }, empId,
+                udfDisableForDocTypeARAndSTS ? null : userFields, branchId);
         }
     }
 }
