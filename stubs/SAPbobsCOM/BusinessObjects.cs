@@ -21,7 +21,8 @@ namespace SAPbobsCOM
         oInventoryGenExit = 60,
         oStockTransfer = 67,
         oPickLists = 156,
-        oProductionOrders = 202
+        oProductionOrders = 202,
+        oInventoryTransferRequest = 1250000001
     }
 
     public enum InvBaseDocTypeEnum
@@ -339,6 +340,7 @@ namespace SAPbobsCOM
         public double PlannedQuantity { get => Get<double>(); set => Set(value); }
         public double IssuedQuantity { get => Get<double>(); set => Set(value); }
         public BatchNumbers BatchNumbers => Child<BatchNumbers>();
+        public SerialNumbers SerialNumbers => Child<SerialNumbers>();
     }
 
     public class StockTransfer : DIBusinessObject
@@ -394,6 +396,7 @@ namespace SAPbobsCOM
 
     public class SerialNumbers : DILines
     {
+        public int SystemSerialNumber { get => Get<int>(); set => Set(value); }
         public string InternalSerialNumber { get => Get<string>(); set => Set(value); }
     }
 

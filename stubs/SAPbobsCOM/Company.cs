@@ -79,6 +79,7 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oProductionOrders:
                     return new ProductionOrders(this, objectType);
                 case BoObjectTypes.oStockTransfer:
+                case BoObjectTypes.oInventoryTransferRequest:
                     return new StockTransfer(this, objectType);
                 default:
                     return new Documents(this, objectType);

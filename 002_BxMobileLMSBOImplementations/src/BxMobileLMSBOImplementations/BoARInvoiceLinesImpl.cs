@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BxDALInterfaces;
+using BxLibCore;
 using BxMobileLMSDataSets;
 using static BxMobileLMSDataSets.BxMobileLMSDataSet;
 
@@ -18,9 +20,11 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The lines of the A/R invoice with the given line numbers.</summary>
         public virtual List<ARInvoice_LinesRow> QueryForDocEntryAndLineNums(int docEntry, List<int> lineNums)
         {
-            throw new NotImplementedException("issue 6");
+            return BxMobileLMSBOFactoryImpl.Me.GetDocumentLines(myTransaction).QueryForDocEntriesAndLines<ARInvoice_LinesDataTable>(
+                new BxDictionary<int, List<int>> { { docEntry, lineNums } }).ToList();
         }
     }
 }

@@ -18,9 +18,10 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The A/R invoices with the given entries, of the branch when one is given.</summary>
         public virtual ARInvoiceDataTable QueryByDocEntries(List<int> docEntries, int branchId)
         {
-            throw new NotImplementedException("issue 6");
+            return BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).QueryDocumentsByDocEntries<ARInvoiceDataTable>(docEntries, branchId);
         }
     }
 }

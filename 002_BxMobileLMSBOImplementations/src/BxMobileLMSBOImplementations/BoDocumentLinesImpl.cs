@@ -35,6 +35,16 @@ namespace BxMobileLMSBOImplementations
                 " AND EXISTS (SELECT 1 FROM [OPCH] WHERE [OPCH].[DocEntry] = [PCH1].[DocEntry] AND [OPCH].[isIns] = 'Y')");
         }
 
+        /// <summary>The lines of the given documents (key) with the given line numbers (value).</summary>
+        public virtual T QueryForDocEntriesAndLines<T>(BxDictionary<int, List<int>> docEntriesAndLines) where T : DataTable, new()
+        {
+            var parameters = new List<object>();
+            var conditions = new List<string>();
+            foreach (KeyValuePair<int, List<int>> document in docEntriesAndLines)
+                conditions.Add("([DocEntry] = " + BxCoreUtility.Parameter(parameters, document.Key) + " AND [LineNum] IN (" + BxCoreUtility.Parameters(parameters, document.Value) + "))");
+            return myTransaction.QueryDataTableWithParameters<T>("SELECT * FROM " + BxCoreUtility.QDBTableName(new T()) + " WHERE " + string.Join(" OR ", conditions), parameters.ToArray());
+        }
+
         private T QueryOpenForDocEntries<T>(List<int> docEntries, string condition) where T : DataTable, new()
         {
             var parameters = new List<object>();

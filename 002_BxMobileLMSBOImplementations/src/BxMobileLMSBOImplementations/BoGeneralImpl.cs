@@ -79,6 +79,19 @@ namespace BxMobileLMSBOImplementations
         }
 
         /// <summary>
+        /// The documents of the header table with the given entries, of the branch when one is given and
+        /// the company has business places.
+        /// </summary>
+        public virtual T QueryDocumentsByDocEntries<T>(List<int> docEntries, int branchId) where T : DataTable, new()
+        {
+            var parameters = new List<object>();
+            string sql = "SELECT * FROM " + BxCoreUtility.QDBTableName(new T()) + " WHERE [DocEntry] IN (" + BxCoreUtility.Parameters(parameters, docEntries) + ")";
+            if (branchId > 0 && !SkipBranchInConditions)
+                sql += " AND [BPLId] = " + BxCoreUtility.Parameter(parameters, branchId);
+            return myTransaction.QueryDataTableWithParameters<T>(sql, parameters.ToArray());
+        }
+
+        /// <summary>
         /// One page of the table's rows that meet the filter, in the given order, and the count of all
         /// of them. The filter's values are the parameters (see <see cref="BxCoreUtility.Parameter"/>).
         /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BxDALInterfaces;
 using BxLibCore;
 using BxMobileLMSDataSets;
@@ -19,9 +20,10 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The lines of the given requests (key) with the given line numbers (value).</summary>
         public virtual List<InventoryTransferRequest_LinesRow> QueryForDocEntriesAndLines(BxDictionary<int, List<int>> docEntriesAndLines)
         {
-            throw new NotImplementedException("issue 6");
+            return BxMobileLMSBOFactoryImpl.Me.GetDocumentLines(myTransaction).QueryForDocEntriesAndLines<InventoryTransferRequest_LinesDataTable>(docEntriesAndLines).ToList();
         }
     }
 }

@@ -19,9 +19,10 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The requests with the given entries (the pick lists' name for them), of the branch when one is given.</summary>
         public virtual InventoryTransferRequestDataTable QueryByAbsEntries(List<int> absEntries, int branchId)
         {
-            throw new NotImplementedException("issue 6");
+            return QueryByDocEntries(absEntries, branchId);
         }
 
         /// <summary>The requests with the given entries, of the branch when one is given.</summary>

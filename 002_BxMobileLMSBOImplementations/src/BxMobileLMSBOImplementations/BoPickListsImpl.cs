@@ -48,57 +48,197 @@ namespace BxMobileLMSBOImplementations
         /// </summary>
         public virtual BxMobileLMSDataSet.PickListsDataTable QueryByAbsEntries(List<int> absEntries)
         {
-            throw new NotImplementedException("issue 6");
+            var parameters = new List<object>();
+            return myTransaction.QueryDataTableWithParameters<BxMobileLMSDataSet.PickListsDataTable>(
+                "SELECT * FROM [OPKL] WHERE [AbsEntry] IN (" + BxCoreUtility.Parameters(parameters, absEntries) + ")", parameters.ToArray());
         }
 
+        /// <summary>
+        /// Writes the batches and serials picked in the mobile picking rows onto the base documents of their
+        /// pick lists (see the private SetBaseDocAllocations) and sets the rows it looked at synchronized. A
+        /// picked serial may take a serial without number that the items have in stock, of the warehouse (or,
+        /// without one, of the branch when one is given); those taken get the picked serial numbers. A row
+        /// that fails is set failed with the error, in the transaction, and the error is thrown on.
+        /// </summary>
+        public virtual void SetBaseDocAllocations(BxMobileLMSDataSet.MobilePickingDataDataTable mobilePickingRows, string warehouseCode, int branchId)
+        {
+            myMPTable = mobilePickingRows;
+            List<BxMobileLMSDataSet.MobilePickingDataRow> rowsToSync = mobilePickingRows
+                .Where(r => !r.IsFailed && !r.IsSynchronized && (r.ManageBatchNumbersTrans || r.ManageSerialNumbersTrans)).ToList();
+
+            // Serials without number that a pick list allocated are committed, so allocated stock counts.
+            List<BxMobileLMSDataSet.SerialNumberQuantitiesRow> serialQtys = BxMobileLMSBOFactoryImpl.Me.GetWarehouseItems(myTransaction).GetStockForEmptySerialItem(
+                warehouseCode, rowsToSync.Where(r => r.ManageSerialNumbersTrans).Select(r => r.ItemCode).Distinct().ToList(), true, branchId);
+            BxDictionary<string, BxDictionary<Tuple<int, string>, Tuple<int, string>>> serialsOnBins = BxMobileLMSBOFactoryImpl.Me.GetSerialNumbers(myTransaction)
+                .GetBinLocationsForPickingSerials(serialQtys.Select(q => q.MDAbsEntrySBO).Distinct().ToList());
+            var emptySerials = new BxDictionary<int, string>();
+            try
+            {
+                SetBaseDocAllocations(ref emptySerials, ref serialQtys, ref serialsOnBins);
+            }
+            catch (Exception ex)
+            {
+                foreach (BxMobileLMSDataSet.MobilePickingDataRow row in rowsToSync.Where(r => r.IsFailed))
+                {
+                    row.ErrorMessage = ex.Message;
+                    myTransaction.UpdateDataRow(row);
+                }
+                throw;
+            }
+
+            BxMobileLMSBOFactoryImpl.Me.GetSerialNumbers(myTransaction).UpdateEmptySerials(emptySerials);
+            foreach (BxMobileLMSDataSet.MobilePickingDataRow row in rowsToSync)
+            {
+                row.IsSynchronized = true;
+                myTransaction.UpdateDataRow(row);
+            }
+        }
+
+        /// <summary>
+        /// Reloads the given pick list lines (AbsEntry, line number) into the shared line cache, in place of
+        /// what it held for them.
+        /// </summary>
         private void RefreshPickListLinesCache(List<Tuple<int, int>> pickListLines)
         {
-            throw new NotImplementedException("issue 6");
+            PickListLinesCache.RemoveAll(l => pickListLines.Contains(Tuple.Create(l.AbsoluteEntrySBO, l.LineNumberSBO)));
+            PickListLinesCache.AddRange(BxMobileLMSBOFactoryImpl.Me.GetPickListLines(myTransaction).GetForDocEntries(pickListLines.Select(l => l.Item1).Distinct().ToList(), 0)
+                .Where(l => pickListLines.Contains(Tuple.Create(l.AbsoluteEntrySBO, l.LineNumberSBO))));
         }
 
+        /// <summary>The type of the base document of the row's pick list line, from the line cache.</summary>
         private BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum GetPickListBaseType(BxMobileLMSDataSet.MobilePickingDataRow mobilePickingRow)
         {
-            throw new NotImplementedException("issue 6");
+            return BxMobileLMSDataSet.VVPickListBaseObjectType.ToEnum(PickListLinesCache.First(l => l.AbsoluteEntrySBO == mobilePickingRow.PickListAbsEntry
+                && l.LineNumberSBO == mobilePickingRow.PickListLineNumber).BaseObjectSBO);
         }
 
+        /// <summary>The position of each line of the loaded pick list by its line number.</summary>
         private BxDictionary<int, int> GetLineNumberToIndexMapping(PickLists pickList)
         {
-            throw new NotImplementedException("issue 6");
+            var mapping = new BxDictionary<int, int>();
+            for (int i = 0; i < pickList.Lines.Count; i++)
+            {
+                pickList.Lines.SetCurrentLine(i);
+                mapping[pickList.Lines.LineNumber] = i;
+            }
+            return mapping;
         }
 
+        /// <summary>Puts the row's serial onto the base document line of the row, found through the index cache.</summary>
         private void UpdateBaseDocumentSerialIfNeeded(COMObjRef<Documents> baseDocument)
         {
-            throw new NotImplementedException("issue 6");
+            string idxKey = BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(myPLLType) + "*" + myMPRow.SalesOrderDocEntry + "*" + myMPRow.SalesOrderLineNumber;
+            if (!BaseDocIdxForBaseDocDataCache.ContainsKey(idxKey))
+                return;
+            baseDocument.Obj.Lines.SetCurrentLine(BaseDocIdxForBaseDocDataCache[idxKey]);
+            SetBaseDocSerial(baseDocument.Obj.Lines.SerialNumbers);
         }
 
+        /// <summary>Puts the row's serial onto the line of the transfer request with the row's base line number.</summary>
         private void UpdateBaseTransferRequestSerialIfNeeded(COMObjRef<StockTransfer> stockTransferRequest)
         {
-            throw new NotImplementedException("issue 6");
+            for (int i = 0; i < stockTransferRequest.Obj.Lines.Count; i++)
+            {
+                stockTransferRequest.Obj.Lines.SetCurrentLine(i);
+                if (stockTransferRequest.Obj.Lines.LineNum != myMPRow.SalesOrderLineNumber)
+                    continue;
+                SetBaseDocSerial(stockTransferRequest.Obj.Lines.SerialNumbers);
+                return;
+            }
         }
 
+        /// <summary>Puts the row's serial onto the line of the production order with the row's base line number.</summary>
         private void UpdateBaseProductionOrderSerialIfNeeded(COMObjRef<ProductionOrders> productionOrder)
         {
-            throw new NotImplementedException("issue 6");
+            for (int i = 0; i < productionOrder.Obj.Lines.Count; i++)
+            {
+                productionOrder.Obj.Lines.SetCurrentLine(i);
+                if (productionOrder.Obj.Lines.LineNumber != myMPRow.SalesOrderLineNumber)
+                    continue;
+                SetBaseDocSerial(productionOrder.Obj.Lines.SerialNumbers);
+                return;
+            }
         }
 
+        /// <summary>
+        /// Puts the row's serial (its system number and the picked serial number) onto the base line's serials
+        /// unless it is there already: in place of the serial recorded on the row, else on the first empty
+        /// serial line, else on a new one.
+        /// </summary>
+        private void SetBaseDocSerial(SerialNumbers serials)
+        {
+            int target = -1;
+            for (int i = 0; i < serials.Count; i++)
+            {
+                serials.SetCurrentLine(i);
+                if (serials.SystemSerialNumber == myMPRow.SystemSerialNumber)
+                    return;
+                bool isRecorded = !BxCoreUtility.IsEmpty(myMPRow.RecSerialNumber) && serials.InternalSerialNumber == myMPRow.RecSerialNumber;
+                if (isRecorded || (target < 0 && serials.SystemSerialNumber == 0 && BxCoreUtility.IsEmpty(serials.InternalSerialNumber)))
+                    target = i;
+            }
+
+            if (target >= 0)
+                serials.SetCurrentLine(target);
+            else
+                serials.Add();
+            serials.SystemSerialNumber = myMPRow.SystemSerialNumber;
+            serials.InternalSerialNumber = myMPRow.SerialNumber;
+        }
+
+        /// <summary>
+        /// Sets the mobile picking rows with the given codes failed; the public entry records them with the
+        /// error.
+        /// </summary>
         private void SetMobilePickingError(List<string> mobilePickingCodes)
         {
-            throw new NotImplementedException("issue 6");
+            foreach (BxMobileLMSDataSet.MobilePickingDataRow row in myMPTable.Where(r => mobilePickingCodes.Contains(r.Code)))
+                row.IsFailed = true;
         }
 
+        /// <summary>The quantity of the batch allocated on the pick list line at the position.</summary>
         private double GetAllocatedBatchQtyForPickListLine(COMObjRef<PickLists> pickList, int lineIndex, string batchNumber)
         {
-            throw new NotImplementedException("issue 6");
+            pickList.Obj.Lines.SetCurrentLine(lineIndex);
+            BatchNumbers batches = pickList.Obj.Lines.BatchNumbers;
+            double quantity = 0;
+            for (int i = 0; i < batches.Count; i++)
+            {
+                batches.SetCurrentLine(i);
+                if (batches.BatchNumber == batchNumber)
+                    quantity += batches.Quantity;
+            }
+            return quantity;
         }
 
+        /// <summary>
+        /// The quantity allocated on bins of the pick list line at the position for the batch or serial line
+        /// with the given index (none for a null index).
+        /// </summary>
         private double GetAllocatedBinQtyForPickListLine(COMObjRef<PickLists> pickList, int lineIndex, int serialAndBatchBaseLine)
         {
-            throw new NotImplementedException("issue 6");
+            pickList.Obj.Lines.SetCurrentLine(lineIndex);
+            DocumentLinesBinAllocations bins = pickList.Obj.Lines.BinAllocations;
+            double quantity = 0;
+            for (int i = 0; i < bins.Count; i++)
+            {
+                bins.SetCurrentLine(i);
+                if (bins.SerialAndBatchNumbersBaseLine == serialAndBatchBaseLine)
+                    quantity += bins.Quantity;
+            }
+            return quantity;
         }
 
+        /// <summary>The index of the batch among the batches of the current pick list line, or NULL_Int.</summary>
         private int GetBatchBaseLine(string batchNumber)
         {
-            throw new NotImplementedException("issue 6");
+            for (int i = 0; i < myPLLBatchNums.Count; i++)
+            {
+                myPLLBatchNums.SetCurrentLine(i);
+                if (myPLLBatchNums.BatchNumber == batchNumber)
+                    return i;
+            }
+            return BxCoreUtility.NULL_Int;
         }
 
         /// <summary>
@@ -418,7 +558,7 @@ namespace BxMobileLMSBOImplementations
                         // Transfer requests are loaded through the StockTransfer object. They use
                         // the same skip rules and serial allocation as orders, but not the pick
                         // list views.
-                        using (var stockTransferRequest = new COMObjRef<StockTransfer>(this.myTransaction, BoObjectTypes.oStockTransfer))
+                        using (var stockTransferRequest = new COMObjRef<StockTransfer>(this.myTransaction, BoObjectTypes.oInventoryTransferRequest))
                         {
                             stockTransferRequest.Obj.GetByKey(baseDocEntry);
                             foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)

@@ -21,9 +21,10 @@ namespace BxMobileLMSBOImplementations
             myTransaction = transaction;
         }
 
+        /// <summary>The sales orders with the given entries, of the branch when one is given.</summary>
         public virtual SalesOrdersDataTable QueryByDocEntries(List<int> docEntries, int branchId)
         {
-            throw new NotImplementedException("issue 6");
+            return BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).QueryDocumentsByDocEntries<SalesOrdersDataTable>(docEntries, branchId);
         }
 
         /// <summary>

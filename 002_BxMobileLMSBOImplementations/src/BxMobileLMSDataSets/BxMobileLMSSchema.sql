@@ -50,6 +50,10 @@ CREATE TABLE [OCRD] ([CardCode] TEXT, [CardName] TEXT, [CardType] TEXT, PRIMARY 
 CREATE TABLE [OSRN] ([AbsEntry] INTEGER, [ItemCode] TEXT, [SysNumber] INTEGER, [DistNumber] TEXT, [MnfSerial] TEXT,
     PRIMARY KEY ([AbsEntry]));
 
+-- Batch numbers (master data) and bin locations, read with pick list rows
+CREATE TABLE [OBTN] ([AbsEntry] INTEGER, [ItemCode] TEXT, [DistNumber] TEXT, PRIMARY KEY ([AbsEntry]));
+CREATE TABLE [OBIN] ([AbsEntry] INTEGER, [BinCode] TEXT, [WhsCode] TEXT, PRIMARY KEY ([AbsEntry]));
+
 -- SerialBinAccumulator
 CREATE TABLE [OSBQ] ([AbsEntry] INTEGER, [ItemCode] TEXT, [SnBMDAbs] INTEGER, [BinAbs] INTEGER, [WhsCode] TEXT,
     [OnHandQty] NUMERIC, PRIMARY KEY ([AbsEntry]));
