@@ -22,7 +22,6 @@ namespace SAPbobsCOM
         private CompanyStore myTransactionStart;
         private string myNewObjectKey = "";
         private string myLastErrorDescription = "";
-        private int myLastErrorCode;
 
         public string CompanyDB { get; set; }
 
@@ -102,11 +101,6 @@ namespace SAPbobsCOM
             return myLastErrorDescription;
         }
 
-        public int GetLastErrorCode()
-        {
-            return myLastErrorCode;
-        }
-
         internal void SetNewObjectKey(int key)
         {
             myNewObjectKey = key.ToString();
@@ -114,7 +108,6 @@ namespace SAPbobsCOM
 
         internal int SetError(int code, string description)
         {
-            myLastErrorCode = code;
             myLastErrorDescription = description;
             return code;
         }

@@ -41,7 +41,6 @@ namespace BxMobileLMSDataSets
             public VVDocumentStatusEnum DocStatusSBO { get => VVDocumentStatus.ToEnum(S("DocStatus")); set => Set("DocStatus", VVDocumentStatus.ToString(value)); }
             public string CardCodeSBO { get => S("CardCode"); set => Set("CardCode", value); }
             public string CardNameSBO { get => S("CardName"); set => Set("CardName", value); }
-            public DateTime DocDateSBO { get => T("DocDate"); set => Set("DocDate", value); }
             public string ShipToCodeSBO { get => S("ShipToCode"); set => Set("ShipToCode", value); }
             public int BPLIdSBO { get => I("BPLId"); set => Set("BPLId", value); }
         }
@@ -66,13 +65,8 @@ namespace BxMobileLMSDataSets
             public int DocEntrySBO { get => I("DocEntry"); set => Set("DocEntry", value); }
             public int LineNumSBO { get => I("LineNum"); set => Set("LineNum", value); }
             public string ItemCodeSBO { get => S("ItemCode"); set => Set("ItemCode", value); }
-            public string ItemDescriptionSBO { get => S("Dscription"); set => Set("Dscription", value); }
-            public decimal QuantitySBO { get => D("Quantity"); set => Set("Quantity", value); }
-            public decimal OpenQuantitySBO { get => D("OpenQty"); set => Set("OpenQty", value); }
             public string WarehouseCodeSBO { get => S("WhsCode"); set => Set("WhsCode", value); }
-            public string LineStatusSBO { get => S("LineStatus"); set => Set("LineStatus", value); }
             public int UoMEntrySBO { get => I("UomEntry"); set => Set("UomEntry", value); }
-            public string UoMCodeSBO { get => S("UomCode"); set => Set("UomCode", value); }
             public decimal ItemsPerUnitSBO { get => D("NumPerMsr"); set => Set("NumPerMsr", value); }
             public string ShipToCodeSBO { get => S("ShipToCode"); set => Set("ShipToCode", value); }
             public string ShipToDescriptionSBO { get => S("ShipToDesc"); set => Set("ShipToDesc", value); }
@@ -284,12 +278,9 @@ namespace BxMobileLMSDataSets
 
             public int AbsoluteEntrySBO { get => I("DocEntry"); set => Set("DocEntry", value); }
             public int DocumentNumberSBO { get => I("DocNum"); set => Set("DocNum", value); }
-            public string ProductionOrderStatusSBO { get => S("Status"); set => Set("Status", value); }
-            public DateTime DueDateSBO { get => T("DueDate"); set => Set("DueDate", value); }
             public string ItemNoSBO { get => S("ItemCode"); set => Set("ItemCode", value); }
             public string WarehouseSBO { get => S("Warehouse"); set => Set("Warehouse", value); }
             public decimal PlannedQuantitySBO { get => D("PlannedQty"); set => Set("PlannedQty", value); }
-            public decimal CompletedQuantitySBO { get => D("CmpltQty"); set => Set("CmpltQty", value); }
             public string ItemNameTrans { get => S("ItemNameTrans"); set => Set("ItemNameTrans", value); }
 
             public List<ProductionOrders_LinesRow> Lines { get; set; }
@@ -325,8 +316,6 @@ namespace BxMobileLMSDataSets
             public int LineNumberSBO { get => I("LineNum"); set => Set("LineNum", value); }
             public string ItemNoSBO { get => S("ItemCode"); set => Set("ItemCode", value); }
             public string WarehouseSBO { get => S("wareHouse"); set => Set("wareHouse", value); }
-            public string IssueTypeSBO { get => S("IssueType"); set => Set("IssueType", value); }
-            public int ItemTypeSBO { get => I("ItemType"); set => Set("ItemType", value); }
             public decimal PlannedQuantitySBO { get => D("PlannedQty"); set => Set("PlannedQty", value); }
             public decimal IssuedQuantitySBO { get => D("IssuedQty"); set => Set("IssuedQty", value); }
         }
@@ -376,7 +365,6 @@ namespace BxMobileLMSDataSets
             public int BaseObjectSBO { get => I("BaseObject"); set => Set("BaseObject", value); }
             public VVPickStatusEnum PickStatusSBO { get => VVPickStatus.ToEnum(S("PickStatus")); set => Set("PickStatus", VVPickStatus.ToString(value)); }
             public decimal PickedQuantitySBO { get => D("PickQtty"); set => Set("PickQtty", value); }
-            public decimal ReleasedQuantitySBO { get => D("RelQtty"); set => Set("RelQtty", value); }
             public string DeliveryAddress { get => S("DeliveryAddress"); set => Set("DeliveryAddress", value); }
             public string MobileSerialBatch { get => S("MobileSerialBatch"); set => Set("MobileSerialBatch", value); }
             public string CardCodeTrans { get => S("CardCodeTrans"); set => Set("CardCodeTrans", value); }
@@ -410,7 +398,6 @@ namespace BxMobileLMSDataSets
 
             public int AbsoluteEntrySBO { get => I("AbsEntry"); set => Set("AbsEntry", value); }
             public int LineNumberSBO { get => I("PickEntry"); set => Set("PickEntry", value); }
-            public int SerialBatchAbsEntrySBO { get => I("SnBMDAbs"); set => Set("SnBMDAbs", value); }
             public int BinInternalNumberSBO { get => I("BinAbs"); set => Set("BinAbs", value); }
             public decimal PickedQuantitySBO { get => D("PickQtty"); set => Set("PickQtty", value); }
             public string BatchNumberTrans { get => S("BatchNumberTrans"); set => Set("BatchNumberTrans", value); }

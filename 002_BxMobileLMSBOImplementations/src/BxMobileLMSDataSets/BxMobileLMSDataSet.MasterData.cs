@@ -31,7 +31,6 @@ namespace BxMobileLMSDataSets
             public string ItemNameSBO { get => S("ItemName"); set => Set("ItemName", value); }
             public bool ManageBatchNumbersSBO { get => B("ManBtchNum"); set => Set("ManBtchNum", value); }
             public bool ManageSerialNumbersSBO { get => B("ManSerNum"); set => Set("ManSerNum", value); }
-            public string SRIAndBatchManageMethodSBO { get => S("MngMethod"); set => Set("MngMethod", value); }
             public VVItemPrimaryIssueTypeEnum IssuePrimarilyBySBO { get => (VVItemPrimaryIssueTypeEnum)I("IssuePriBy"); set => Set("IssuePriBy", (int)value); }
             public bool InventoryItemSBO { get => B("InvntItem"); set => Set("InvntItem", value); }
         }
@@ -74,7 +73,6 @@ namespace BxMobileLMSDataSets
 
             public string CardCodeSBO { get => S("CardCode"); set => Set("CardCode", value); }
             public string CardNameSBO { get => S("CardName"); set => Set("CardName", value); }
-            public string CardTypeSBO { get => S("CardType"); set => Set("CardType", value); }
         }
 
         public class SerialNumbersMasterDataDataTable : BxDataTable<SerialNumbersMasterDataRow>
@@ -103,7 +101,6 @@ namespace BxMobileLMSDataSets
 
             public int AbsEntrySBO { get => I("AbsEntry"); set => Set("AbsEntry", value); }
             public string ItemCodeSBO { get => S("ItemCode"); set => Set("ItemCode", value); }
-            public int SystemSerialNumberSBO { get => I("SysNumber"); set => Set("SysNumber", value); }
             public string DistNumber { get => S("DistNumber"); set => Set("DistNumber", value); }
             public string SerialNumberSBO { get => S("MnfSerial"); set => Set("MnfSerial", value); }
         }
@@ -133,7 +130,6 @@ namespace BxMobileLMSDataSets
             public int SerialInternalNumberSBO { get => I("SnBMDAbs"); set => Set("SnBMDAbs", value); }
             public int BinInternalNumberSBO { get => I("BinAbs"); set => Set("BinAbs", value); }
             public string WarehouseCodeSBO { get => S("WhsCode"); set => Set("WhsCode", value); }
-            public decimal OnHandQuantitySBO { get => D("OnHandQty"); set => Set("OnHandQty", value); }
         }
 
         /// <summary>Serial and batch rows of inventory transactions (ITL1).</summary>

@@ -5,8 +5,8 @@ namespace BxMobileLMSDataSets
     /// <summary>
     /// The typed DataSet of the company database: one typed table per database table. A table's
     /// TableName and its columns' ColumnName are the database names; the typed members keep the
-    /// names the business objects use. <see cref="Me"/> holds one instance of every table, whose
-    /// columns the business objects use to build their SQL.
+    /// names the business objects use. <see cref="Me"/> holds the tables whose columns the business
+    /// objects use to build their SQL.
     /// </summary>
     public partial class BxMobileLMSDataSet : DataSet
     {
@@ -22,10 +22,7 @@ namespace BxMobileLMSDataSets
         public SerialBinAccumulatorDataTable SerialBinAccumulator { get; } = new SerialBinAccumulatorDataTable();
         public SerialBatchDetailsInTransactionDataTable SerialBatchDetailsInTransaction { get; } = new SerialBatchDetailsInTransactionDataTable();
         public InventoryTransactionsLogDataTable InventoryTransactionsLog { get; } = new InventoryTransactionsLogDataTable();
-        public SerialNumberQuantitiesDataTable SerialNumberQuantities { get; } = new SerialNumberQuantitiesDataTable();
         public UoMGroupDetailDataTable UoMGroupDetail { get; } = new UoMGroupDetailDataTable();
-        public SBOAdministrationDataTable SBOAdministration { get; } = new SBOAdministrationDataTable();
-        public BusinessPlacesDataTable BusinessPlaces { get; } = new BusinessPlacesDataTable();
         public PrintersDataTable Printers { get; } = new PrintersDataTable();
         public EmployeePrintersDataTable EmployeePrinters { get; } = new EmployeePrintersDataTable();
         public PrintingLayoutSetDataTable PrintingLayoutSet { get; } = new PrintingLayoutSetDataTable();
@@ -33,20 +30,12 @@ namespace BxMobileLMSDataSets
         public PurchaseOrdersDataTable PurchaseOrders { get; } = new PurchaseOrdersDataTable();
         public PurchaseOrders_LinesDataTable PurchaseOrders_Lines { get; } = new PurchaseOrders_LinesDataTable();
         public SalesOrdersDataTable SalesOrders { get; } = new SalesOrdersDataTable();
-        public SalesOrders_LinesDataTable SalesOrders_Lines { get; } = new SalesOrders_LinesDataTable();
         public ARInvoiceDataTable ARInvoice { get; } = new ARInvoiceDataTable();
-        public ARInvoice_LinesDataTable ARInvoice_Lines { get; } = new ARInvoice_LinesDataTable();
         public InventoryTransferRequestDataTable InventoryTransferRequest { get; } = new InventoryTransferRequestDataTable();
-        public InventoryTransferRequest_LinesDataTable InventoryTransferRequest_Lines { get; } = new InventoryTransferRequest_LinesDataTable();
         public ProductionOrdersDataTable ProductionOrders { get; } = new ProductionOrdersDataTable();
         public ProductionOrders_LinesDataTable ProductionOrders_Lines { get; } = new ProductionOrders_LinesDataTable();
         public PickListsDataTable PickLists { get; } = new PickListsDataTable();
         public PickLists_LinesDataTable PickLists_Lines { get; } = new PickLists_LinesDataTable();
-        public PickLists_SerialBatchBinDetailsDataTable PickLists_SerialBatchBinDetails { get; } = new PickLists_SerialBatchBinDetailsDataTable();
-        public InventoryCountingDataTable InventoryCounting { get; } = new InventoryCountingDataTable();
-        public WarehouseItemsDataTable WarehouseItems { get; } = new WarehouseItemsDataTable();
-        public PurchaseInvoice_LinesDataTable PurchaseInvoice_Lines { get; } = new PurchaseInvoice_LinesDataTable();
-        public DocumentDraft_LinesDataTable DocumentDraft_Lines { get; } = new DocumentDraft_LinesDataTable();
         public DocumentHeadersDataTable GoodsReceipt { get; } = new DocumentHeadersDataTable("OIGN");
         public DocumentHeadersDataTable GoodsIssue { get; } = new DocumentHeadersDataTable("OIGE");
         public DocumentHeadersDataTable GoodsReceiptPO { get; } = new DocumentHeadersDataTable("OPDN");
