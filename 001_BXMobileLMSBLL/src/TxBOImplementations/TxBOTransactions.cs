@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using BxDALforADONET;
 using BxDALInterfaces;
-using Microsoft.Data.Sqlite;
+using BxLibCore;
 
 namespace TxBOImplementations
 {
@@ -13,57 +16,34 @@ namespace TxBOImplementations
     {
         public virtual bool UserQueries_QueryExists(BxDBConnectionParams session, string queryName)
         {
-            return GetQueryText(session, queryName) != null;
+            using (var tx = new BxADONETTransaction(session, true))
+                return GetQueryText(tx, queryName) != null;
         }
 
         /// <summary>Runs the user query with the parameters; an unknown query gives an empty result.</summary>
         public virtual TxUserQueryResult UserQueries_ExecuteGeneral(BxDBConnectionParams session, string queryName, Dictionary<string, object> parameters)
         {
             var result = new TxUserQueryResult();
-            string sql = GetQueryText(session, queryName);
-            if (sql == null)
-                return result;
-
-            using (SqliteConnection connection = Open(session))
-            using (SqliteCommand command = connection.CreateCommand())
+            using (var tx = new BxADONETTransaction(session, true))
             {
-                command.CommandText = sql;
-                foreach (KeyValuePair<string, object> parameter in parameters)
-                    command.Parameters.AddWithValue("@" + parameter.Key, parameter.Value ?? DBNull.Value);
-                using (SqliteDataReader reader = command.ExecuteReader())
-                {
-                    for (int i = 0; i < reader.FieldCount; i++)
-                        result.FieldNames.Add(reader.GetName(i));
-                    while (reader.Read())
-                    {
-                        var row = new List<object>();
-                        for (int i = 0; i < reader.FieldCount; i++)
-                            row.Add(reader.IsDBNull(i) ? null : reader.GetValue(i));
-                        result.Rows.Add(row);
-                    }
-                }
+                string sql = GetQueryText(tx, queryName);
+                if (sql == null)
+                    return result;
+
+                var values = new List<object>();
+                DataTable table = tx.QueryDataTableWithParameters<DataTable>(BxCoreUtility.NamedParameters(sql, parameters, values), values.ToArray());
+                result.FieldNames.AddRange(table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                foreach (DataRow row in table.Rows)
+                    result.Rows.Add(row.ItemArray.Select(v => v is DBNull ? null : v).ToList());
             }
             return result;
         }
 
         /// <summary>The text of the user query of that name, or null.</summary>
-        private static string GetQueryText(BxDBConnectionParams session, string queryName)
+        private static string GetQueryText(BxIDALTransaction tx, string queryName)
         {
-            using (SqliteConnection connection = Open(session))
-            using (SqliteCommand command = connection.CreateCommand())
-            {
-                command.CommandText = "SELECT [QString] FROM [OUQR] WHERE [QName] = @name";
-                command.Parameters.AddWithValue("@name", queryName);
-                return command.ExecuteScalar() as string;
-            }
-        }
-
-        /// <summary>A connection to the session's company database (a connection string or a database file).</summary>
-        private static SqliteConnection Open(BxDBConnectionParams session)
-        {
-            var connection = new SqliteConnection(session.ConnectionString.Contains("=") ? session.ConnectionString : "Data Source=" + session.ConnectionString);
-            connection.Open();
-            return connection;
+            using (TxISQLRecordset rs = tx.GetRecordset("SELECT [QString] FROM [OUQR] WHERE [QName] = @p0", queryName))
+                return rs.EoF ? null : rs.GetFieldString("QString");
         }
     }
 }

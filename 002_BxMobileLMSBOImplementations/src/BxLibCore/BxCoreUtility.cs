@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace BxLibCore
 {
@@ -179,6 +180,15 @@ namespace BxLibCore
         public static string Parameters<T>(List<object> parameters, IEnumerable<T> values)
         {
             return string.Join(", ", values.Select(v => Parameter(parameters, v)));
+        }
+
+        /// <summary>
+        /// Turns each @name of the SQL that the named parameters hold into a parameter of the
+        /// statement (@p0, @p1, ...), whose value is added to values; other @names stay as they are.
+        /// </summary>
+        public static string NamedParameters(string sql, Dictionary<string, object> namedParameters, List<object> values)
+        {
+            return Regex.Replace(sql, @"@(\w+)", m => namedParameters.ContainsKey(m.Groups[1].Value) ? Parameter(values, namedParameters[m.Groups[1].Value]) : m.Value);
         }
 
         public static List<List<T>> SplitList<T>(List<T> list, int size)

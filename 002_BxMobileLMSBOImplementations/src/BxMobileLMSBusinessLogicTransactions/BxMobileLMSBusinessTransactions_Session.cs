@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using BxDALforADONET;
 using BxDALforSBODIAPI;
 using BxDALInterfaces;
@@ -154,15 +153,7 @@ namespace BxMobileLMSBusinessLogicTransactions
 
             List<object> values = new List<object>();
             if (parameters != null)
-            {
-                sql = Regex.Replace(sql, @"@(\w+)", m =>
-                {
-                    if (!parameters.ContainsKey(m.Groups[1].Value))
-                        return m.Value;
-                    values.Add(parameters[m.Groups[1].Value]);
-                    return "@p" + (values.Count - 1);
-                });
-            }
+                sql = BxCoreUtility.NamedParameters(sql, parameters, values);
             if (replacements != null)
             {
                 foreach (KeyValuePair<string, string> replacement in replacements)
