@@ -94,6 +94,27 @@ namespace BxMobileLMS.Tests
         }
 
         [Fact]
+        public void InSimpleAddModeASerialScannedAgainIsNotCountedTwice()
+        {
+            using (var db = Db())
+            using (var tx = new BxADONETTransaction(db.Session, false))
+            {
+                Func<string, string> scan = serial =>
+                {
+                    MobileTransactionParameters p = Grpo("S", 1m, 0, serial);
+                    p.IsSimpleAddMode = true;
+                    return Prepare(tx, p);
+                };
+                string head = scan("S1");
+                Assert.Equal(head, scan("S1"));
+                Assert.Equal(new[] { ("S1", 1m) }, Mt(tx).MobileTransactionEntries_GetPreparedOrPendingForDocHead(head).Select(e => (e.SerialNumber, e.Quantity)));
+                scan("S2");
+                Assert.Equal(new[] { ("S1", 1m), ("S2", 1m) },
+                    Mt(tx).MobileTransactionEntries_GetPreparedOrPendingForDocHead(head).Select(e => (e.SerialNumber, e.Quantity)).OrderBy(e => e.SerialNumber));
+            }
+        }
+
+        [Fact]
         public void HeadsAreSharedOrKeptPerEmployeeAsTheFlagsSay()
         {
             using (var db = Db())

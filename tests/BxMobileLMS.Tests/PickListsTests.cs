@@ -147,9 +147,12 @@ namespace BxMobileLMS.Tests
                 PickList(db, 8005, (1250000001, request, 0, "Y", 3));
                 db.Execute("INSERT INTO [PKL2] VALUES (8005, 0, 51, 61, 3)");
 
-                Assert.Equal(new[] { 1 }, myService.InventoryTransfers_PostForPickLists(db.Session, new List<int> { 8005 }, 7, "T1", "W2", 77, null, 0));
+                Assert.Equal(new[] { 1 }, myService.InventoryTransfers_PostForPickLists(db.Session, new List<int> { 8005 }, 7, "T1", "W2", 77,
+                    new Dictionary<string, object> { { "U_Note", "n" } }, 0));
 
-                StockTransfer_Lines line = Read<StockTransfer>(db, BoObjectTypes.oStockTransfer, 1).Lines;
+                StockTransfer transfer = Read<StockTransfer>(db, BoObjectTypes.oStockTransfer, 1);
+                Assert.Equal("n", transfer.UserFields.Fields.Item("U_Note").Value);
+                StockTransfer_Lines line = transfer.Lines;
                 Assert.Equal(("IB", 3.0, "W1", "W2", InvBaseDocTypeEnum.InventoryTransferRequest, request, 0, "BAT1"),
                     (line.ItemCode, line.Quantity, line.FromWarehouseCode, line.WarehouseCode, line.BaseType, line.BaseEntry, line.BaseLine, line.BatchNumbers.BatchNumber));
                 Assert.Equal((61, BinActionTypeEnum.batFromWarehouse), (line.BinAllocations.BinAbsEntry, line.BinAllocations.BinActionType));
@@ -195,8 +198,7 @@ namespace BxMobileLMS.Tests
 
         private static MobilePickingDataDataTable PickingRows(BxIDALTransaction tx)
         {
-            return tx.QueryDataTable<MobilePickingDataDataTable>("SELECT [MobilePickingData].*, [OITM].[ManBtchNum] AS [ManageBatchNumbersTrans], [OITM].[ManSerNum] AS [ManageSerialNumbersTrans] " +
-                "FROM [MobilePickingData] JOIN [OITM] ON [OITM].[ItemCode] = [MobilePickingData].[ItemCode] ORDER BY [Code]");
+            return tx.QueryDataTable<MobilePickingDataDataTable>("SELECT * FROM [MobilePickingData] ORDER BY [Code]");
         }
 
         [Fact]

@@ -55,7 +55,8 @@ namespace BxMobileLMSBOImplementations
 
         /// <summary>
         /// Writes the batches and serials picked in the mobile picking rows onto the base documents of their
-        /// pick lists (see the private SetBaseDocAllocations) and sets the rows it looked at synchronized. A
+        /// pick lists (see the private SetBaseDocAllocations) and sets the rows it looked at synchronized; the
+        /// rows' batch and serial flags are filled from their items first. A
         /// picked serial may take a serial without number that the items have in stock, of the warehouse (or,
         /// without one, of the branch when one is given); those taken get the picked serial numbers. A row
         /// that fails is set failed with the error, in the transaction, and the error is thrown on.
@@ -63,6 +64,14 @@ namespace BxMobileLMSBOImplementations
         public virtual void SetBaseDocAllocations(BxMobileLMSDataSet.MobilePickingDataDataTable mobilePickingRows, string warehouseCode, int branchId)
         {
             myMPTable = mobilePickingRows;
+            BxMobileLMSDataSet.ItemsDataTable items = BxMobileLMSBOFactoryImpl.Me.GetItems(myTransaction)
+                .QueryByItemCodes(mobilePickingRows.Select(r => r.ItemCode).Distinct().ToList());
+            foreach (BxMobileLMSDataSet.MobilePickingDataRow row in mobilePickingRows)
+            {
+                BxMobileLMSDataSet.ItemsRow itemRow = items.FindByItemCode(row.ItemCode);
+                row.ManageBatchNumbersTrans = itemRow != null && itemRow.ManageBatchNumbersSBO;
+                row.ManageSerialNumbersTrans = itemRow != null && itemRow.ManageSerialNumbersSBO;
+            }
             List<BxMobileLMSDataSet.MobilePickingDataRow> rowsToSync = mobilePickingRows
                 .Where(r => !r.IsFailed && !r.IsSynchronized && (r.ManageBatchNumbersTrans || r.ManageSerialNumbersTrans)).ToList();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BxLibCore;
 using BxMobileLMSDataSets;
 
 namespace BxMobileLMSBOImplementations
@@ -18,8 +19,8 @@ namespace BxMobileLMSBOImplementations
         public int BaseDocEntry { get; set; }
         public int BaseDocLine { get; set; }
         public string BaseDocCardCode { get; set; }
-        public int DocEntry { get; set; }
-        public int DocLine { get; set; }
+        public int DocEntry { get; set; } = BxCoreUtility.NULL_Int;
+        public int DocLine { get; set; } = BxCoreUtility.NULL_Int;
         public DateTime DocDate { get; set; }
         public int EmployeeID { get; set; }
         public string CardCode { get; set; }

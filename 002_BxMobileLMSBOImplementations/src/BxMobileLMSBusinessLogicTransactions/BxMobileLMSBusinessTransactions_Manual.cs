@@ -57,6 +57,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             BxDALInterfaces.BxDBConnectionParams session,
             List<MobileTransactionHeadRow> transactionHeadRows,
             int empId,
+            Dictionary<string, object> userFields,
             int branchId
             )
         {
@@ -72,7 +73,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                     foreach (var pair in transactionHeadRows)
                     {
                         int docEntry = BxMobileLMSBOFactoryImpl.Me.GetInventoryTransfers(tx).
-                            StockTransfer_Post(pair, empId, false, null, null, mySequenceService, branchId, isVoidTransferDraft);
+                            StockTransfer_Post(pair, empId, false, userFields, null, mySequenceService, branchId, isVoidTransferDraft);
                         docEntries.Add(docEntry);
                     }
                     tx.Commit();
@@ -369,9 +370,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 }
             }
 
-            // User fields are not forwarded here; the transfer post receives null for them, unlike
-            // the sales-order path.
-            var docEntries = this.InventoryTransfers_PostFromTransactionsForPickList(session, transactionHeadRows, empId, branchId);
+            var docEntries = this.InventoryTransfers_PostFromTransactionsForPickList(session, transactionHeadRows, empId, userFields, branchId);
 
             return docEntries;
         }
