@@ -215,7 +215,7 @@ namespace BxMobileLMS.Tests
                 db.Execute("INSERT INTO [WTQ1] ([DocEntry], [LineNum], [ItemCode], [FromWhsCod]) VALUES (@p0, 0, 'IS', 'W1')", request);
                 PickList(db, 8006, (1250000001, request, 0, "Y", 1));
                 db.Execute("INSERT INTO [MobilePickingData] ([Code], [PickListAbsEntry], [PickListLineNumber], [SalesOrderDocEntry], [SalesOrderLineNumber], [ItemCode], " +
-                    "[SerialNumber], [PickedQuantity]) VALUES ('M3', 8006, 0, @p0, 0, 'IS', 'SN-B', 1)", request);
+                    "[SerialNumber], [PickedQuantity]) VALUES ('M0', 8006, 0, @p0, 0, 'IS', 'SN-B', 1)", request);
                 db.Execute("INSERT INTO [OSRN] ([AbsEntry], [ItemCode], [SysNumber], [DistNumber], [MnfSerial]) VALUES (31, 'IS', 5, 'D1', ''), (32, 'IS', 6, 'D2', NULL)");
                 db.Execute("INSERT INTO [OSRQ] ([MdAbsEntry], [ItemCode], [SysNumber], [WhsCode], [Quantity], [CommitQty]) VALUES (31, 'IS', 5, 'W1', 1, 1), (32, 'IS', 6, 'W1', 1, 1)");
 
@@ -230,13 +230,13 @@ namespace BxMobileLMS.Tests
                 line.BatchNumbers.SetCurrentLine(1);
                 Assert.Equal(("BAT2", 5.0), (line.BatchNumbers.BatchNumber, line.BatchNumbers.Quantity));
                 line.SetCurrentLine(1);
-                Assert.Equal((1, 5, "SN-A"), (line.SerialNumbers.Count, line.SerialNumbers.SystemSerialNumber, line.SerialNumbers.InternalSerialNumber));
+                Assert.Equal((1, 6, "SN-A"), (line.SerialNumbers.Count, line.SerialNumbers.SystemSerialNumber, line.SerialNumbers.InternalSerialNumber));
                 SerialNumbers requestSerials = Read<StockTransfer>(db, BoObjectTypes.oInventoryTransferRequest, request).Lines.SerialNumbers;
-                Assert.Equal((6, "SN-B"), (requestSerials.SystemSerialNumber, requestSerials.InternalSerialNumber));
+                Assert.Equal((5, "SN-B"), (requestSerials.SystemSerialNumber, requestSerials.InternalSerialNumber));
                 var details = (SerialNumberDetailsService)company.GetCompanyService().GetBusinessService(ServiceTypes.SerialNumberDetailsService);
-                Assert.Equal(new[] { "SN-A", "SN-B" }, new[] { 31, 32 }.Select(e => details.Get(new SerialNumberDetailParams { DocEntry = e }).SerialNumber));
+                Assert.Equal(new[] { "SN-B", "SN-A" }, new[] { 31, 32 }.Select(e => details.Get(new SerialNumberDetailParams { DocEntry = e }).SerialNumber));
                 using (var tx = new BxSBODITransaction(db.Session, true))
-                    Assert.Equal(new[] { ("M1", true, false), ("M2", true, false), ("M3", true, false) }, PickingRows(tx).Select(r => (r.Code, r.IsSynchronized, r.IsFailed)));
+                    Assert.Equal(new[] { ("M0", true, false), ("M1", true, false), ("M2", true, false) }, PickingRows(tx).Select(r => (r.Code, r.IsSynchronized, r.IsFailed)));
             }
         }
 

@@ -109,6 +109,8 @@ namespace BxMobileLMS.Tests
                 BusinessTransactionsServiceTests.AddUserQuery(db, "bx_mobile_wh9_document_additionalexpenses", "BXMOBILEWH9", "SELECT 1 AS [ExpnsCode], 10.5 AS [LineTotal], [%3] AS [Remarks]");
                 BusinessTransactionsServiceTests.AddUserQuery(db, "bx_mobile_wh9_documentlines_additionalexpenses", "BXMOBILEWH9",
                     "SELECT [Code] AS [LineCode], 2 AS [ExpnsCode], 1.5 AS [LineTotal] FROM [MobileTransactionLine] WHERE [HeadCode] = [%3]");
+                BusinessTransactionsServiceTests.AddUserQuery(db, "bx_mobile_wh9_document_creationtypes", "BXMOBILEWH9",
+                    "SELECT CASE WHEN [%3] = '" + h1 + "' THEN 1 ELSE 0 END AS [CreationType]");
                 Assert.False(myService.GoodsReceiptPOs_IsFreeGRPO(db.Session, h1));
 
                 List<int> docEntries = myService.GoodsReceiptPOs_Post(db.Session, new List<string> { h1, h2, h3 }, 7, "T1", false,
@@ -118,11 +120,10 @@ namespace BxMobileLMS.Tests
                 Documents grpo = Read(db, BoObjectTypes.oPurchaseDeliveryNotes, 1);
                 Assert.Equal(("S1", 3, 7, "scanned", new DateTime(2026, 12, 1)), (grpo.CardCode, grpo.BPL_IDAssignedToInvoice, grpo.DocumentsOwner, grpo.Comments, grpo.DocDate));
                 Assert.Equal(("P-S1", "n"), (grpo.UserFields.Fields.Item("U_Project").Value, grpo.UserFields.Fields.Item("U_Note").Value));
-                Assert.Equal(2, grpo.Expenses.Count);
-                Assert.Equal((1, 10.5, h1), (grpo.Expenses.ExpenseCode, grpo.Expenses.LineTotal, grpo.Expenses.Remarks));
+                Assert.Equal((1, 1, 10.5, h2), (grpo.Expenses.Count, grpo.Expenses.ExpenseCode, grpo.Expenses.LineTotal, grpo.Expenses.Remarks));
                 Document_Lines line = Line(grpo, 0);
                 Assert.Equal(("I1", 3.0, "W1", 22, po1, 0), (line.ItemCode, line.Quantity, line.WarehouseCode, line.BaseType, line.BaseEntry, line.BaseLine));
-                Assert.Equal((2, 1.5), (line.Expenses.ExpenseCode, line.Expenses.LineTotal));
+                Assert.Equal(0, line.Expenses.ExpenseCode);
                 Assert.Equal(("B1", 4.0, expiry), (line.BatchNumbers.BatchNumber, line.BatchNumbers.Quantity, line.BatchNumbers.ExpiryDate));
                 line.BatchNumbers.SetCurrentLine(1);
                 Assert.Equal(("B2", 2.0, DateTime.MinValue), (line.BatchNumbers.BatchNumber, line.BatchNumbers.Quantity, line.BatchNumbers.ExpiryDate));
@@ -131,7 +132,7 @@ namespace BxMobileLMS.Tests
                 line = Line(grpo, 1);
                 Assert.Equal(("I2", 2.0, po2, 1, 2), (line.ItemCode, line.Quantity, line.BaseEntry, line.BaseLine, line.SerialNumbers.Count));
                 line.SerialNumbers.SetCurrentLine(1);
-                Assert.Equal("SN2", line.SerialNumbers.InternalSerialNumber);
+                Assert.Equal(("SN2", 2, 1.5), (line.SerialNumbers.InternalSerialNumber, line.Expenses.ExpenseCode, line.Expenses.LineTotal));
 
                 Documents fromReserve = Read(db, BoObjectTypes.oPurchaseDeliveryNotes, 2);
                 Assert.Equal(("S2", "P-S2", 18, reserve), (fromReserve.CardCode, fromReserve.UserFields.Fields.Item("U_Project").Value, Line(fromReserve, 0).BaseType, fromReserve.Lines.BaseEntry));
@@ -315,6 +316,7 @@ namespace BxMobileLMS.Tests
                 Assert.Equal(("I1", 4.0, 17, order1, "B1"), (line.ItemCode, line.Quantity, line.BaseType, line.BaseEntry, line.BatchNumbers.BatchNumber));
                 Assert.Equal(0, Read(db, BoObjectTypes.oDeliveryNotes, 2).Expenses.ExpenseCode);
                 Assert.Equal(BoStatus.bost_Open, Read(db, BoObjectTypes.oOrders, order1).DocumentStatus);
+                Assert.Empty(myService.Deliveries_PostForHeadCodes(db.Session, new List<string> { head }, 7, "T1", false, false, null, 0));
                 AssertRecorded(db, 1, VVDocumentTypeEnum.itDeliveryNote, head);
                 AssertRecorded(db, 2, VVDocumentTypeEnum.itDeliveryNote, consignment);
             }

@@ -32,8 +32,8 @@ namespace BxMobileLMSBOImplementations
 
         /// <summary>
         /// Posts one goods receipt PO for the heads of one supplier, its lines based on purchase orders or
-        /// A/P reserve invoices, with the additional expenses of the heads (keyed by head code) unless the
-        /// group is a consignment. With <paramref name="udfCopy"/> the user fields of the first base document
+        /// A/P reserve invoices, with the additional expenses given for its heads (keyed by head code; the
+        /// caller leaves out those of web-based heads). With <paramref name="udfCopy"/> the user fields of the first base document
         /// are copied to the receipt; <paramref name="userFields"/> are written over them.
         /// </summary>
         /// <returns>The DocEntry of the goods receipt PO.</returns>
@@ -60,8 +60,8 @@ namespace BxMobileLMSBOImplementations
             }
 
             return BoPostingHelper.PostDocument(myTransaction, BoObjectTypes.oPurchaseDeliveryNotes, VVDocumentTypeEnum.itGoodsReceiptPO, transactionHeadRows, empID, fields, branchId,
-                isConsignmentHead || additionalExpenses == null ? null : additionalExpenses.Values.SelectMany(e => e),
-                isConsignmentHead || lineAdditionalExpenses == null ? null : lineAdditionalExpenses.Values.SelectMany(e => e));
+                additionalExpenses == null ? null : additionalExpenses.Values.SelectMany(e => e),
+                lineAdditionalExpenses == null ? null : lineAdditionalExpenses.Values.SelectMany(e => e));
         }
 
         /// <summary>

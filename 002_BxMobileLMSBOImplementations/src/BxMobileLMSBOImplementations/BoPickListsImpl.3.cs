@@ -121,15 +121,15 @@ namespace BxMobileLMSBOImplementations
                             if (orders == null)
                                 throw new Exception("Base Sales Orders not found for Pick List " + pickListDr.AbsoluteEntrySBO);
                             // FindByDocEntry returns null when the base document was not among the
-                            // queried entries, for example because branchId filtered it out.
-                            // ShipToCodeSBO then throws a NullReferenceException.
-                            pickLineResultDicKeyShipTo = orders.FindByDocEntry(baseDocEntry).ShipToCodeSBO;
+                            // queried entries, for example because branchId filtered it out; the
+                            // line is then grouped without a ship-to code.
+                            pickLineResultDicKeyShipTo = orders.FindByDocEntry(baseDocEntry)?.ShipToCodeSBO;
                             break;
 
                         case VVDocumentTypeEnum.vvdtARINVOICE:
                             if (invoiceDataTable == null)
                                 throw new Exception("Base Invoices not found for Pick List " + pickListDr.AbsoluteEntrySBO);
-                            pickLineResultDicKeyShipTo = invoiceDataTable.FindByDocEntry(baseDocEntry).ShipToCodeSBO;
+                            pickLineResultDicKeyShipTo = invoiceDataTable.FindByDocEntry(baseDocEntry)?.ShipToCodeSBO;
                             break;
 
                         case VVDocumentTypeEnum.vvdtINVENTORYTRANSFERREQUESTS:
@@ -137,7 +137,7 @@ namespace BxMobileLMSBOImplementations
                                 throw new Exception("Base Transfer Requests not found for Pick List " +
                                                     pickListDr.AbsoluteEntrySBO);
                             pickLineResultDicKeyShipTo =
-                                inventoryTransferRequestDataTable.FindByDocEntry(baseDocEntry).ShipToCodeSBO;
+                                inventoryTransferRequestDataTable.FindByDocEntry(baseDocEntry)?.ShipToCodeSBO;
                             break;
                     }
 

@@ -289,9 +289,9 @@ namespace BxMobileLMSBOImplementations
                 RefreshPickListLinesCache(plls);
 
                 // These lists make sure each base document and each pick list is loaded from the
-                // DI API only once, however many picking rows point at it.
-                var saleOrderDocEntries = new List<int>();
-                var pllAbsEntries = new List<int>();
+                // DI API only once per base type, however many picking rows point at it.
+                var saleOrderDocEntries = new List<Tuple<BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum, int>>();
+                var pllAbsEntries = new List<Tuple<BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum, int>>();
                 var mps = new List<BxMobileLMSDataSet.MobilePickingDataRow>();
                 var itemCodes = new List<string>();
                 foreach (var mp in myMPTable)
@@ -308,7 +308,7 @@ namespace BxMobileLMSBOImplementations
                     if (!itemCodes.Contains(mp.ItemCode))
                         itemCodes.Add(mp.ItemCode);
 
-                    if (!saleOrderDocEntries.Contains(mp.SalesOrderDocEntry))
+                    if (!saleOrderDocEntries.Contains(Tuple.Create(documentType, mp.SalesOrderDocEntry)))
                     {
                         // Only sales orders are read as orders. Every other base type is read
                         // through the invoice object here.
@@ -334,11 +334,11 @@ namespace BxMobileLMSBOImplementations
                                 BaseDocIdxForBaseDocDataCache.Add(key, i);
                             }
 
-                            saleOrderDocEntries.Add(mp.SalesOrderDocEntry);
+                            saleOrderDocEntries.Add(Tuple.Create(documentType, mp.SalesOrderDocEntry));
                         }
                     }
 
-                    if (!pllAbsEntries.Contains(mp.PickListAbsEntry))
+                    if (!pllAbsEntries.Contains(Tuple.Create(documentType, mp.PickListAbsEntry)))
                     {
                         using (var pickListForBasedoc = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
                         {
@@ -359,7 +359,7 @@ namespace BxMobileLMSBOImplementations
                                 PickListIdxForBaseDocDataCache.Add(key, i);
                             }
 
-                            pllAbsEntries.Add(mp.PickListAbsEntry);
+                            pllAbsEntries.Add(Tuple.Create(documentType, mp.PickListAbsEntry));
 
                         } //Using pickListForBasedoc
                     }

@@ -45,7 +45,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 {
                     if (headCodesCreationTypes != null && headCodesCreationTypes.ContainsKey(transactionHeadRow.Code) && headCodesCreationTypes[transactionHeadRow.Code] == (int)CreationType.WebBased)
                     {
-                        break;
+                        continue;
                     }
                     linesHeadCodeKeys.Add(transactionHeadRow.Code);
                 }
@@ -202,7 +202,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Status is set in its own read-write transaction that commits before posting starts,
             // so the heads stay Pending even if the SBO posting below is rolled back.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             List<int> retVal = IssueForProduction_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
@@ -252,7 +252,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Committed separately from the posting, so a failed posting does not revert the
             // Pending status.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             List<int> retVal = this.ReturnComponents_PostFromTransactions(session, transactionHeadRows, empID, userFields, branchId);                
@@ -300,7 +300,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Committed separately from the posting, so a failed posting does not revert the
             // Pending status.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             List<int> retVal = ReceiptFromProductions_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);                
@@ -350,7 +350,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Committed separately from the posting, so a failed posting does not revert the
             // Pending status.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             List<int> retVal = this.SalesReturns_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
@@ -397,7 +397,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Committed separately from the posting, so a failed posting does not revert the
             // Pending status.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             List<int> retVal = this.CreditNotes_PostFromTransactions(session, transactionHeadRows, empID, branchId);
@@ -538,7 +538,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Committed separately from the posting, so a failed posting does not revert the
             // Pending status.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             // Expenses are keyed by head code here, unlike goods receipts where they are keyed by
@@ -596,7 +596,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             #region Set to Pending - starts the editability countdown
             // Committed separately from the posting, so a failed posting does not revert the
             // Pending status.
-            SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.Pending);
+            SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
             Dictionary<string, List<Dictionary<string, object>>> additionalExpenses = UserQueries_GetDocumentAdditionalExpensesForHeadCodes(session, transactionHeadRows, empId, terminalId, null);

@@ -391,7 +391,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             // The status change runs in its own call on the session before the DI transaction
             // opens, so the rollback further down does not revert it. Any head already moved to K
             // stays K if a later posting throws.
-            this.SetHeadAndChildrenStatus(session, headCodes, VVTransactionStatusEnum.K);
+            this.SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.K);
 
             using (var tx = this.StartSBODITransaction(session, false))
             {
