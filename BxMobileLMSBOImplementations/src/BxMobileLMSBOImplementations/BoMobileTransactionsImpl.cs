@@ -52,31 +52,31 @@ namespace BxMobileLMSBOImplementations
             return heads.Count >= 1 ? heads[0] : null;
         }
 
-        private MobileTransactionHeadRow GetHeadIfExistsForParams(MobileTransactionParameters transactionParms)
+        private MobileTransactionHeadRow GetHeadIfExistsForParams(MobileTransactionParameters transactionParams)
         {
-            bool isFreeInventoryTransfer = transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itInventoryTransfer && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None;
-            bool isIssueForProduction = transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itIssueForProduction && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_ProductionOrder;
-            bool isReceiptFromProduction = transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itReceiptFromProduction && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_ProductionOrder;
+            bool isFreeInventoryTransfer = transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itInventoryTransfer && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None;
+            bool isIssueForProduction = transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itIssueForProduction && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_ProductionOrder;
+            bool isReceiptFromProduction = transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itReceiptFromProduction && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_ProductionOrder;
 
             // These document and base-type combinations without a base document return null, so
             // PrepareMobileTransactionHead always creates a new head for them.
-            if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itDeliveryNote && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
+            if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itDeliveryNote && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
             {
                 return null;
             }
-            else if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_SalesOrder && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
+            else if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_SalesOrder && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
             {
                 return null;
             }
-            else if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itGoodsReceiptPO && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
+            else if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itGoodsReceiptPO && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
             {
                 return null;
             }
-            else if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itGoodsReceipt && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
+            else if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itGoodsReceipt && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
             {
                 return null;
             }
-            else if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itGoodsIssue && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
+            else if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itGoodsIssue && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None)
             {
                 return null;
             }  
@@ -96,7 +96,7 @@ namespace BxMobileLMSBOImplementations
                         employeeFilter = " AND " +
                             BxCoreUtility.ClauseEQ(
                             BxMobileLMSDataSet.Me.MobileTransactionHead.EmployeeIDColumn,
-                            transactionParms.EmployeeID);
+                            transactionParams.EmployeeID);
                     }
                 }
 
@@ -109,13 +109,13 @@ namespace BxMobileLMSBOImplementations
                     employeeFilter = " AND " +
                         BxCoreUtility.ClauseEQ(
                         BxMobileLMSDataSet.Me.MobileTransactionHead.EmployeeIDColumn,
-                        transactionParms.EmployeeID);
+                        transactionParams.EmployeeID);
                 }
 
                 // Find open transaction head
-                string filter = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocEntryColumn, transactionParms.BaseDocEntry)
+                string filter = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocEntryColumn, transactionParams.BaseDocEntry)
                     + " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocTypeColumn,
-                    BxMobileLMSDataSet.VVDocumentType.ToInt(transactionParms.BaseDocType))
+                    BxMobileLMSDataSet.VVDocumentType.ToInt(transactionParams.BaseDocType))
                     + " AND " + BxCoreUtility.ClauseNE(BxMobileLMSDataSet.Me.MobileTransactionLine.TransactionStatusColumn,
                     BxMobileLMSDataSet.VVTransactionStatus.ToInt(BxMobileLMSDataSet.VVTransactionStatusEnum.tsCancelled))
                     + " AND " + BxCoreUtility.ClauseNE(BxMobileLMSDataSet.Me.MobileTransactionLine.TransactionStatusColumn,
@@ -125,11 +125,11 @@ namespace BxMobileLMSBOImplementations
                 // whose base line is the DraftBatchTransfer marker, or only to the other lines.
                 // This keeps a batch transfer and an ordinary transfer of the same order on
                 // separate heads.
-                if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itInventoryTransfer && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_SalesOrder)
+                if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itInventoryTransfer && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_SalesOrder)
                 {
                     // batch transfers for a sales order are marked with a special base line and are kept apart
                     // from the ordinary transfers for the same sales order...
-                    if (transactionParms.BaseDocLine == BxMobileLMSTransientDocTypes.DraftBatchTransfer)
+                    if (transactionParams.BaseDocLine == BxMobileLMSTransientDocTypes.DraftBatchTransfer)
                     {
                         filter += " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, BxMobileLMSTransientDocTypes.DraftBatchTransfer);
                     }
@@ -144,11 +144,11 @@ namespace BxMobileLMSBOImplementations
                 // A delivery note against a sales order is likewise split on the
                 // DraftDeliveryTransfer marker, which is stored in DocLine rather than
                 // BaseDocLine.
-                if (transactionParms.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itDeliveryNote && transactionParms.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_SalesOrder)
+                if (transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itDeliveryNote && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_SalesOrder)
                 {
                     // there are two batch transfer transactions that refer to sales order - one to the sales order itself
                     // and the second one for delivery request...
-                    if (transactionParms.DocLine == BxMobileLMSTransientDocTypes.DraftDeliveryTransfer)
+                    if (transactionParams.DocLine == BxMobileLMSTransientDocTypes.DraftDeliveryTransfer)
                     {
                         filter += " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.DocLineColumn, BxMobileLMSTransientDocTypes.DraftDeliveryTransfer);
                     }
@@ -177,9 +177,9 @@ namespace BxMobileLMSBOImplementations
 
                     // employeeFilter is either null or begins with " AND ". Concatenating a null
                     // string in C# adds nothing, so the filter stays valid either way.
-                    filter = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionHead.DocTypeColumn, BxMobileLMSDataSet.VVDocumentType.ToInt(transactionParms.DocType))
+                    filter = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionHead.DocTypeColumn, BxMobileLMSDataSet.VVDocumentType.ToInt(transactionParams.DocType))
                         + " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionHead.CodeColumn, headCodes)
-                        + " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionHead.IsDraftColumn, transactionParms.IsDraft)
+                        + " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionHead.IsDraftColumn, transactionParams.IsDraft)
                         + employeeFilter;
                     headRows = myTransaction.QueryDataTable<MobileTransactionHeadDataTable>(filter, null);
                     // With several matching heads only the first one returned is used, and no sort
@@ -241,21 +241,21 @@ namespace BxMobileLMSBOImplementations
             // codes.
             string sortColumns = BxCoreUtility.QDBColumnNameWithLeadingZeros(BxMobileLMSDataSet.Me.MobileTransactionHead.CodeColumn);
 
-            MobileTransactionHeadDataTable head = myTransaction.QueryDataTable<MobileTransactionHeadDataTable>(filter, sortColumns);
+            MobileTransactionHeadDataTable heads = myTransaction.QueryDataTable<MobileTransactionHeadDataTable>(filter, sortColumns);
 
             // No need to fill lines and card - return head only
             if (!loadLines)
-                return head;
+                return heads;
 
             List<MobileTransactionHeadRow> rows = new List<MobileTransactionHeadRow>();
-            foreach (MobileTransactionHeadRow headRow in head)
+            foreach (MobileTransactionHeadRow headRow in heads)
                 rows.Add(headRow);
 
             // Lines are always loaded for every head here, while open and closed lines alike are
             // kept because onlyOpen is false.
             MobileTransactionHeads_FillTransientFields(rows, false, loadEntries);
 
-            return head;
+            return heads;
         }
 
        
@@ -438,25 +438,25 @@ namespace BxMobileLMSBOImplementations
                 }
 
             MobileTransactionLineDataTable table = myTransaction.QueryDataTable<MobileTransactionLineDataTable>(filter, null);
-            MobileTransactionLineRow tmpLine = table.Count >= 1 ? table[0] : null;
+            MobileTransactionLineRow line = table.Count >= 1 ? table[0] : null;
             // Seen Bug ID#43655, ID#43695
             // In this case we did not have entry added for serial manage and step 2, so if we not check the serials already exist line items row will be updated and serial/batch will not appear in free serial numbers data table (MFM) later.
             // Mobile transaction lines. Check if the serials/batches already exist in Step 3. If they already exist proceed to add the entries first.
-            if (tmpLine != null && BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).GetConfigBoolValue("BXMLMIST", false, false) && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None && transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itInventoryTransfer)
+            if (line != null && BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).GetConfigBoolValue("BXMLMIST", false, false) && transactionParams.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_None && transactionParams.DocType == BxMobileLMSDataSet.VVDocumentTypeEnum.itInventoryTransfer)
             {
                 // This goes through the factory rather than this instance, so an override
                 // registered there is the one that runs.
-                List<MobileTransactionEntryRow> entryRows = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionEntries_GetForDocLine(tmpLine.Code, true);
+                List<MobileTransactionEntryRow> entryRows = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionEntries_GetForDocLine(line.Code, true);
                 if (entryRows != null &&
                     ((transactionParams.ToBinInternalNumber > 0 &&
                     (from e in entryRows select e.BinCodeInternalNumber).Contains(transactionParams.ToBinInternalNumber)) ||
                     (transactionParams.BinInternalNumber > 0 &&
                     (from e in entryRows select e.ToBinCodeInternalNumber).Contains(transactionParams.BinInternalNumber))))
                 {
-                    tmpLine = null;
+                    line = null;
                 }
             }
-            return tmpLine;
+            return line;
 
         }
 
@@ -502,67 +502,67 @@ namespace BxMobileLMSBOImplementations
             {
                 // Each parameter resolves to an existing line or a new one. The same line code can
                 // therefore appear more than once in the returned list.
-                MobileTransactionLineRow tlr = GetLine(headCode, p);
+                MobileTransactionLineRow lineRow = GetLine(headCode, p);
 
-                if (tlr == null)
+                if (lineRow == null)
                 {
                     MobileTransactionLineDataTable table = BxMobileLMSDataSet.Me.NewMobileTransactionLineDataTable();
-                    tlr = table.NewMobileTransactionLineRow();
-                    BxCoreUtility.SetCodeAndName(tlr, seq.GetNextNumber(), false);
-                    tlr.AccountCode = p.AccountCode;
-                    tlr.BaseDocEntry = p.BaseDocEntry;
-                    tlr.BaseDocLine = p.BaseDocLine;
-                    tlr.BaseCardCode = p.BaseDocCardCode;
-                    tlr.BaseDocType = p.BaseDocType;
-                    tlr.CloseSourceLine = p.CloseSourceLine;
-                    tlr.Currency = p.Currency;
-                    tlr.DistributionRuleCode = p.DistributionRuleCode;
+                    lineRow = table.NewMobileTransactionLineRow();
+                    BxCoreUtility.SetCodeAndName(lineRow, seq.GetNextNumber(), false);
+                    lineRow.AccountCode = p.AccountCode;
+                    lineRow.BaseDocEntry = p.BaseDocEntry;
+                    lineRow.BaseDocLine = p.BaseDocLine;
+                    lineRow.BaseCardCode = p.BaseDocCardCode;
+                    lineRow.BaseDocType = p.BaseDocType;
+                    lineRow.CloseSourceLine = p.CloseSourceLine;
+                    lineRow.Currency = p.Currency;
+                    lineRow.DistributionRuleCode = p.DistributionRuleCode;
                     // DocLine is only set for the delivery-transfer marker. Other new lines keep
                     // DocLine empty, which GetLine expects when no document exists.
                     if (p.DocLine == BxMobileLMSTransientDocTypes.DraftDeliveryTransfer)
                     {
-                        tlr.DocLine = p.DocLine;
+                        lineRow.DocLine = p.DocLine;
                     }
-                    tlr.DocType = p.DocType;
-                    tlr.HeadCode = headCode;
-                    tlr.ItemCode = p.ItemCode;
-                    tlr.PriceListNumber = p.PriceListNumber;
-                    tlr.ToWHCode = p.ToWarehouseCode;
-                    tlr.TransactionStatus = BxMobileLMSDataSet.VVTransactionStatusEnum.tsNotPrepared;
-                    tlr.UnitPrice = p.UnitPrice;
-                    tlr.WHCode = p.WarehouseCode;
+                    lineRow.DocType = p.DocType;
+                    lineRow.HeadCode = headCode;
+                    lineRow.ItemCode = p.ItemCode;
+                    lineRow.PriceListNumber = p.PriceListNumber;
+                    lineRow.ToWHCode = p.ToWarehouseCode;
+                    lineRow.TransactionStatus = BxMobileLMSDataSet.VVTransactionStatusEnum.tsNotPrepared;
+                    lineRow.UnitPrice = p.UnitPrice;
+                    lineRow.WHCode = p.WarehouseCode;
 
-                    myTransaction.InsertDataRow(tlr);
+                    myTransaction.InsertDataRow(lineRow);
 
-                    lineCodes.Add(tlr.Code);
+                    lineCodes.Add(lineRow.Code);
                 }
                 else
                 {
                     // An update leaves DocLine, DocType and TransactionStatus untouched.
-                    tlr.AccountCode = p.AccountCode;
-                    tlr.BaseDocEntry = p.BaseDocEntry;
-                    tlr.BaseDocLine = p.BaseDocLine;
-                    tlr.BaseDocType = p.BaseDocType;
-                    tlr.BaseCardCode = p.BaseDocCardCode;
-                    tlr.CloseSourceLine = p.CloseSourceLine;
-                    tlr.Currency = p.Currency;
-                    tlr.DistributionRuleCode = p.DistributionRuleCode;
-                    tlr.HeadCode = headCode;
-                    tlr.ItemCode = p.ItemCode;
-                    tlr.PriceListNumber = p.PriceListNumber;
-                    tlr.ToWHCode = p.ToWarehouseCode;
+                    lineRow.AccountCode = p.AccountCode;
+                    lineRow.BaseDocEntry = p.BaseDocEntry;
+                    lineRow.BaseDocLine = p.BaseDocLine;
+                    lineRow.BaseDocType = p.BaseDocType;
+                    lineRow.BaseCardCode = p.BaseDocCardCode;
+                    lineRow.CloseSourceLine = p.CloseSourceLine;
+                    lineRow.Currency = p.Currency;
+                    lineRow.DistributionRuleCode = p.DistributionRuleCode;
+                    lineRow.HeadCode = headCode;
+                    lineRow.ItemCode = p.ItemCode;
+                    lineRow.PriceListNumber = p.PriceListNumber;
+                    lineRow.ToWHCode = p.ToWarehouseCode;
 
-                    tlr.UnitPrice = p.UnitPrice;
-                    tlr.WHCode = p.WarehouseCode;
+                    lineRow.UnitPrice = p.UnitPrice;
+                    lineRow.WHCode = p.WarehouseCode;
 
-                    myTransaction.UpdateDataRow(tlr);
+                    myTransaction.UpdateDataRow(lineRow);
 
-                    lineCodes.Add(tlr.Code);
+                    lineCodes.Add(lineRow.Code);
                 }
                 // The head and line codes are written back into the parameters.
                 // PrepareMobileTransactionEntries relies on them to match and create entries.
                 p.HeadCode = headCode;
-                p.LineCode = tlr.Code;
+                p.LineCode = lineRow.Code;
             }
             return lineCodes;
         }
@@ -586,7 +586,7 @@ namespace BxMobileLMSBOImplementations
         /// <param name="seq">                  The sequence. </param>
         public virtual void PrepareMobileTransactionEntries(List<MobileTransactionParameters> transactionParamList, List<string> lineCodes, BxISequenceService seq)
         {
-            List<string> deleteEntries = new List<string>();
+            List<string> entryCodesToDelete = new List<string>();
 
             List<MobileTransactionEntryRow> entryRows = MobileTransactionEntries_GetForLineCodes(lineCodes, true);
             // Fast path for a single parameter in simple add mode. If an open entry already has
@@ -647,14 +647,14 @@ namespace BxMobileLMSBOImplementations
                                 || p.SerialAttribute1 != entry.SerialAttribute1
                                 || p.SerialAttribute2 != entry.SerialAttribute2))
                     {
-                        deleteEntries.Add(entry.Code);
+                        entryCodesToDelete.Add(entry.Code);
                     }
                 }
             }
 
             // The deletion must run before the re-query on the next line, so that the matching
             // below only sees entries that remain.
-            DeleteEntries(deleteEntries);
+            DeleteEntries(entryCodesToDelete);
 
             // Refresh after delete
             entryRows = MobileTransactionEntries_GetForLineCodes(lineCodes, true);
@@ -828,9 +828,9 @@ namespace BxMobileLMSBOImplementations
             // A null status list deletes lines in any status.
             if (status != null)
             {
-                List<int> statList = (from s in status select BxMobileLMSDataSet.VVTransactionStatus.ToInt(s)).ToList();
+                List<int> statusValues = (from s in status select BxMobileLMSDataSet.VVTransactionStatus.ToInt(s)).ToList();
 
-                lineFilter += " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionLine.TransactionStatusColumn, statList);
+                lineFilter += " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionLine.TransactionStatusColumn, statusValues);
             }
 
             MobileTransactionLineDataTable lines = myTransaction.QueryDataTable<MobileTransactionLineDataTable>(lineFilter, null);
@@ -855,19 +855,19 @@ namespace BxMobileLMSBOImplementations
             if (userId > 0 && (docType == BxMobileLMSDataSet.VVDocumentTypeEnum.itIssueForProduction && BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).GetConfigBoolValue("BXTSFPI", false, false)
                      || docType == BxMobileLMSDataSet.VVDocumentTypeEnum.itReceiptFromProduction && BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).GetConfigBoolValue("BXTSFPR", false, false)))
             {
-                List<string> deletedLineCodes = new List<string>();
-                List<MobileTransactionEntryRow> deletedEntryCodes = new List<MobileTransactionEntryRow>();
-                List<MobileTransactionLineRow> deleteLines = new List<MobileTransactionLineRow>();
+                List<string> otherUsersLineCodes = new List<string>();
+                List<MobileTransactionEntryRow> otherUsersEntries = new List<MobileTransactionEntryRow>();
+                List<MobileTransactionLineRow> otherUsersLines = new List<MobileTransactionLineRow>();
                 foreach (var entry in entries)
                 {
                     if (entry.EmployeeID != userId)
                     {
-                        deletedEntryCodes.Add(entry);
-                        deletedLineCodes.Add(entry.LineCode);
+                        otherUsersEntries.Add(entry);
+                        otherUsersLineCodes.Add(entry.LineCode);
                     }
                 }
 
-                foreach (var entry in deletedEntryCodes)
+                foreach (var entry in otherUsersEntries)
                 {
                     entries.Rows.Remove(entry);
                 }
@@ -878,14 +878,14 @@ namespace BxMobileLMSBOImplementations
 
                 foreach (var line in lines)
                 {
-                    if (deletedLineCodes.Contains(line.Code))
+                    if (otherUsersLineCodes.Contains(line.Code))
                     {
-                        deleteLines.Add(line);
-                        deletedLineCodes.Remove(line.Code); // for reducing unnecessary check
+                        otherUsersLines.Add(line);
+                        otherUsersLineCodes.Remove(line.Code); // for reducing unnecessary check
                     }
                 }
 
-                foreach (var line in deleteLines)
+                foreach (var line in otherUsersLines)
                 {
                     lines.Rows.Remove(line);
                 }
@@ -962,7 +962,7 @@ namespace BxMobileLMSBOImplementations
         /// <returns>   Null if it fails, else a Dictionary&lt;string,List&lt;MobileTransactionHeadRow&gt;&gt; </returns>
         public virtual Dictionary<string, List<MobileTransactionHeadRow>> MobileTransactionHeads_GetListsGroupedByCardCode(List<string> headCodes)
         {
-            Dictionary<string, List<MobileTransactionHeadRow>> returnRows = new Dictionary<string, List<MobileTransactionHeadRow>>();
+            Dictionary<string, List<MobileTransactionHeadRow>> headsByCardCode = new Dictionary<string, List<MobileTransactionHeadRow>>();
             // Only open heads with lines and entries are grouped. A head with a null card code is
             // grouped under the empty string.
             List<MobileTransactionHeadRow> headRows = MobileTransactionHeads_QueryForHeadCodes(headCodes, true, true, true, 0);
@@ -974,18 +974,18 @@ namespace BxMobileLMSBOImplementations
             {
                 string cardCode = headRow.CardCode ?? string.Empty;
                 // Partners are looked up one by one for each head, not in a single batch.
-                BusinessPartnersRow row = BxMobileLMSBOFactoryImpl.Me.GetBusinessPartners(myTransaction).GetByCardCode(cardCode);
-                headRow.CardName = row == null ? null : row.CardNameSBO;
-                if (!returnRows.ContainsKey(cardCode))
+                BusinessPartnersRow partner = BxMobileLMSBOFactoryImpl.Me.GetBusinessPartners(myTransaction).GetByCardCode(cardCode);
+                headRow.CardName = partner == null ? null : partner.CardNameSBO;
+                if (!headsByCardCode.ContainsKey(cardCode))
                 {
-                    returnRows.Add(cardCode, new List<MobileTransactionHeadRow>() { headRow });
+                    headsByCardCode.Add(cardCode, new List<MobileTransactionHeadRow>() { headRow });
                 }
                 else
                 {
-                    returnRows[cardCode].Add(headRow);
+                    headsByCardCode[cardCode].Add(headRow);
                 }
             }
-            return returnRows;
+            return headsByCardCode;
         }
 
         /// <summary>
@@ -1857,8 +1857,7 @@ namespace BxMobileLMSBOImplementations
             // A line of zero or more matches any line above -1, and a negative line matches
             // negative or null lines.
             if(docType == BxMobileLMSDataSet.VVDocumentType.ToInt(BxMobileLMSDataSet.VVDocumentTypeEnum.itReceiptFromProduction)){
-                bool check = baseLineNumber >= 0 ? true : false;
-                if (check)
+                if (baseLineNumber >= 0)
                      filter += " AND " + BxCoreUtility.ClauseGT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, -1);
                 else
                      filter += " AND (" + BxCoreUtility.ClauseLT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, 0) + " OR " + BxCoreUtility.ClauseIsNull(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn) + ")";    
@@ -1899,12 +1898,12 @@ namespace BxMobileLMSBOImplementations
 
             StringBuilder sb = new StringBuilder("(");
 
-            List<int> docEntries = baseDocEntriesAndBaseLines.Select(t => t.Item1).Distinct().ToList();
+            List<int> baseDocEntries = baseDocEntriesAndBaseLines.Select(t => t.Item1).Distinct().ToList();
             // When every tuple shares one base entry, that entry is written once and only the base
             // lines are ORed. This keeps the filter shorter for the common single-document case.
-            if (docEntries.Count == 1)
+            if (baseDocEntries.Count == 1)
             {
-                sb.Append("(" + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocEntryColumn, docEntries[0]) + ") AND (");
+                sb.Append("(" + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocEntryColumn, baseDocEntries[0]) + ") AND (");
                 foreach (Tuple<int, int> t in baseDocEntriesAndBaseLines)
                 {
                     sb.Append("(");
@@ -1918,8 +1917,7 @@ namespace BxMobileLMSBOImplementations
                         // line with a base line above -1. A negative base line selects lines with
                         // a negative or null base line. This mirrors the split used by
                         // MobileTransactionHead_GetHeadCodeForReceiptFromProd.
-                        bool check = t.Item2 >= 0 ? true : false;
-                        if (check)
+                        if (t.Item2 >= 0)
                             sb.Append(" AND " + BxCoreUtility.ClauseGT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, -1));
                         else
                             sb.Append("(" + BxCoreUtility.ClauseLT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, 0) + " OR " + BxCoreUtility.ClauseIsNull(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn) + ")");
@@ -1937,8 +1935,7 @@ namespace BxMobileLMSBOImplementations
                     sb.Append("(" + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocEntryColumn, t.Item1) + ((t.Item2 >= 0 || t.Item2 == BxMobileLMSTransientDocTypes.DraftBatchTransfer) ? " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, t.Item2) : string.Empty));
                     if (docType == BxMobileLMSDataSet.VVDocumentType.ToInt(BxMobileLMSDataSet.VVDocumentTypeEnum.itReceiptFromProduction))
                     {
-                        bool check = t.Item2 >= 0 ? true : false;
-                        if (check)
+                        if (t.Item2 >= 0)
                             sb.Append(" AND " + BxCoreUtility.ClauseGT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, -1));
                         else
                             sb.Append(" AND (" + BxCoreUtility.ClauseLT(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn, 0) + " OR " + BxCoreUtility.ClauseIsNull(BxMobileLMSDataSet.Me.MobileTransactionLine.BaseDocLineColumn) + ")");
@@ -1976,10 +1973,10 @@ namespace BxMobileLMSBOImplementations
             {
                 // Single throws unless exactly one line matches. Each entry's line was fetched by
                 // code just above, so the match exists unless a row is removed in between.
-                MobileTransactionLineRow tl = lines.Single(l => l.Code == entry.LineCode);
+                MobileTransactionLineRow line = lines.Single(l => l.Code == entry.LineCode);
                 // The key joins base entry and base line with "*", so callers must build the same
                 // format to look up a result.
-                string key = tl.BaseDocEntry + "*" + tl.BaseDocLine;
+                string key = line.BaseDocEntry + "*" + line.BaseDocLine;
                 if (!linesEntriesByBaseEntryAndBaseLine.ContainsKey(key))
                     linesEntriesByBaseEntryAndBaseLine.Add(key, new List<MobileTransactionEntryRow>() { entry });
                 else
@@ -1998,15 +1995,15 @@ namespace BxMobileLMSBOImplementations
         {
             // The full SELECT is passed in, not just a filter. A null return means no entries at
             // all.
-            string filter = "SELECT * FROM " + BxCoreUtility.QDBTableName(BxMobileLMSDataSet.Me.MobileTransactionEntry)
+            string sql = "SELECT * FROM " + BxCoreUtility.QDBTableName(BxMobileLMSDataSet.Me.MobileTransactionEntry)
                 + " WHERE " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionEntry.LineCodeColumn, lineCodes );
 
             if (onlyOpen)
             {
-                filter = filter + " AND " + BxCoreUtility.ClauseIN((BxMobileLMSDataSet.Me.MobileTransactionEntry.TransactionStatusColumn), BxMobileLMSDataSetUtils.GetTransactionStateOpenListAsInt());
+                sql = sql + " AND " + BxCoreUtility.ClauseIN((BxMobileLMSDataSet.Me.MobileTransactionEntry.TransactionStatusColumn), BxMobileLMSDataSetUtils.GetTransactionStateOpenListAsInt());
             }
 
-            MobileTransactionEntryDataTable rows = myTransaction.QueryDataTable<MobileTransactionEntryDataTable>(filter);
+            MobileTransactionEntryDataTable rows = myTransaction.QueryDataTable<MobileTransactionEntryDataTable>(sql);
 
             if (rows == null || rows.Count < 1)
                 return null;
@@ -2351,12 +2348,12 @@ namespace BxMobileLMSBOImplementations
         /// </summary>
         public bool MobileTransactions_IsSerialPrepared(string itemCode, string serialNumber)
         {
-            string lineFilter = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionEntry.ItemCodeColumn, itemCode)
+            string entryFilter = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionEntry.ItemCodeColumn, itemCode)
                 + " AND " + BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionEntry.SerialNumberColumn, serialNumber)
                 + " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionEntry.DocTypeColumn, BxMobileLMSDataSetUtils.GetIncomingStockDocumentTypesAsInt())
                 + " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionEntry.TransactionStatusColumn, BxMobileLMSDataSetUtils.GetTransactionStateOpenListAsInt());
 
-            MobileTransactionEntryDataTable rows = myTransaction.QueryDataTable<MobileTransactionEntryDataTable>(lineFilter, null);
+            MobileTransactionEntryDataTable rows = myTransaction.QueryDataTable<MobileTransactionEntryDataTable>(entryFilter, null);
 
             if (rows == null || rows.Count < 1)
                 return false;
@@ -2391,17 +2388,17 @@ namespace BxMobileLMSBOImplementations
         {
             bool isAlreadyClosed=false;
             // Loads every line of the entry's head, of any status, with their entries.
-            // mobileLine[0] throws if the head has no lines.
-            List<MobileTransactionLineRow> mobileLine = MobileTransactionLines_QueryForHeadCodes( new List<string>(){row.HeadCode},false, true);
+            // lines[0] throws if the head has no lines.
+            List<MobileTransactionLineRow> lines = MobileTransactionLines_QueryForHeadCodes( new List<string>(){row.HeadCode},false, true);
              
             // The closed check only applies when the first line's base document is a purchase
             // order. For other base types the method changes nothing and returns false.
-            if (mobileLine[0].BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_PurchaseOrder)
+            if (lines[0].BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ist_PurchaseOrder)
             {
-                PurchaseOrdersRow purchOrder = new BoPurchaseOrdersImpl(this.myTransaction).GetByDocNumber( mobileLine[0].BaseDocNumberTrans, BxCoreUtility.NULL_Int);
+                PurchaseOrdersRow purchOrder = new BoPurchaseOrdersImpl(this.myTransaction).GetByDocNumber( lines[0].BaseDocNumberTrans, BxCoreUtility.NULL_Int);
                 isAlreadyClosed = (purchOrder.DocStatusSBO == BxMobileLMSDataSet.VVDocumentStatusEnum.dsClosed);             
             }
-            foreach (MobileTransactionLineRow line in mobileLine)
+            foreach (MobileTransactionLineRow line in lines)
             {
                 // Only lines of the same item are cancelled, together with their entries. Lines of
                 // other items on the head remain.
@@ -2424,7 +2421,7 @@ namespace BxMobileLMSBOImplementations
             if(isAlreadyClosed)
             {
                 bool allLinesCancelled = true;
-                foreach(MobileTransactionLineRow line in mobileLine)
+                foreach(MobileTransactionLineRow line in lines)
                 {
                     if (line.TransactionStatus != BxMobileLMSDataSet.VVTransactionStatusEnum.tsCancelled)
                     {
@@ -2501,8 +2498,8 @@ namespace BxMobileLMSBOImplementations
             {
                 // This queries entries per line, counting entries in every status, so a line that
                 // still has cancelled entries is kept.
-                MobileTransactionEntryDataTable childless = myTransaction.QueryDataTable<MobileTransactionEntryDataTable>(BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionEntry.LineCodeColumn, lineCode), null);
-                if (childless == null || childless.Count < 1)
+                MobileTransactionEntryDataTable lineEntries = myTransaction.QueryDataTable<MobileTransactionEntryDataTable>(BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.MobileTransactionEntry.LineCodeColumn, lineCode), null);
+                if (lineEntries == null || lineEntries.Count < 1)
                     childlessLinesCodes.Add(lineCode);
             }
 
@@ -2608,15 +2605,14 @@ namespace BxMobileLMSBOImplementations
             {
                 // A pick list has no separate number, so the entry itself is returned and never
                 // cached.
-                docNum = docEntry;
-                return docNum;
+                return docEntry;
             }
             else
             {
                 // The PurchaseOrders column names are used for every document table, which assumes
                 // all document tables share those column names.
                 filter = BxCoreUtility.DBColumnName(BxMobileLMSDataSet.Me.PurchaseOrders.DocNumSBOColumn) + " FROM "
-                    + BxCoreUtility.QDBTableName(isDraft ? (DataTable)BxMobileLMSDataSet.Me.DocumentDraft : (DataTable)GetDocumentTable(docType)) +
+                    + BxCoreUtility.QDBTableName(isDraft ? (DataTable)BxMobileLMSDataSet.Me.DocumentDraft : GetDocumentTable(docType)) +
                     " WHERE " + BxCoreUtility.DBColumnName(BxMobileLMSDataSet.Me.PurchaseOrders.DocEntrySBOColumn) + " = " + BxCoreUtility.ToSQLString(docEntry);
             }
             sqlStr = "SELECT " + filter;
@@ -2627,7 +2623,7 @@ namespace BxMobileLMSBOImplementations
             {
                 if (!rs.EoF)
                 {
-                    docNum = (int)rs.GetFieldInt(BxCoreUtility.DBColumnName(BxMobileLMSDataSet.Me.PurchaseOrders.DocNumSBOColumn));
+                    docNum = rs.GetFieldInt(BxCoreUtility.DBColumnName(BxMobileLMSDataSet.Me.PurchaseOrders.DocNumSBOColumn));
                 }
             }
 
@@ -2648,11 +2644,11 @@ namespace BxMobileLMSBOImplementations
             List<int> numbers = new List<int>();
             // One number is returned per head row found, in the order the database returns them,
             // and not in the order of headCodes.
-            string filter = "SELECT " + BxCoreUtility.DBColumnName(BxMobileLMSDataSet.Me.MobileTransactionHead.DocNumberColumn)
+            string sql = "SELECT " + BxCoreUtility.DBColumnName(BxMobileLMSDataSet.Me.MobileTransactionHead.DocNumberColumn)
                 + " FROM " + BxCoreUtility.QDBTableName(BxMobileLMSDataSet.Me.MobileTransactionHead)
                 + " WHERE " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.MobileTransactionHead.CodeColumn, headCodes);
 
-            using (TxISQLRecordset rs = myTransaction.GetRecordset(filter))
+            using (TxISQLRecordset rs = myTransaction.GetRecordset(sql))
             {
                 while (!rs.EoF)
                 {
