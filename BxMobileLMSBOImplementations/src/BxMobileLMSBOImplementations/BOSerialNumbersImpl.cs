@@ -39,8 +39,7 @@ namespace BxMobileLMSBOImplementations
             BxMobileLMSDataSet.SerialNumbersMasterDataDataTable dt = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialNumbersMasterDataDataTable>(filter, null);
             // Returns null when nothing matches. When several rows match, the first one in query
             // order is returned.
-            BxMobileLMSDataSet.SerialNumbersMasterDataRow row = dt.Count > 0 ? dt[0] : null;
-            return row;
+            return dt.Count > 0 ? dt[0] : null;
         }
 
         public virtual BxMobileLMSDataSet.SerialNumbersMasterDataRow GetByAbsEntry(int absEntry, bool throwExceptionIfNotFound)
@@ -147,9 +146,9 @@ namespace BxMobileLMSBOImplementations
 
             BxMobileLMSDataSet.SerialBinAccumulatorDataTable dtbin = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialBinAccumulatorDataTable>(filter, null);
 
-            List<BxMobileLMSDataSet.SerialBinAccumulatorRow> setSerialBinLoc = new List<BxMobileLMSDataSet.SerialBinAccumulatorRow>();
+            List<BxMobileLMSDataSet.SerialBinAccumulatorRow> binRows = new List<BxMobileLMSDataSet.SerialBinAccumulatorRow>();
             foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in dtbin)
-                setSerialBinLoc.Add(row);
+                binRows.Add(row);
 
             BxMobileLMSDataSet.SerialNumbersMasterDataDataTable dt = QueryByAbsEntry(serialAbsEntries);
 
@@ -158,7 +157,7 @@ namespace BxMobileLMSBOImplementations
                 // Pass one adds serials that have no bin stock, with bin 0. Pass two adds serials
                 // that have bin stock. A serial in several bins keeps only the first bin row read,
                 // because duplicates are skipped.
-                if (setSerialBinLoc.Any(b => b.SerialInternalNumberSBO == absEntry))
+                if (binRows.Any(b => b.SerialInternalNumberSBO == absEntry))
                     continue;
 
                 // dt comes from the same entry list. An entry that does not exist in master data
@@ -184,7 +183,7 @@ namespace BxMobileLMSBOImplementations
 
             // The ContainsKey check keeps the first bin per serial. Later rows for the same serial
             // in other bins are dropped.
-            foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in setSerialBinLoc)
+            foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in binRows)
             {
                 if (serialBinLoc.ContainsKey(row.ItemCodeSBO))
                 {
@@ -289,16 +288,16 @@ namespace BxMobileLMSBOImplementations
 
             BxMobileLMSDataSet.SerialBinAccumulatorDataTable dtbin = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialBinAccumulatorDataTable>(filter, null);
 
-            List<BxMobileLMSDataSet.SerialBinAccumulatorRow> setSerialBinLoc = new List<BxMobileLMSDataSet.SerialBinAccumulatorRow>();
+            List<BxMobileLMSDataSet.SerialBinAccumulatorRow> binRows = new List<BxMobileLMSDataSet.SerialBinAccumulatorRow>();
             foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in dtbin)
-                setSerialBinLoc.Add(row);
+                binRows.Add(row);
 
             BxMobileLMSDataSet.SerialNumbersMasterDataDataTable dt = QueryByAbsEntry(serialAbsEntries);
             foreach (BxMobileLMSDataSet.SerialNumbersMasterDataRow serial in dt)
             {
                 // Serials that have a bin row are skipped here and added in the next loop with
                 // their bin and allocation. Serials without one get bin 0 and an empty allocation.
-                if (setSerialBinLoc.Any(b => b.SerialInternalNumberSBO == serial.AbsEntrySBO))
+                if (binRows.Any(b => b.SerialInternalNumberSBO == serial.AbsEntrySBO))
                     continue;
 
                 string itemCode = dt.FindByAbsEntry(serial.AbsEntrySBO).ItemCodeSBO;
@@ -322,7 +321,7 @@ namespace BxMobileLMSBOImplementations
                 }
             }
 
-            foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in setSerialBinLoc)
+            foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in binRows)
             {
                 // FindByAbsEntry returns null if the bin row's serial is not in dt, and the
                 // SerialNumberSBO access would then throw.
@@ -365,13 +364,13 @@ namespace BxMobileLMSBOImplementations
             // this path.
             if (BxCoreUtility.IsNullInt(binInternalNumber))
             {
-                List<BxMobileLMSDataSet.SerialNumberQuantitiesRow> dt = BxMobileLMSBOFactoryImpl.Me.GetWarehouseItems(myTransaction)
+                List<BxMobileLMSDataSet.SerialNumberQuantitiesRow> stockRows = BxMobileLMSBOFactoryImpl.Me.GetWarehouseItems(myTransaction)
                     .GetStockForEmptySerialItem(warehouseCode, new List<string> { itemCode }, false, branchId);
 
-                if (dt == null || dt.Count < 1)
+                if (stockRows == null || stockRows.Count < 1)
                     return result;
 
-                foreach (BxMobileLMSDataSet.SerialNumberQuantitiesRow row in dt)
+                foreach (BxMobileLMSDataSet.SerialNumberQuantitiesRow row in stockRows)
                 {
                     // Duplicates are dropped while order is kept, which gives a distinct list in
                     // first-seen order.
@@ -384,7 +383,7 @@ namespace BxMobileLMSBOImplementations
                 return result;
             }
 
-            string filter = BxCoreUtility.ClauseEQ(
+            string binFilter = BxCoreUtility.ClauseEQ(
                     BxMobileLMSDataSet.Me.SerialBinAccumulator.ItemCodeColumn,
                     itemCode) + " AND " + BxCoreUtility.ClauseEQ(
                     BxMobileLMSDataSet.Me.SerialBinAccumulator.WarehouseCodeSBOColumn, warehouseCode)
@@ -393,7 +392,7 @@ namespace BxMobileLMSBOImplementations
                     BxMobileLMSDataSet.Me.SerialBinAccumulator.BinInternalNumberSBOColumn,
                     binInternalNumber);
 
-            string filter2 =
+            string unnumberedSerialsFilter =
                 BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.SerialNumbersMasterData.ItemCodeSBOColumn,
                     itemCode) + " AND (" + BxCoreUtility.ClauseIsNull(
                     BxMobileLMSDataSet.Me.SerialNumbersMasterData.SerialNumberSBOColumn)
@@ -402,28 +401,28 @@ namespace BxMobileLMSBOImplementations
 
             // Sorted by system serial number, newest first. The bin query after this is unordered,
             // so the final result does not follow this sort.
-            string sort2 =
+            string unnumberedSerialsSort =
                 BxCoreUtility.QDBColumnName(BxMobileLMSDataSet.Me.SerialNumbersMasterData.SystemSerialNumberSBOColumn) + " DESC";
 
-            BxMobileLMSDataSet.SerialNumbersMasterDataDataTable dt2 = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialNumbersMasterDataDataTable>(filter2, sort2);
+            BxMobileLMSDataSet.SerialNumbersMasterDataDataTable unnumberedSerials = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialNumbersMasterDataDataTable>(unnumberedSerialsFilter, unnumberedSerialsSort);
 
             // No unnumbered serials for the item means nothing to look up in the bin. This also
             // avoids an empty IN list.
-            if (dt2.Count < 1)
+            if (unnumberedSerials.Count < 1)
                 return result;
 
             List<int> absEntries = new List<int>();
-            foreach (BxMobileLMSDataSet.SerialNumbersMasterDataRow row in dt2)
+            foreach (BxMobileLMSDataSet.SerialNumbersMasterDataRow row in unnumberedSerials)
             {
                 absEntries.Add(row.AbsEntrySBO);
             }
 
             // Narrows the bin rows to this item and warehouse, to the given bin, and to the
             // unnumbered serials found above.
-            filter += " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.SerialBinAccumulator.SerialInternalNumberSBOColumn,
+            binFilter += " AND " + BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.SerialBinAccumulator.SerialInternalNumberSBOColumn,
                     absEntries);
 
-            BxMobileLMSDataSet.SerialBinAccumulatorDataTable dtBin = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialBinAccumulatorDataTable>(filter, null);
+            BxMobileLMSDataSet.SerialBinAccumulatorDataTable dtBin = myTransaction.QueryDataTable<BxMobileLMSDataSet.SerialBinAccumulatorDataTable>(binFilter, null);
             foreach (BxMobileLMSDataSet.SerialBinAccumulatorRow row in dtBin)
             {
                 if (result.Contains(row.SerialInternalNumberSBO))
@@ -457,9 +456,9 @@ namespace BxMobileLMSBOImplementations
             foreach (KeyValuePair<int, string> kvp in serials)
             {
                 serialNumberParams.DocEntry = kvp.Key;
-                SAPbobsCOM.SerialNumberDetail sNumber = serialNumberDetailsService.Get(serialNumberParams);
-                sNumber.SerialNumber = kvp.Value;
-                serialNumberDetailsService.Update(sNumber);
+                SAPbobsCOM.SerialNumberDetail serialNumberDetail = serialNumberDetailsService.Get(serialNumberParams);
+                serialNumberDetail.SerialNumber = kvp.Value;
+                serialNumberDetailsService.Update(serialNumberDetail);
             }
         }
 

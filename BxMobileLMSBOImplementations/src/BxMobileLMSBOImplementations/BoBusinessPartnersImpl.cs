@@ -22,8 +22,8 @@ namespace BxMobileLMSBOImplementations
         public virtual BusinessPartnersRow GetByCardCode(string cardCode)
         {
             string sqlClause = BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.BusinessPartners.CardCodeColumn, cardCode);
-            var items = myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null);
-            return items.Count > 0 ? items[0] : null;
+            var partners = myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null);
+            return partners.Count > 0 ? partners[0] : null;
         }
 
         /// <summary>
@@ -40,12 +40,12 @@ namespace BxMobileLMSBOImplementations
                 return ret;
 
             string sqlClause = BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.BusinessPartners.CardCodeColumn, cardCodes);
-            var items = myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null);
+            var partners = myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null);
 
-            if (items.Count < 1)
+            if (partners.Count < 1)
                 return ret;
 
-            foreach (var row in items)
+            foreach (var row in partners)
                 ret.Add(row);
 
             return ret;
@@ -68,12 +68,12 @@ namespace BxMobileLMSBOImplementations
             // string form from VVCardTypes.ToString.
             string sqlClause = BxCoreUtility.ClauseIN(BxMobileLMSDataSet.Me.BusinessPartners.CardCodeColumn, cardCodes) + " AND " +
                 BxCoreUtility.ClauseEQ(BxMobileLMSDataSet.Me.BusinessPartners.CardTypeColumn, VVCardTypes.ToString(cardType));
-            var items = myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null);
+            var partners = myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null);
 
-            if (items.Count < 1)
+            if (partners.Count < 1)
                 return ret;
 
-            foreach (var row in items)
+            foreach (var row in partners)
                 ret.Add(row);
 
             return ret;
@@ -96,21 +96,21 @@ namespace BxMobileLMSBOImplementations
                              BxCoreUtility.ClauseLIKE(BxMobileLMSDataSet.Me.BusinessPartners.CardNameColumn, "%" + search + "%") + ")";
             }
 
-            var items =
+            var partners =
                 myTransaction.QueryDataTable<BusinessPartnersDataTable>(sqlClause, null,
                                                                         BxMobileLMSBOFactoryImpl.Me.GetGeneral(
                                                                             myTransaction).GetConfigIntValue(
                                                                                 "BXMMNDTD", 10, false));
             // Returns null rather than an empty list when nothing matches, unlike the QueryBy
             // methods above. Callers must check for null.
-            if (items.Count < 1)
+            if (partners.Count < 1)
             {
                 return null;
             }
 
             var ret = new List<BusinessPartnersRow>();
-            foreach (var item in items)
-                ret.Add(item);
+            foreach (var row in partners)
+                ret.Add(row);
             return ret;
         }
     }

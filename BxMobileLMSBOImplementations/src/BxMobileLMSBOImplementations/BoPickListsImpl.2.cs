@@ -15,13 +15,13 @@ namespace BxMobileLMSBOImplementations
         /// This method decreases Quantity of the specified line in bin allocation.
         /// </summary>
         /// <param name="binNumber">NUmber of the bin for which bin allocation was allocated.</param>
-        /// <param name="pkdBaseLine">
+        /// <param name="serialAndBatchBaseLine">
         /// Serial and batch numbers base line; compared only for batch|serial transactions
         /// when it is not null.
         /// </param>
         /// <param name="quantity">Quantity to be issued.</param>
-        /// <param name="issueByBatchSerial">if true then must consider pkdBaseLine.</param>
-        private void DecreaseBinQty(int binNumber, int pkdBaseLine, double quantity, bool issueByBatchSerial) 
+        /// <param name="issueByBatchSerial">if true then must consider serialAndBatchBaseLine.</param>
+        private void DecreaseBinQty(int binNumber, int serialAndBatchBaseLine, double quantity, bool issueByBatchSerial) 
         {
             if (quantity == 0)
                 return;
@@ -29,9 +29,9 @@ namespace BxMobileLMSBOImplementations
             for (int i = 0; i < myPLLBinAllocs.Count; i++) 
             {
                 myPLLBinAllocs.SetCurrentLine(i);
-                // A null pkdBaseLine, or a call that is not issuing by batch/serial, matches the
+                // A null serialAndBatchBaseLine, or a call that is not issuing by batch/serial, matches the
                 // first line for the bin whatever its base line. Only that one line is reduced.
-                if (myPLLBinAllocs.BinAbsEntry == binNumber && (!issueByBatchSerial || BxCoreUtility.IsNullInt(pkdBaseLine) || myPLLBinAllocs.SerialAndBatchNumbersBaseLine == pkdBaseLine)) 
+                if (myPLLBinAllocs.BinAbsEntry == binNumber && (!issueByBatchSerial || BxCoreUtility.IsNullInt(serialAndBatchBaseLine) || myPLLBinAllocs.SerialAndBatchNumbersBaseLine == serialAndBatchBaseLine)) 
                 {
                     myPLLBinAllocs.Quantity -= quantity;
                     return;
@@ -43,15 +43,15 @@ namespace BxMobileLMSBOImplementations
         /// This method increases Quantity of the specified line in bin allocation.
         /// </summary>
         /// <param name="binNumber">NUmber of the bin for which bin allocation was allocated.</param>
-        /// <param name="pkdBaseLine">
+        /// <param name="serialAndBatchBaseLine">
         /// Serial and batch numbers base line; compared only for batch|serial transactions
         /// when it is not null.
         /// </param>
         /// <param name="quantity">Quantity to be received.</param>
         /// <param name="restore">if true then quantity == recorded quantity</param>
-        /// <param name="issueByBatchSerial">if true then must consider pkdBaseLine.</param>
+        /// <param name="issueByBatchSerial">if true then must consider serialAndBatchBaseLine.</param>
         /// <param name="isNormalItem">if true then a missing bin allocation is always added</param>
-        private void IncreaseBinQty(int binNumber, int pkdBaseLine, double quantity, bool restore, bool issueByBatchSerial, bool isNormalItem) 
+        private void IncreaseBinQty(int binNumber, int serialAndBatchBaseLine, double quantity, bool restore, bool issueByBatchSerial, bool isNormalItem) 
         {
             // With restore, a zero recorded quantity means nothing was allocated, so no line is
             // written or created.
@@ -65,7 +65,7 @@ namespace BxMobileLMSBOImplementations
                 myPLLBinAllocs.SetCurrentLine(i);
                 // Uses the same matching rule as DecreaseBinQty, so an increase lands on the same
                 // line that a decrease would hit.
-                if (myPLLBinAllocs.BinAbsEntry == binNumber && (!issueByBatchSerial || BxCoreUtility.IsNullInt(pkdBaseLine) || myPLLBinAllocs.SerialAndBatchNumbersBaseLine == pkdBaseLine)) 
+                if (myPLLBinAllocs.BinAbsEntry == binNumber && (!issueByBatchSerial || BxCoreUtility.IsNullInt(serialAndBatchBaseLine) || myPLLBinAllocs.SerialAndBatchNumbersBaseLine == serialAndBatchBaseLine)) 
                 {
                     found = true;
                     if (restore) 
@@ -85,7 +85,7 @@ namespace BxMobileLMSBOImplementations
             // else we check if it must be added:
             // if it's standard item and should NOT issue by batch/serial
             // and if it is NOT itemcode entry (itemcode entries are coded with -1 in pkdLineNum
-            if (!found && (isNormalItem || !issueByBatchSerial || pkdBaseLine >= 0)) 
+            if (!found && (isNormalItem || !issueByBatchSerial || serialAndBatchBaseLine >= 0)) 
             {
                 // A fresh collection exposes one blank line with bin entry 0. That line is reused,
                 // and Add is called only after it is filled, so no empty allocation is submitted.
@@ -96,7 +96,7 @@ namespace BxMobileLMSBOImplementations
                 myPLLBinAllocs.Quantity = quantity;
                 // The base line is -1 whenever the line is not issued by batch/serial, or when the
                 // given base line is null.
-                myPLLBinAllocs.SerialAndBatchNumbersBaseLine = issueByBatchSerial ? (BxCoreUtility.IsNullInt(pkdBaseLine) ? -1 : pkdBaseLine) : -1;
+                myPLLBinAllocs.SerialAndBatchNumbersBaseLine = issueByBatchSerial ? (BxCoreUtility.IsNullInt(serialAndBatchBaseLine) ? -1 : serialAndBatchBaseLine) : -1;
             }
         }
 
@@ -172,12 +172,12 @@ namespace BxMobileLMSBOImplementations
         private void LoadPickList(bool isReleased, PickLists pickList, bool updateLineNumberToIndex, bool firstLine) {
             // The pick list already loaded for this entry is reused and not fetched again. For the
             // picked view, the first line always triggers a reload.
-            bool refresh = (isReleased && pickList.AbsoluteEntry == myMPRow.PickListAbsEntry);
+            bool alreadyLoaded = (isReleased && pickList.AbsoluteEntry == myMPRow.PickListAbsEntry);
             
             if(!isReleased && pickList.AbsoluteEntry == myMPRow.PickListAbsEntry && !firstLine)
-                refresh = true;
+                alreadyLoaded = true;
             
-            if (!refresh) 
+            if (!alreadyLoaded) 
             {
                 if (isReleased) 
                 {
@@ -280,7 +280,7 @@ namespace BxMobileLMSBOImplementations
 
             // The released and picked pick lists are reloaded here and the mappings rebuilt,
             // because this path receives no pick list objects from the caller.
-            using (COMObjRef<PickLists> pickListReleased = new COMObjRef<PickLists>((BxSBODITransaction)myTransaction, BoObjectTypes.oPickLists)) 
+            using (COMObjRef<PickLists> pickListReleased = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists)) 
             {
                 pickListReleased.Obj.GetReleasedAllocation(myMPRow.PickListAbsEntry);
                 myPLLNumToIndexReleased = GetLineNumberToIndexMapping(pickListReleased.Obj);
@@ -298,7 +298,7 @@ namespace BxMobileLMSBOImplementations
 
             if (myMPRow.BinInternalNumber > 0) 
             {
-                using (COMObjRef<PickLists> pickListPicked = new COMObjRef<PickLists>((BxSBODITransaction)myTransaction, BoObjectTypes.oPickLists)) 
+                using (COMObjRef<PickLists> pickListPicked = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists)) 
                 {
                     pickListPicked.Obj.GetByKey(myMPRow.PickListAbsEntry);
                     myPLLNumToIndexPicked = GetLineNumberToIndexMapping(pickListPicked.Obj);
@@ -343,7 +343,7 @@ namespace BxMobileLMSBOImplementations
                 break;
             }
 
-            using (COMObjRef<PickLists> pickListReleased = new COMObjRef<PickLists>((BxSBODITransaction)myTransaction, BoObjectTypes.oPickLists)) 
+            using (COMObjRef<PickLists> pickListReleased = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists)) 
             {
                 pickListReleased.Obj.GetReleasedAllocation(myMPRow.PickListAbsEntry);
                 myPLLNumToIndexReleased = GetLineNumberToIndexMapping(pickListReleased.Obj);
@@ -361,7 +361,7 @@ namespace BxMobileLMSBOImplementations
 
             if (myMPRow.BinInternalNumber > 0) 
             {
-                using (COMObjRef<PickLists> pickListPicked = new COMObjRef<PickLists>((BxSBODITransaction)myTransaction, BoObjectTypes.oPickLists)) 
+                using (COMObjRef<PickLists> pickListPicked = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists)) 
                 {
                     pickListPicked.Obj.GetByKey(myMPRow.PickListAbsEntry);
                     myPLLNumToIndexPicked = GetLineNumberToIndexMapping(pickListPicked.Obj);
@@ -389,18 +389,16 @@ namespace BxMobileLMSBOImplementations
             if (!decrease && !increase)
                 return;
             
-            double releasedQty = 0;
-            double releasedPickedQty = 0;
+            double pickedAndReleasedQty = 0;
 
-            // When the key has no cached pick list index, releasedQty stays 0, so the increase
+            // When the key has no cached pick list index, pickedAndReleasedQty stays 0, so the increase
             // step can only add when nothing is taken yet and the quantity is zero or less.
             int pickListIdx = PickListIdxForBaseDocDataCache.ContainsKey(key) ? PickListIdxForBaseDocDataCache[key] : -1;
 
             if (pickListIdx >= 0) 
             {
                 pickList.Obj.Lines.SetCurrentLine(pickListIdx);
-                releasedQty = pickList.Obj.Lines.PickedQuantity + pickList.Obj.Lines.ReleasedQuantity;
-                releasedPickedQty = pickList.Obj.Lines.ReleasedQuantity;
+                pickedAndReleasedQty = pickList.Obj.Lines.PickedQuantity + pickList.Obj.Lines.ReleasedQuantity;
             } 
 
             double taken = 0;
@@ -434,8 +432,8 @@ namespace BxMobileLMSBOImplementations
                     if (batchNums.BatchNumber == myMPRow.BatchNumber) 
                     {
                         // When decrease is false, taken stays 0, so this only checks the picked
-                        // quantity against releasedQty.
-                        if (taken + batchQtyTaken <= releasedQty)
+                        // quantity against pickedAndReleasedQty.
+                        if (taken + batchQtyTaken <= pickedAndReleasedQty)
                         {
                             batchNums.Quantity += batchQtyTaken;
                         }
@@ -446,7 +444,7 @@ namespace BxMobileLMSBOImplementations
 
                 if (!found) 
                 {
-                    if (taken + batchQtyTaken <= releasedQty) 
+                    if (taken + batchQtyTaken <= pickedAndReleasedQty) 
                     {
                         // The collection starts with one empty line. That line is filled in place,
                         // and Add is called only once it holds a batch, so no blank batch line is

@@ -48,15 +48,15 @@ namespace BxMobileLMSBOImplementations
             var resultDic = new System.Collections.Generic.Dictionary<string, MobileTransactionHeadRow>();
 
             //create a cache to store orders
-            var sales_orders_doc_entry = new System.Collections.Generic.List<int>();
-            foreach (PickListsRow dr in pickLists)
+            var baseDocEntries = new System.Collections.Generic.List<int>();
+            foreach (PickListsRow pickList in pickLists)
             {
-                foreach (PickLists_LinesRow pickListLine in dr.Lines)
+                foreach (PickLists_LinesRow pickListLine in pickList.Lines)
                 {
                     // OrderEntrySBO is collected once per base document, so each base document
                     // table below is read with a single query and not once per line.
-                    if (!sales_orders_doc_entry.Contains(pickListLine.OrderEntrySBO))
-                        sales_orders_doc_entry.Add(pickListLine.OrderEntrySBO);
+                    if (!baseDocEntries.Contains(pickListLine.OrderEntrySBO))
+                        baseDocEntries.Add(pickListLine.OrderEntrySBO);
                 }
             }
             //do query here and creat a cache here
@@ -70,19 +70,19 @@ namespace BxMobileLMSBOImplementations
                 case VVDocumentTypeEnum.vvdtSALES_ORDERS:
                     orders =
                         BxMobileLMSBOFactoryImpl.Me.GetSalesOrders(myTransaction).QueryByDocEntries(
-                            sales_orders_doc_entry, branchId);
+                            baseDocEntries, branchId);
                     break;
 
                 case VVDocumentTypeEnum.vvdtARINVOICE:
                     invoiceDataTable =
-                        BxMobileLMSBOFactoryImpl.Me.GetARInvoices(myTransaction).QueryByDocEntries(sales_orders_doc_entry,
+                        BxMobileLMSBOFactoryImpl.Me.GetARInvoices(myTransaction).QueryByDocEntries(baseDocEntries,
                                                                                                    branchId);
                     break;
 
                 case VVDocumentTypeEnum.vvdtINVENTORYTRANSFERREQUESTS:
                     inventoryTransferRequestDataTable =
                         BxMobileLMSBOFactoryImpl.Me.GetInventoryTransferRequests(myTransaction).QueryByAbsEntries(
-                            sales_orders_doc_entry, branchId);
+                            baseDocEntries, branchId);
                     break;
 
                 default:
@@ -154,15 +154,15 @@ namespace BxMobileLMSBOImplementations
                                                                 new System.Collections.Generic.List<int>() { prevLineNum, pickLine.OrderRowIDSBO });
                             if (rows != null)
                             {
-                                var headerRow = rows.SingleOrDefault(l => l.LineNumSBO == prevLineNum);
-                                var detailRow = rows.SingleOrDefault(l => l.LineNumSBO == pickLine.OrderRowIDSBO);
+                                var previousLine = rows.SingleOrDefault(l => l.LineNumSBO == prevLineNum);
+                                var currentLine = rows.SingleOrDefault(l => l.LineNumSBO == pickLine.OrderRowIDSBO);
                                 // The previous row's address is used only when this is not the
                                 // first line (row 0 has no predecessor) and no delivery address
                                 // has been found yet.
-                                if (pickLine.OrderRowIDSBO>0 && headerRow != null && addressFromPickList == null && pickLine.DeliveryAddress == null)
-                                    addressFromPickList = headerRow.AddressSBO;
-                                if (detailRow != null )
-                                    pickLineResultDicKeyShipToDescription = detailRow.ShipToDescriptionSBO;
+                                if (pickLine.OrderRowIDSBO>0 && previousLine != null && addressFromPickList == null && pickLine.DeliveryAddress == null)
+                                    addressFromPickList = previousLine.AddressSBO;
+                                if (currentLine != null )
+                                    pickLineResultDicKeyShipToDescription = currentLine.ShipToDescriptionSBO;
                             }
                             break;
 
@@ -170,12 +170,12 @@ namespace BxMobileLMSBOImplementations
                             var invoiceRows = BxMobileLMSBOFactoryImpl.Me.GetARInvoiceLines(myTransaction).QueryForDocEntryAndLineNums(baseDocEntry, new System.Collections.Generic.List<int>() { prevLineNum, pickLine.OrderRowIDSBO });
                             if (invoiceRows != null)
                             {
-                                var invoiceHeaderRow = invoiceRows.SingleOrDefault(l => l.LineNumSBO == prevLineNum);
-                                var invoiceDetailRow = invoiceRows.SingleOrDefault(l => l.LineNumSBO == pickLine.OrderRowIDSBO);
-                                if (pickLine.OrderRowIDSBO > 0 && invoiceHeaderRow != null && addressFromPickList == null && pickLine.DeliveryAddress == null)
-                                    addressFromPickList = invoiceHeaderRow.AddressSBO;
-                                if (invoiceDetailRow != null)
-                                    pickLineResultDicKeyShipToDescription = invoiceDetailRow.ShipToDescriptionSBO;
+                                var invoicePreviousLine = invoiceRows.SingleOrDefault(l => l.LineNumSBO == prevLineNum);
+                                var invoiceCurrentLine = invoiceRows.SingleOrDefault(l => l.LineNumSBO == pickLine.OrderRowIDSBO);
+                                if (pickLine.OrderRowIDSBO > 0 && invoicePreviousLine != null && addressFromPickList == null && pickLine.DeliveryAddress == null)
+                                    addressFromPickList = invoicePreviousLine.AddressSBO;
+                                if (invoiceCurrentLine != null)
+                                    pickLineResultDicKeyShipToDescription = invoiceCurrentLine.ShipToDescriptionSBO;
                             }
                             break;
 
@@ -189,12 +189,12 @@ namespace BxMobileLMSBOImplementations
                                     QueryForDocEntriesAndLines(docEntriesAndLines);
                             if (transferRequestDocLines != null)
                             {
-                                var requestHeaderRow = transferRequestDocLines.SingleOrDefault(l => l.LineNumSBO == prevLineNum);
-                                var requestDetailRow = transferRequestDocLines.SingleOrDefault(l => l.LineNumSBO == pickLine.OrderRowIDSBO);
-                                if (pickLine.OrderRowIDSBO > 0 && requestHeaderRow != null && addressFromPickList == null && pickLine.DeliveryAddress == null)
-                                    addressFromPickList = requestHeaderRow.AddressSBO;
-                                if (requestDetailRow != null)
-                                    pickLineResultDicKeyShipToDescription = requestDetailRow.ShipToDescriptionSBO;
+                                var requestPreviousLine = transferRequestDocLines.SingleOrDefault(l => l.LineNumSBO == prevLineNum);
+                                var requestCurrentLine = transferRequestDocLines.SingleOrDefault(l => l.LineNumSBO == pickLine.OrderRowIDSBO);
+                                if (pickLine.OrderRowIDSBO > 0 && requestPreviousLine != null && addressFromPickList == null && pickLine.DeliveryAddress == null)
+                                    addressFromPickList = requestPreviousLine.AddressSBO;
+                                if (requestCurrentLine != null)
+                                    pickLineResultDicKeyShipToDescription = requestCurrentLine.ShipToDescriptionSBO;
                             }
                             break;
                     }

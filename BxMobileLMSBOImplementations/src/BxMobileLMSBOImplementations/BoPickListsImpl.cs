@@ -269,7 +269,7 @@ namespace BxMobileLMSBOImplementations
                 // Holds distinct (pick list AbsEntry, line number) pairs, so the line cache is
                 // refreshed once per pick list line even when several picking rows share that
                 // line.
-                var plls = new List<Tuple<int, int>>();
+                var pickListLines = new List<Tuple<int, int>>();
 
                 foreach (BxMobileLMSDataSet.MobilePickingDataRow mp in myMPTable)
                 {
@@ -278,20 +278,20 @@ namespace BxMobileLMSBOImplementations
                     if (!mp.ManageBatchNumbersTrans && !mp.ManageSerialNumbersTrans)
                         continue;
 
-                    if (plls.Any(t => t.Item1 == mp.PickListAbsEntry && t.Item2 == mp.PickListLineNumber))
+                    if (pickListLines.Any(t => t.Item1 == mp.PickListAbsEntry && t.Item2 == mp.PickListLineNumber))
                         continue;
 
-                    plls.Add(Tuple.Create(mp.PickListAbsEntry, mp.PickListLineNumber));
+                    pickListLines.Add(Tuple.Create(mp.PickListAbsEntry, mp.PickListLineNumber));
                 }
 
                 // This must run before the loop below, because that loop and the update helpers
                 // work from the refreshed pick list lines.
-                RefreshPickListLinesCache(plls);
+                RefreshPickListLinesCache(pickListLines);
 
                 // These lists make sure each base document and each pick list is loaded from the
                 // DI API only once per base type, however many picking rows point at it.
-                var saleOrderDocEntries = new List<Tuple<BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum, int>>();
-                var pllAbsEntries = new List<Tuple<BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum, int>>();
+                var loadedBaseDocs = new List<Tuple<BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum, int>>();
+                var loadedPickLists = new List<Tuple<BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum, int>>();
                 var mps = new List<BxMobileLMSDataSet.MobilePickingDataRow>();
                 var itemCodes = new List<string>();
                 foreach (var mp in myMPTable)
@@ -308,24 +308,24 @@ namespace BxMobileLMSBOImplementations
                     if (!itemCodes.Contains(mp.ItemCode))
                         itemCodes.Add(mp.ItemCode);
 
-                    if (!saleOrderDocEntries.Contains(Tuple.Create(documentType, mp.SalesOrderDocEntry)))
+                    if (!loadedBaseDocs.Contains(Tuple.Create(documentType, mp.SalesOrderDocEntry)))
                     {
                         // Only sales orders are read as orders. Every other base type is read
                         // through the invoice object here.
-                        using (var ord = documentType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.SaleOrders
+                        using (var baseDoc = documentType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.SaleOrders
                                                                                         ? new COMObjRef<Documents>(myTransaction, BoObjectTypes.oOrders)
                                                                                         : new COMObjRef<Documents>(myTransaction, BoObjectTypes.oInvoices))
                         {
-                            ord.Obj.GetByKey(mp.SalesOrderDocEntry);
-                            for (int i = 0; i < ord.Obj.Lines.Count; i++)
+                            baseDoc.Obj.GetByKey(mp.SalesOrderDocEntry);
+                            for (int i = 0; i < baseDoc.Obj.Lines.Count; i++)
                             {
-                                ord.Obj.Lines.SetCurrentLine(i);
+                                baseDoc.Obj.Lines.SetCurrentLine(i);
 
                                 // The key is "type*DocEntry*LineNum". For example, type 1,
                                 // DocEntry 120 and LineNum 3 give "1*120*3". The value stored is
                                 // the line's position i, which is what SetCurrentLine needs, not
                                 // the LineNum.
-                                var key = BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(documentType) + "*" + ord.Obj.Lines.DocEntry + "*" + ord.Obj.Lines.LineNum;
+                                var key = BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(documentType) + "*" + baseDoc.Obj.Lines.DocEntry + "*" + baseDoc.Obj.Lines.LineNum;
                                 // The first position seen for a key wins, so a duplicate key never
                                 // overwrites an earlier index.
                                 if (BaseDocIdxForBaseDocDataCache.ContainsKey(key))
@@ -334,11 +334,11 @@ namespace BxMobileLMSBOImplementations
                                 BaseDocIdxForBaseDocDataCache.Add(key, i);
                             }
 
-                            saleOrderDocEntries.Add(Tuple.Create(documentType, mp.SalesOrderDocEntry));
+                            loadedBaseDocs.Add(Tuple.Create(documentType, mp.SalesOrderDocEntry));
                         }
                     }
 
-                    if (!pllAbsEntries.Contains(Tuple.Create(documentType, mp.PickListAbsEntry)))
+                    if (!loadedPickLists.Contains(Tuple.Create(documentType, mp.PickListAbsEntry)))
                     {
                         using (var pickListForBasedoc = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
                         {
@@ -359,7 +359,7 @@ namespace BxMobileLMSBOImplementations
                                 PickListIdxForBaseDocDataCache.Add(key, i);
                             }
 
-                            pllAbsEntries.Add(Tuple.Create(documentType, mp.PickListAbsEntry));
+                            loadedPickLists.Add(Tuple.Create(documentType, mp.PickListAbsEntry));
 
                         } //Using pickListForBasedoc
                     }
@@ -370,13 +370,13 @@ namespace BxMobileLMSBOImplementations
 
                 // Grouping by "type*DocEntry" means each base document is loaded once, changed for
                 // all of its picking rows, and saved with a single Update().
-                var groupKeys = mps.GroupBy(p => BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(GetPickListBaseType(p)) + "*" + p.SalesOrderDocEntry,
+                var baseDocGroups = mps.GroupBy(p => BxMobileLMSDataSet.VVPickListBaseObjectType.ToInt(GetPickListBaseType(p)) + "*" + p.SalesOrderDocEntry,
                                             (key, rows) => new
                                             {
                                                 BaseDoc = key,
                                                 PickingRows = rows
                                             });
-                foreach (var group in groupKeys)
+                foreach (var group in baseDocGroups)
                 {
                     // Type and DocEntry are parsed back out of the group key. That relies on the
                     // "type*entry" format built in the GroupBy just above.
@@ -391,40 +391,40 @@ namespace BxMobileLMSBOImplementations
                                                              : new COMObjRef<Documents>(myTransaction, BoObjectTypes.oInvoices))
                         {
                             baseDoc.Obj.GetByKey(baseDocEntry);
-                            using (var gobjPickListForBasedocReleased = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
-                            using (var gobjPickListForBasedocPicked = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
+                            using (var pickListReleased = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
+                            using (var pickListPicked = new COMObjRef<PickLists>(myTransaction, BoObjectTypes.oPickLists))
                             {
                                 // Zero means no pick list is loaded yet. The released and picked
                                 // views are reloaded only when the pick list changes between rows,
                                 // which saves DI API calls for consecutive rows of the same list.
                                 int lastPickListAbsEntryDone = 0;
-                                foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)
+                                foreach (BxMobileLMSDataSet.MobilePickingDataRow pickingRow in group.PickingRows)
                                 {
-                                    if (tmpMPRow.IsFailed || tmpMPRow.IsSynchronized)
+                                    if (pickingRow.IsFailed || pickingRow.IsSynchronized)
                                         continue;
-                                    if (!tmpMPRow.ManageBatchNumbersTrans && !tmpMPRow.ManageSerialNumbersTrans)
+                                    if (!pickingRow.ManageBatchNumbersTrans && !pickingRow.ManageSerialNumbersTrans)
                                         continue;
 
                                     // The current row is kept in a field so the catch block can
                                     // flag the exact row that failed.
-                                    myMPRow = tmpMPRow;
+                                    myMPRow = pickingRow;
                                     var pickListAbsEntry = myMPRow.PickListAbsEntry;
                                     //1434604 Added query for allocation and set index
                                     if (pickListAbsEntry != lastPickListAbsEntryDone)
                                     {
-                                        gobjPickListForBasedocReleased.Obj.GetReleasedAllocation(pickListAbsEntry);
-                                        gobjPickListForBasedocPicked.Obj.GetByKey(pickListAbsEntry);
+                                        pickListReleased.Obj.GetReleasedAllocation(pickListAbsEntry);
+                                        pickListPicked.Obj.GetByKey(pickListAbsEntry);
                                         // The mappings are rebuilt together with the reloaded pick
                                         // list objects, so line numbers always resolve against the
                                         // pick list currently loaded.
-                                        myPLLNumToIndexReleased = GetLineNumberToIndexMapping(gobjPickListForBasedocReleased.Obj);
-                                        myPLLNumToIndexPicked = GetLineNumberToIndexMapping(gobjPickListForBasedocPicked.Obj);
+                                        myPLLNumToIndexReleased = GetLineNumberToIndexMapping(pickListReleased.Obj);
+                                        myPLLNumToIndexPicked = GetLineNumberToIndexMapping(pickListPicked.Obj);
                                         lastPickListAbsEntryDone = pickListAbsEntry;
                                     }
 
                                     // This expects every item code to be present in itemsDt,
                                     // because itemCodes was collected from these same rows.
-                                    var itemRow = itemsDt.FindByItemCode(tmpMPRow.ItemCode);
+                                    var itemRow = itemsDt.FindByItemCode(pickingRow.ItemCode);
                                     myMPRow.ItemName = itemRow.ItemNameSBO;
                                     // When the item is issued primarily by base quantity, that
                                     // fact decides whether an unchanged batch on a real bin can be
@@ -443,7 +443,7 @@ namespace BxMobileLMSBOImplementations
 
                                         // A batch-managed item always continues here, so it never
                                         // reaches the serial branch below.
-                                        UpdateBaseDocumentBatchIfNeeded(baseDoc, isIssueByPrimByBase, gobjPickListForBasedocReleased, gobjPickListForBasedocPicked);
+                                        UpdateBaseDocumentBatchIfNeeded(baseDoc, isIssueByPrimByBase, pickListReleased, pickListPicked);
                                         toSaveBaseDoc = true;
                                         continue;
                                     }
@@ -544,20 +544,19 @@ namespace BxMobileLMSBOImplementations
                             if (!toSaveBaseDoc)
                                 continue;
 
-                            DateTime t1 = System.DateTime.Now;
+                            DateTime updateStart = System.DateTime.Now;
                             // The time spent in Update() is measured and passed to the DI API call
                             // log.
                             int returnCode = baseDoc.Obj.Update();
-                            TimeSpan t2 = System.DateTime.Now - t1;
-                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), t2);
+                            TimeSpan updateDuration = System.DateTime.Now - updateStart;
+                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), updateDuration);
 
                             // A return code of 0 means success. Any other code is turned into an
                             // exception carrying the company's last error text.
                             if (returnCode == 0)
                                 continue;
 
-                            var sErrMsg = ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription();
-                            throw new Exception("***SBO***" + sErrMsg);
+                            throw new Exception("***SBO***" + ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription());
 
                         } //Using Ord
 
@@ -570,16 +569,16 @@ namespace BxMobileLMSBOImplementations
                         using (var stockTransferRequest = new COMObjRef<StockTransfer>(this.myTransaction, BoObjectTypes.oInventoryTransferRequest))
                         {
                             stockTransferRequest.Obj.GetByKey(baseDocEntry);
-                            foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)
+                            foreach (BxMobileLMSDataSet.MobilePickingDataRow pickingRow in group.PickingRows)
                             {
-                                if (tmpMPRow.IsFailed || tmpMPRow.IsSynchronized)
+                                if (pickingRow.IsFailed || pickingRow.IsSynchronized)
                                     continue;
-                                if (!tmpMPRow.ManageBatchNumbersTrans && !tmpMPRow.ManageSerialNumbersTrans)
+                                if (!pickingRow.ManageBatchNumbersTrans && !pickingRow.ManageSerialNumbersTrans)
                                     continue;
 
-                                myMPRow = tmpMPRow;
+                                myMPRow = pickingRow;
 
-                                var itemRow = itemsDt.FindByItemCode(tmpMPRow.ItemCode);
+                                var itemRow = itemsDt.FindByItemCode(pickingRow.ItemCode);
                                 myMPRow.ItemName = itemRow.ItemNameSBO;
                                 bool isIssueByPrimByBase = (itemRow.IssuePrimarilyBySBO == BxMobileLMSDataSet.VVItemPrimaryIssueTypeEnum.BaseItemQty);
 
@@ -677,18 +676,17 @@ namespace BxMobileLMSBOImplementations
                             if (!toSaveBaseDoc)
                                 continue;
 
-                            DateTime t1 = System.DateTime.Now;
+                            DateTime updateStart = System.DateTime.Now;
                             // The transfer request is saved only when some row changed it. A
                             // non-zero return code throws below.
                             int returnCode = stockTransferRequest.Obj.Update();
-                            TimeSpan t2 = System.DateTime.Now - t1;
-                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), t2);
+                            TimeSpan updateDuration = System.DateTime.Now - updateStart;
+                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), updateDuration);
 
                             if (returnCode == 0)
                                 continue;
 
-                            var sErrMsg = ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription();
-                            throw new Exception("***SBO***" + sErrMsg);
+                            throw new Exception("***SBO***" + ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription());
 
                         }//using StockTransfer
 
@@ -696,21 +694,21 @@ namespace BxMobileLMSBOImplementations
                     else if (myPLLType == BxMobileLMSDataSet.VVPickListBaseObjectTypeEnum.ProductionOrder)
                     {
                         //Update batch/Sn into order 
-                        using (var gobjProductionOrder = new COMObjRef<ProductionOrders>(myTransaction, BoObjectTypes.oProductionOrders))
+                        using (var productionOrder = new COMObjRef<ProductionOrders>(myTransaction, BoObjectTypes.oProductionOrders))
                         {
                             // Production orders follow the same row filters, skip rules and serial
                             // allocation as the other base types.
-                            gobjProductionOrder.Obj.GetByKey(baseDocEntry);
-                            foreach (BxMobileLMSDataSet.MobilePickingDataRow tmpMPRow in group.PickingRows)
+                            productionOrder.Obj.GetByKey(baseDocEntry);
+                            foreach (BxMobileLMSDataSet.MobilePickingDataRow pickingRow in group.PickingRows)
                             {
-                                if (tmpMPRow.IsFailed || tmpMPRow.IsSynchronized)
+                                if (pickingRow.IsFailed || pickingRow.IsSynchronized)
                                     continue;
-                                if (!tmpMPRow.ManageBatchNumbersTrans && !tmpMPRow.ManageSerialNumbersTrans)
+                                if (!pickingRow.ManageBatchNumbersTrans && !pickingRow.ManageSerialNumbersTrans)
                                     continue;
 
-                                myMPRow = tmpMPRow;
+                                myMPRow = pickingRow;
 
-                                var itemRow = itemsDt.FindByItemCode(tmpMPRow.ItemCode);
+                                var itemRow = itemsDt.FindByItemCode(pickingRow.ItemCode);
                                 myMPRow.ItemName = itemRow.ItemNameSBO;
                                 bool isIssueByPrimByBase = (itemRow.IssuePrimarilyBySBO == BxMobileLMSDataSet.VVItemPrimaryIssueTypeEnum.BaseItemQty);
 
@@ -724,7 +722,7 @@ namespace BxMobileLMSBOImplementations
                                         continue;
 
                                     //Update Batch
-                                    UpdateBaseProductionOrderBatchIfNeeded(gobjProductionOrder, isIssueByPrimByBase);
+                                    UpdateBaseProductionOrderBatchIfNeeded(productionOrder, isIssueByPrimByBase);
                                     // Every batch item continues here and never reaches the serial
                                     // branch.
                                     toSaveBaseDoc = true;
@@ -794,7 +792,7 @@ namespace BxMobileLMSBOImplementations
                                         myMPRow.SystemSerialNumber = serialQty.SysNumberSBO;
                                         // This runs after SystemSerialNumber is set, because the
                                         // helper reads it from myMPRow.
-                                        UpdateBaseProductionOrderSerialIfNeeded(gobjProductionOrder);
+                                        UpdateBaseProductionOrderSerialIfNeeded(productionOrder);
                                         toSaveBaseDoc = true;
 
                                         //remove serial from list
@@ -808,24 +806,23 @@ namespace BxMobileLMSBOImplementations
                             if (!toSaveBaseDoc)
                                 continue;
 
-                            DateTime t1 = System.DateTime.Now;
+                            DateTime updateStart = System.DateTime.Now;
                             // The production order is saved once, after all of its rows have been
                             // applied. A non-zero return code throws below.
-                            int returnCode = gobjProductionOrder.Obj.Update();
-                            TimeSpan t2 = System.DateTime.Now - t1;
-                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), t2);
+                            int returnCode = productionOrder.Obj.Update();
+                            TimeSpan updateDuration = System.DateTime.Now - updateStart;
+                            BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).LogDiApiCallIfNeeded(String.Format("PickList BaseDoc Update() for BaseDoc={0}", baseDocEntry), updateDuration);
 
                             if (returnCode == 0)
                                 continue;
 
-                            var sErrMsg = ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription();
-                            throw new Exception("***SBO***" + sErrMsg);
+                            throw new Exception("***SBO***" + ((BxSBODITransaction)myTransaction).Company.GetLastErrorDescription());
 
                         }//Using ProductionOrder
 
                     }//ProductionOrder
 
-                } // groupKeys
+                } // baseDocGroups
 
             }//Try
             catch (Exception ex)

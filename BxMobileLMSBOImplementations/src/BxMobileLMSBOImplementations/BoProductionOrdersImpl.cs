@@ -113,15 +113,15 @@ namespace BxMobileLMSBOImplementations
             // with none.
             if (!forReturn && !forReceipt && !forByProducts)
             {
-                string planedSign = string.Empty;
+                string fullyIssuedCondition = string.Empty;
                 // Unless BXMAIMIP is set, lines already issued up to their planned quantity are
                 // also excluded from the count, so fully issued orders drop out of the issue list.
                 if (!BxMobileLMSBOFactoryImpl.Me.GetGeneral(myTransaction).GetConfigBoolValue("BXMAIMIP", false, false))
                 {
-                    planedSign = " OR IssuedQty >= PlannedQty ";
+                    fullyIssuedCondition = " OR IssuedQty >= PlannedQty ";
                 }
                 sqlForQuery = string.Format("SELECT L1.Qty, * FROM {0}", BxCoreUtility.QDBTableName(BxMobileLMSDataSet.Me.ProductionOrders)) +
-                    string.Format(" LEFT JOIN (SELECT DocEntry AS de, SUM(CASE WHEN IssueType <> 'M' OR ItemType <> 4{0} THEN 0 ELSE 1 END) AS Qty FROM WOR1 GROUP BY DocEntry) AS L1 ON OWOR.DocEntry = L1.de", planedSign) +
+                    string.Format(" LEFT JOIN (SELECT DocEntry AS de, SUM(CASE WHEN IssueType <> 'M' OR ItemType <> 4{0} THEN 0 ELSE 1 END) AS Qty FROM WOR1 GROUP BY DocEntry) AS L1 ON OWOR.DocEntry = L1.de", fullyIssuedCondition) +
                     string.Format(" WHERE {0} AND L1.Qty > 0", whereClause);
             }
             else if (forReceipt && forByProducts && !forReturn)
@@ -207,18 +207,18 @@ namespace BxMobileLMSBOImplementations
                 // Order entries are split into chunks of 1000 for the line query, keeping each IN
                 // list within that size.
                 var list = (from po in result select po.AbsoluteEntrySBO).ToList();
-                List<List<int>> splitedLists = BxCoreUtility.SplitList(list, 1000);
+                List<List<int>> absEntryChunks = BxCoreUtility.SplitList(list, 1000);
                 var dt = BxMobileLMSDataSet.Me.NewProductionOrders_LinesDataTable();
 
-                if (splitedLists != null && splitedLists.Count > 0)
+                if (absEntryChunks != null && absEntryChunks.Count > 0)
                 {
-                    foreach (List<int> splitedList in splitedLists)
+                    foreach (List<int> chunk in absEntryChunks)
                     {
-                        if (splitedList == null || splitedList.Count < 1)
+                        if (chunk == null || chunk.Count < 1)
                             continue;
 
                         List<BxMobileLMSDataSet.ProductionOrders_LinesRow> lst =
-                            BxMobileLMSBOFactoryImpl.Me.GetProductionOrderLines(myTransaction).GetForOrders(splitedList);
+                            BxMobileLMSBOFactoryImpl.Me.GetProductionOrderLines(myTransaction).GetForOrders(chunk);
                         foreach (var line in lst)
                             dt.ImportRow(line);
                     }
@@ -230,12 +230,12 @@ namespace BxMobileLMSBOImplementations
 
                 foreach (var productionOrder in result)
                 {
-                    List<BxMobileLMSDataSet.ProductionOrders_LinesRow> foundedLines =
+                    List<BxMobileLMSDataSet.ProductionOrders_LinesRow> orderLines =
                         (from line in rows where line.DocumentAbsoluteEntrySBO == productionOrder.AbsoluteEntrySBO select line).ToList();
                     // By-product mode keeps lines with negative planned quantity and the other
                     // modes keep positive ones, so zero-quantity lines are never shown.
-                    foundedLines = (from l in foundedLines where forByProducts ? l.PlannedQuantitySBO < 0m : l.PlannedQuantitySBO > 0m select l).ToList();
-                    productionOrder.Lines = foundedLines;
+                    orderLines = (from l in orderLines where forByProducts ? l.PlannedQuantitySBO < 0m : l.PlannedQuantitySBO > 0m select l).ToList();
+                    productionOrder.Lines = orderLines;
                     // Prepared counts are reset here and recomputed below only when pending
                     // transactions exist; otherwise the method returns with these zero values.
                     productionOrder.PreparedForIssueManualLineCount = 0;
@@ -245,14 +245,14 @@ namespace BxMobileLMSBOImplementations
                 }
             }
 
-            var lines = new List<int>();
+            var orderAbsEntries = new List<int>();
             foreach (var prodOrder in result)
             {
-                if (!lines.Contains(prodOrder.AbsoluteEntrySBO))
-                    lines.Add(prodOrder.AbsoluteEntrySBO);
+                if (!orderAbsEntries.Contains(prodOrder.AbsoluteEntrySBO))
+                    orderAbsEntries.Add(prodOrder.AbsoluteEntrySBO);
             }
 
-            var trLines = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionLines_GetPreparedOrPendingForDocuments(lines,
+            var trLines = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionLines_GetPreparedOrPendingForDocuments(orderAbsEntries,
                 BxMobileLMSDataSet.VVDocumentType.ToInt(BxMobileLMSDataSet.VVDocumentTypeEnum.ProductionOrder));
 
             // With no prepared or pending transactions the per-user counts are left untouched.
@@ -279,12 +279,12 @@ namespace BxMobileLMSBOImplementations
             }
 
             var draftHeads = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionHeads_QueryDraftsForHeadCodes(trHeadCodes);
-            var draftLineCodes = new List<string>();
-            draftLineCodes.AddRange((from line in trLines select line.Code));
-            var draftEntries = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionEntries_QueryForLineCodes(draftLineCodes, true);
-            var drafts = new List<BxMobileLMSDataSet.MobileTransactionEntryRow>();
-            foreach (var draft in draftEntries)
-                drafts.Add(draft);
+            var trLineCodes = new List<string>();
+            trLineCodes.AddRange((from line in trLines select line.Code));
+            var trEntries = BxMobileLMSBOFactoryImpl.Me.GetMobileTransactions(myTransaction).MobileTransactionEntries_QueryForLineCodes(trLineCodes, true);
+            var trEntryRows = new List<BxMobileLMSDataSet.MobileTransactionEntryRow>();
+            foreach (var draft in trEntries)
+                trEntryRows.Add(draft);
 
             foreach (BxMobileLMSDataSet.ProductionOrdersRow row in result)
             {
@@ -297,7 +297,7 @@ namespace BxMobileLMSBOImplementations
                     // Type 202 marks a production order as the base document; the expected
                     // transaction type follows the list mode, and lines under draft heads are
                     // ignored.
-                    if (trLine.BaseDocEntry == row.AbsoluteEntrySBO && (int)trLine.BaseDocType == 202 &&
+                    if (trLine.BaseDocEntry == row.AbsoluteEntrySBO && trLine.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ProductionOrder &&
                         trLine.DocType == (forReturn ? BOMobileTransactionType.mttProductionReturn : (forByProducts || forReceipt) ? BOMobileTransactionType.mttProductionReceipt : BOMobileTransactionType.mttProductionIssue) &&
                         !draftHeads.Contains(trLine.HeadCode))
                     {
@@ -316,16 +316,16 @@ namespace BxMobileLMSBOImplementations
 
                     // A negative base line with receipt type is the finished product receipt; its
                     // quantities add up to the prepared receipt quantity for every mode.
-                    if (trLine.BaseDocEntry == row.AbsoluteEntrySBO && (int)trLine.BaseDocType == 202 && trLine.BaseDocLine < 0 &&  trLine.DocType == BOMobileTransactionType.mttProductionReceipt && !draftHeads.Contains(trLine.HeadCode))
+                    if (trLine.BaseDocEntry == row.AbsoluteEntrySBO && trLine.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ProductionOrder && trLine.BaseDocLine < 0 &&  trLine.DocType == BOMobileTransactionType.mttProductionReceipt && !draftHeads.Contains(trLine.HeadCode))
                     {
-                        trLine.Entries = (from entry in drafts where (entry.LineCode == trLine.Code) select entry).ToList();
+                        trLine.Entries = (from entry in trEntryRows where (entry.LineCode == trLine.Code) select entry).ToList();
                         qtyPreparedForReceipt += trLine.Quantity;
                     }
                 }
                 // Same rules as above, restricted to the transaction heads of the given user.
                 foreach (var trLineForUser in trLinesForUser)
                 {
-                    if (trLineForUser.BaseDocEntry == row.AbsoluteEntrySBO && (int)trLineForUser.BaseDocType == 202 &&
+                    if (trLineForUser.BaseDocEntry == row.AbsoluteEntrySBO && trLineForUser.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ProductionOrder &&
                         trLineForUser.DocType == (forReturn ? BOMobileTransactionType.mttProductionReturn : (forByProducts || forReceipt) ? BOMobileTransactionType.mttProductionReceipt : BOMobileTransactionType.mttProductionIssue) &&
                         !draftHeads.Contains(trLineForUser.HeadCode))
                     {
@@ -338,9 +338,9 @@ namespace BxMobileLMSBOImplementations
                         }
                     }
 
-                    if (trLineForUser.BaseDocEntry == row.AbsoluteEntrySBO && (int)trLineForUser.BaseDocType == 202 && trLineForUser.BaseDocLine < 0 && trLineForUser.DocType == BOMobileTransactionType.mttProductionReceipt && !draftHeads.Contains(trLineForUser.HeadCode))
+                    if (trLineForUser.BaseDocEntry == row.AbsoluteEntrySBO && trLineForUser.BaseDocType == BxMobileLMSDataSet.VVDocumentTypeEnum.ProductionOrder && trLineForUser.BaseDocLine < 0 && trLineForUser.DocType == BOMobileTransactionType.mttProductionReceipt && !draftHeads.Contains(trLineForUser.HeadCode))
                     {
-                        trLineForUser.Entries = (from entry in drafts where (entry.LineCode == trLineForUser.Code) select entry).ToList();
+                        trLineForUser.Entries = (from entry in trEntryRows where (entry.LineCode == trLineForUser.Code) select entry).ToList();
                         qtyPreparedForReceiptForUser += trLineForUser.Quantity;
                     }
                 }
