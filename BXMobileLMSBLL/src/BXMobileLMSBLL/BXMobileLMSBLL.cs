@@ -9,6 +9,7 @@ using BXMobileLMSData;
 using BLServicesBaseInterfaces;
 using BxLibCore;
 using BxMobileLMSDataSets;
+using BxMobileLMSBOImplementations;
 using BXMobileLMSData.Enums;
 
 using TxBOImplementations;
@@ -56,10 +57,10 @@ namespace BXMobileLMSBLL
                 var sortedList = new List<StockTransfer>();
                 foreach (var docEntry in originalOrder)
                 {
-                    var request2 = requests.SingleOrDefault(r => r.DocEntry == docEntry);
-                    if (request2 == null) continue;
+                    var stRequest = requests.SingleOrDefault(r => r.DocEntry == docEntry);
+                    if (stRequest == null) continue;
 
-                    sortedList.Add(request2);
+                    sortedList.Add(stRequest);
                 }
 
                 foreach (var stRequest in sortedList)
@@ -77,10 +78,10 @@ namespace BXMobileLMSBLL
             }
 
             {
-                var maxUoMDecimals = dal.GetConfigValueInt(session, "BXMMNDTD", 10);
+                var maxCount = dal.GetConfigValueInt(session, "BXMMNDTD", 10);
 
                 var tuple = dal.StockTransferRequests_GetListOfOpen(session, docNum, warehouseFrom, warehouseTo,
-                    branchId, maxUoMDecimals, pageNum);
+                    branchId, maxCount, pageNum);
                 if (tuple == null) return null;
 
                 var stRequestsTable = tuple.Item1;
@@ -89,11 +90,11 @@ namespace BXMobileLMSBLL
                 if (requests == null) return new PagingResult() { StockTransferRequests = null, TotalResultCount = tuple.Item2 };
 
                 var docEntries = new List<int>();
-                foreach (var request2 in requests)
+                foreach (var stRequest in requests)
                 {
-                    if (docEntries.Contains(request2.DocEntry)) continue;
+                    if (docEntries.Contains(stRequest.DocEntry)) continue;
 
-                    docEntries.Add(request2.DocEntry);
+                    docEntries.Add(stRequest.DocEntry);
                 }
 
                 var lines = GetOpenStockTransferRequestLines(request, docEntries, branchId);
@@ -139,8 +140,8 @@ namespace BXMobileLMSBLL
                                  };
 
             var data = tx.UserQueries_ExecuteGeneral(session, "bx_mobile_wh9_stocktransferrequest_query_custom", parameters);
-            int fIdx;
-            StockTransferRequests_GetFieldNameIndexes(data, out fIdx);
+            int docEntryIndex;
+            StockTransferRequests_GetFieldNameIndexes(data, out docEntryIndex);
             if (data.Rows == null || data.Rows.Count < 1) return null;
 
 
@@ -152,7 +153,7 @@ namespace BXMobileLMSBLL
                 var docEntry = -1;
                 foreach (var c in row)
                 {
-                    if (row[fIdx] != null && !string.IsNullOrEmpty(row[fIdx].ToString())) Int32.TryParse(row[fIdx].ToString(), out docEntry);
+                    if (row[docEntryIndex] != null && !string.IsNullOrEmpty(row[docEntryIndex].ToString())) Int32.TryParse(row[docEntryIndex].ToString(), out docEntry);
 
                     if (docEntries.Contains(docEntry)) continue;
 
@@ -183,10 +184,10 @@ namespace BXMobileLMSBLL
             var session = Sessions[request.AuthenticationContext];
             var dal = FensanixScanBLLs[request.AuthenticationContext];
 
-            var maxUoMDecimals = dal.GetConfigValueInt(session, "BXMMNDTD", 10);
+            var maxCount = dal.GetConfigValueInt(session, "BXMMNDTD", 10);
 
             var tuple = dal.DocumentDrafts_GetListOfOpen(session, docNum, warehouseFrom, warehouseTo, baseDocType,
-                docType, VVInventoryTransferType.ToString(transferType), branchId, maxUoMDecimals, pageNum);
+                docType, VVInventoryTransferType.ToString(transferType), branchId, maxCount, pageNum);
             if (tuple == null) return null;
 
             var drafts = myDataConverter.GetDocumentDraftList(dal, session, tuple.Item1);
@@ -260,16 +261,16 @@ namespace BXMobileLMSBLL
             if (lines == null) return null;
 
             // Get all item codes, fetch all items and their bar codes and their UoMs, link them above
-            var list2 = new List<string>();
+            var itemCodes = new List<string>();
             foreach (var line in lines)
             {
-                if (!list2.Contains(line.ItemCodeSBO))
-                    list2.Add(line.ItemCodeSBO);
+                if (!itemCodes.Contains(line.ItemCodeSBO))
+                    itemCodes.Add(line.ItemCodeSBO);
             }
 
             Dictionary<string, List<BarCode>> barcodeData;
             List<UoM> uoms;
-            var itemData = myDataConverter.FillItemData(dal, session, list2, out barcodeData, out uoms);
+            var itemData = myDataConverter.FillItemData(dal, session, itemCodes, out barcodeData, out uoms);
 
             List<PurchaseOrderLine> list = myDataConverter.GetPurchaseOrderLineList(lines, itemData, barcodeData, uoms);
             if (list == null) return null;
@@ -309,31 +310,31 @@ namespace BXMobileLMSBLL
 
             var lines = dal.APReserveInvoiceLines_QueryOpenForInvoice(session, docEntry);
             // Get all item codes, fetch all items and their bar codes and their UoMs, link them above
-            var list2 = new List<string>();
+            var itemCodes = new List<string>();
             foreach (var line in lines)
             {
-                if (!list2.Contains(line.ItemCodeSBO))
-                    list2.Add(line.ItemCodeSBO);
+                if (!itemCodes.Contains(line.ItemCodeSBO))
+                    itemCodes.Add(line.ItemCodeSBO);
             }
 
             Dictionary<string, List<BarCode>> barcodeData;
             List<UoM> uoms;
-            var itemData = myDataConverter.FillItemData(dal, session, list2, out barcodeData, out uoms);
+            var itemData = myDataConverter.FillItemData(dal, session, itemCodes, out barcodeData, out uoms);
 
             List<APReserveInvoiceLine> list = myDataConverter.GetAPReserveInvoiceLineList(lines, itemData, barcodeData, uoms);
             if (list == null) return null;
 
-            foreach (var poLine in list)
+            foreach (var invoiceLine in list)
             {
-                poLine.Received = 0.0M;
-                var trans = dal.MobileTransactionEntries_GetForDocLine(session, docEntry, poLine.LineNumber, VVDocumentType.ToInt(VVDocumentType.VVDocumentTypeEnum.APReserveInvoice), VVDocumentType.ToInt(VVDocumentType.VVDocumentTypeEnum.Item), poLine.ManageBatchNumbers, poLine.ManageSerialNumbers, true, 0);
+                invoiceLine.Received = 0.0M;
+                var trans = dal.MobileTransactionEntries_GetForDocLine(session, docEntry, invoiceLine.LineNumber, VVDocumentType.ToInt(VVDocumentType.VVDocumentTypeEnum.APReserveInvoice), VVDocumentType.ToInt(VVDocumentType.VVDocumentTypeEnum.Item), invoiceLine.ManageBatchNumbers, invoiceLine.ManageSerialNumbers, true, 0);
                 if (trans != null)
                 {
                     foreach (var tran in trans)
-                        poLine.Received += tran.Quantity;
+                        invoiceLine.Received += tran.Quantity;
                 }
 
-                poLine.Received /= poLine.ItemsPerUnit;
+                invoiceLine.Received /= invoiceLine.ItemsPerUnit;
             }
 
             return list;
@@ -358,30 +359,30 @@ namespace BXMobileLMSBLL
             var poLines = dal.ProductionOrderLines_GetForOrder(session, docEntry);
 
             // Get all item codes, fetch all items and their bar codes and their UoMs, link them above
-            var list2 = new List<string>();
+            var itemCodes = new List<string>();
             foreach (var line in poLines)
             {
-                if (!list2.Contains(line.ItemNoSBO))
-                    list2.Add(line.ItemNoSBO);
+                if (!itemCodes.Contains(line.ItemNoSBO))
+                    itemCodes.Add(line.ItemNoSBO);
             }
 
-            Dictionary<string, List<BarCode>> d;
+            Dictionary<string, List<BarCode>> barcodeData;
             List<UoM> uoms;
-            var itemData = myDataConverter.FillItemData(dal, session, list2, out d, out uoms);
+            var itemData = myDataConverter.FillItemData(dal, session, itemCodes, out barcodeData, out uoms);
 
 
             var list = myDataConverter.GetProductionOrderLineList(dal.ProductionOrderLines_GetManualLines(session,
-                docEntry, forReturn), itemData, d, uoms);
+                docEntry, forReturn), itemData, barcodeData, uoms);
             if (list == null) return null;
 
-            var availabilites = new Dictionary<string, bool>();
+            var availabilities = new Dictionary<string, bool>();
 
             var whsItems = new List<Tuple<string, string>>();
             foreach (var line in list)
             {
-                if (!line.Item.IsInventoryItem && !availabilites.ContainsKey(line.Warehouse + "*" + line.ItemNo))
+                if (!line.Item.IsInventoryItem && !availabilities.ContainsKey(line.Warehouse + "*" + line.ItemNo))
                 {
-                    availabilites.Add(line.Warehouse + "*" + line.ItemNo, true);
+                    availabilities.Add(line.Warehouse + "*" + line.ItemNo, true);
                 }
 
                 if (whsItems.Any(t => t.Item1 == line.Warehouse && t.Item2 == line.ItemNo)) continue;
@@ -419,9 +420,9 @@ namespace BXMobileLMSBLL
                     }
                 }
 
-                if (availabilites.ContainsKey(line.Warehouse + "*" + line.ItemNo))
+                if (availabilities.ContainsKey(line.Warehouse + "*" + line.ItemNo))
                 {
-                    line.AvailableStocksInWarehouse = availabilites[line.Warehouse + "*" + line.ItemNo];
+                    line.AvailableStocksInWarehouse = availabilities[line.Warehouse + "*" + line.ItemNo];
                 }
                 else
                 {
@@ -430,7 +431,7 @@ namespace BXMobileLMSBLL
                                                               s => s.WarehouseCode == line.Warehouse && s.ItemCode == line.ItemNo)
                                                           .Sum(s => s.OnHandQuantity) > 0.0M;
 
-                    availabilites.Add(line.Warehouse + "*" + line.ItemNo, line.AvailableStocksInWarehouse);
+                    availabilities.Add(line.Warehouse + "*" + line.ItemNo, line.AvailableStocksInWarehouse);
                 }
             }
 
@@ -467,7 +468,7 @@ namespace BXMobileLMSBLL
 
         static string GetKeyFromSalesOrderLine(SalesOrderLine line, bool forSOBatchTransfer, bool forBatchDelivery)
         {
-            return line.DocEntry + "*" + (forSOBatchTransfer ? -999 : (forBatchDelivery ? -1000 : line.LineNumber));
+            return line.DocEntry + "*" + (forSOBatchTransfer ? BxMobileLMSTransientDocTypes.DraftBatchTransfer : (forBatchDelivery ? BxMobileLMSTransientDocTypes.DraftDeliveryTransfer : line.LineNumber));
         }
         #endregion
     }

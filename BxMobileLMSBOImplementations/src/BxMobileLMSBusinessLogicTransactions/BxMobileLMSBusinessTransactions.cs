@@ -40,18 +40,18 @@ namespace BxMobileLMSBusinessLogicTransactions
             // not part of the posting that is rolled back on error.
             foreach (List<MobileTransactionHeadRow> transactionHeadRows in headRows.Values)
             {
-                List<string> linesHeadCodeKeys = new List<string>();
+                List<string> groupHeadCodes = new List<string>();
                 foreach (MobileTransactionHeadRow transactionHeadRow in transactionHeadRows)
                 {
                     if (headCodesCreationTypes != null && headCodesCreationTypes.ContainsKey(transactionHeadRow.Code) && headCodesCreationTypes[transactionHeadRow.Code] == (int)CreationType.WebBased)
                     {
                         continue;
                     }
-                    linesHeadCodeKeys.Add(transactionHeadRow.Code);
+                    groupHeadCodes.Add(transactionHeadRow.Code);
                 }
 
-                additionalExpenses.Add(transactionHeadRows, this.UserQueries_GetDocumentAdditionalExpensesForHeadCodes(session, linesHeadCodeKeys, empID, terminalID, linesHeadCodeKeys));
-                documentLinesAdditionalExpenses.Add(transactionHeadRows, this.UserQueries_GetDocumentLinesAdditionalExpensesForHeadCodes(session, linesHeadCodeKeys, empID, terminalID, linesHeadCodeKeys));
+                additionalExpenses.Add(transactionHeadRows, this.UserQueries_GetDocumentAdditionalExpensesForHeadCodes(session, groupHeadCodes, empID, terminalID, groupHeadCodes));
+                documentLinesAdditionalExpenses.Add(transactionHeadRows, this.UserQueries_GetDocumentLinesAdditionalExpensesForHeadCodes(session, groupHeadCodes, empID, terminalID, groupHeadCodes));
             }
 
             #endregion
@@ -78,15 +78,15 @@ namespace BxMobileLMSBusinessLogicTransactions
                             }
                         }
 
-                        int transactionHeadCode;
+                        int docEntry;
 
                         // Free goods receipts take no base documents, so added expenses and the
                         // udfCopy flag are passed only on the path that posts against purchase
                         // orders or AP reserve invoices.
                         if (freeGRPO)
-                            transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetGoodsReceiptPOs(sboTx).FreeGoodsReceiptPO_Post(transactionHeadRows, empID, isConsignmentHead, userFields, branchId);
+                            docEntry = BxMobileLMSBOFactoryImpl.Me.GetGoodsReceiptPOs(sboTx).FreeGoodsReceiptPO_Post(transactionHeadRows, empID, isConsignmentHead, userFields, branchId);
                         else
-                            transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetGoodsReceiptPOs(sboTx).GoodsReceipt_PostForPurchaseOrderOrAPReserveInvoice(transactionHeadRows, empID, isConsignmentHead, userFields,
+                            docEntry = BxMobileLMSBOFactoryImpl.Me.GetGoodsReceiptPOs(sboTx).GoodsReceipt_PostForPurchaseOrderOrAPReserveInvoice(transactionHeadRows, empID, isConsignmentHead, userFields,
                                 additionalExpenses.ContainsKey(transactionHeadRows) ? additionalExpenses[transactionHeadRows] : null,
                                 documentLinesAdditionalExpenses.ContainsKey(transactionHeadRows) ? documentLinesAdditionalExpenses[transactionHeadRows] : null,
                                 branchId, udfCopy);
@@ -95,7 +95,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                         if(!freeGRPO)
                         GoodsReceiptPOs_CloseBaseDocsIfNeeded(userFields, sboTx, transactionHeadRows);
 
-                        retVal.Add(transactionHeadCode);
+                        retVal.Add(docEntry);
                     }
 
                     using (new BXPerformanceBottleneckDetector("GoodsReceiptPOs_Post__sboTx.Commit()", 0))
@@ -205,9 +205,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
-            List<int> retVal = IssueForProduction_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
-        
-            return retVal;
+            return IssueForProduction_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
         }
 
         /// <summary>
@@ -226,8 +224,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                     // order of headCodes.
                     foreach (MobileTransactionHeadRow transactionHeadRow in transactionHeadRows)
                     {
-                        int transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetIssueForProductions(sboTx).IssueForProduction_Post(transactionHeadRow, empId, userFields, branchId);
-                        retVal.Add(transactionHeadCode); 
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetIssueForProductions(sboTx).IssueForProduction_Post(transactionHeadRow, empId, userFields, branchId);
+                        retVal.Add(docEntry); 
                     }
 
                     sboTx.Commit();
@@ -255,9 +253,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
-            List<int> retVal = this.ReturnComponents_PostFromTransactions(session, transactionHeadRows, empID, userFields, branchId);                
-
-            return retVal;
+            return this.ReturnComponents_PostFromTransactions(session, transactionHeadRows, empID, userFields, branchId);
         }
 
         /// <summary>
@@ -274,8 +270,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                 {
                     foreach (MobileTransactionHeadRow transactionHeadRow in transactionHeadRows)
                     {
-                        int transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetReturnComponents(sboTx).ReturnComponents_Post(transactionHeadRow, empID, userFields, branchId);
-                        retVal.Add(transactionHeadCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetReturnComponents(sboTx).ReturnComponents_Post(transactionHeadRow, empID, userFields, branchId);
+                        retVal.Add(docEntry);
                     }
 
                     sboTx.Commit();
@@ -303,9 +299,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
-            List<int> retVal = ReceiptFromProductions_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);                
-
-            return retVal;
+            return ReceiptFromProductions_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
         }
 
         private List<int> ReceiptFromProductions_PostFromTransactions(BxDBConnectionParams session, List<MobileTransactionHeadRow> transactionHeadRows, int empId, Dictionary<string, object> userFields, int branchId)
@@ -318,8 +312,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                 {
                     foreach (MobileTransactionHeadRow transactionHeadRow in transactionHeadRows)
                     {
-                        int transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetReceiptFromProductions(sboTx).ReceiptFromProductions_Post(transactionHeadRow, empId, userFields, branchId);
-                        retVal.Add(transactionHeadCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetReceiptFromProductions(sboTx).ReceiptFromProductions_Post(transactionHeadRow, empId, userFields, branchId);
+                        retVal.Add(docEntry);
                     }
 
                     sboTx.Commit();
@@ -353,9 +347,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
-            List<int> retVal = this.SalesReturns_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
-        
-            return retVal;
+            return this.SalesReturns_PostFromTransactions(session, transactionHeadRows, empId, userFields, branchId);
         }
 
         private List<int> SalesReturns_PostFromTransactions(BxDBConnectionParams session, List<MobileTransactionHeadRow> transactionHeadRows, int empId, Dictionary<string, object> userFields, int branchId)
@@ -371,8 +363,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                     bool udfDisableForDocTypeARAndSTS = BxMobileLMSBOFactoryImpl.Me.GetGeneral(sboTx).GetConfigBoolValue("BXCUVTD",false,false);
                     foreach (MobileTransactionHeadRow transactionHeadRow in transactionHeadRows)
                     {
-                        int salesReturnCode = BxMobileLMSBOFactoryImpl.Me.GetSalesReturns(sboTx).SalesReturn_Post(transactionHeadRow, empId, userFields, branchId, udfDisableForDocTypeARAndSTS);
-                        retVal.Add(salesReturnCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetSalesReturns(sboTx).SalesReturn_Post(transactionHeadRow, empId, userFields, branchId, udfDisableForDocTypeARAndSTS);
+                        retVal.Add(docEntry);
                     }
 
                     sboTx.Commit();
@@ -400,9 +392,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             SetHeadAndChildrenStatus(session, transactionHeadRows.Select(h => h.Code).ToList(), VVTransactionStatusEnum.Pending);
             #endregion
 
-            List<int> retVal = this.CreditNotes_PostFromTransactions(session, transactionHeadRows, empID, branchId);
-
-            return retVal;
+            return this.CreditNotes_PostFromTransactions(session, transactionHeadRows, empID, branchId);
         }
 
         private List<int> CreditNotes_PostFromTransactions(BxDBConnectionParams session, List<MobileTransactionHeadRow> transactionHeadRows, int empID, int branchId)
@@ -418,8 +408,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                     bool udfDisableForDocTypeARAndSTS = BxMobileLMSBOFactoryImpl.Me.GetGeneral(sboTx).GetConfigBoolValue("BXCUVTD",false,false);
                     foreach (MobileTransactionHeadRow transactionHeadRow in transactionHeadRows)
                     {
-                        int creditNoteCode = BxMobileLMSBOFactoryImpl.Me.GetCreditNotes(sboTx).CreditNote_Post(transactionHeadRow, empID, branchId, udfDisableForDocTypeARAndSTS);
-                        retVal.Add(creditNoteCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetCreditNotes(sboTx).CreditNote_Post(transactionHeadRow, empID, branchId, udfDisableForDocTypeARAndSTS);
+                        retVal.Add(docEntry);
                     }
 
                     sboTx.Commit();
@@ -659,8 +649,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                                 && headCodesCreationTypes[transactionHeadRow.Code] == (int)CreationType.WebBased;
                         // A head without added expenses gets null rather than an empty list.
                         List<Dictionary<string, object>> headAdditionalExpenses = additionalExpenses.ContainsKey(transactionHeadRow.Code) ? additionalExpenses[transactionHeadRow.Code] : null;
-                        int transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetDeliveries(sboTx).Delivery_PostForPickListOrCashAndCarry(transactionHeadRow, empId, isConsignmentHead, isReserveInvoice, userFields, headAdditionalExpenses, branchId, backOrderLMS, udfDisableForDocTypeWTQ, udfDisableForDocTypeARAndSTS);
-                        retVal.Add(transactionHeadCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetDeliveries(sboTx).Delivery_PostForPickListOrCashAndCarry(transactionHeadRow, empId, isConsignmentHead, isReserveInvoice, userFields, headAdditionalExpenses, branchId, backOrderLMS, udfDisableForDocTypeWTQ, udfDisableForDocTypeARAndSTS);
+                        retVal.Add(docEntry);
                     }
 
                     using (new BXPerformanceBottleneckDetector("Deliveries_PostFromTransactionsForPickListOrCashAndCarry__sboTx.Commit()", 0))
@@ -702,8 +692,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                                 && headCodesCreationTypes[transactionHeadRow.Code] == (int)CreationType.WebBased;
                          // A head without added expenses gets null rather than an empty list.
                          List<Dictionary<string, object>> headAdditionalExpenses = additionalExpenses.ContainsKey(transactionHeadRow.Code) ? additionalExpenses[transactionHeadRow.Code] : null;
-                        int transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetDeliveries(sboTx).Delivery_PostForSalesOrderOrARReserveInvoice(transactionHeadRow, empID, isConsignmentHead, userFields, headAdditionalExpenses, branchId, udfDisableForDocTypeRIN_OR_DLN, udfDisableForDocTypeARAndSTS);
-                        retVal.Add(transactionHeadCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetDeliveries(sboTx).Delivery_PostForSalesOrderOrARReserveInvoice(transactionHeadRow, empID, isConsignmentHead, userFields, headAdditionalExpenses, branchId, udfDisableForDocTypeRIN_OR_DLN, udfDisableForDocTypeARAndSTS);
+                        retVal.Add(docEntry);
                     }
 
                     using (new BXPerformanceBottleneckDetector("Deliveries_PostFromTransactionsForSalesOrderOrARReserveInvoice__sboTx.Commit()", 0))
@@ -742,8 +732,8 @@ namespace BxMobileLMSBusinessLogicTransactions
                                 && headCodesCreationTypes[transactionHeadRow.Code] == (int)CreationType.WebBased;
                         // A head without added expenses gets null rather than an empty list.
                         List<Dictionary<string, object>> headAdditionalExpenses = additionalExpenses.ContainsKey(transactionHeadRow.Code) ? additionalExpenses[transactionHeadRow.Code] : null;
-                        int transactionHeadCode = BxMobileLMSBOFactoryImpl.Me.GetSalesOrders(sboTx).Post(transactionHeadRow, empId, isConsignmentHead, userFields, headAdditionalExpenses, branchId);
-                        retVal.Add(transactionHeadCode);
+                        int docEntry = BxMobileLMSBOFactoryImpl.Me.GetSalesOrders(sboTx).Post(transactionHeadRow, empId, isConsignmentHead, userFields, headAdditionalExpenses, branchId);
+                        retVal.Add(docEntry);
                     }
 
                     sboTx.Commit();

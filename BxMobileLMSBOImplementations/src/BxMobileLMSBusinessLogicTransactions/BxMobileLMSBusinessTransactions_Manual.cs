@@ -36,10 +36,10 @@ namespace BxMobileLMSBusinessLogicTransactions
             {
                 try
                 {
-                    foreach (var pair in transactionHeadRows)
+                    foreach (var transactionHeadRow in transactionHeadRows)
                     {
                         int docEntry = BxMobileLMSBOFactoryImpl.Me.GetIssueForProductions(tx).
-                            IssueForProduction_Post(pair, empId, userFields, branchId);
+                            IssueForProduction_Post(transactionHeadRow, empId, userFields, branchId);
                         docEntries.Add(docEntry);
                     }
                     tx.Commit();
@@ -70,10 +70,10 @@ namespace BxMobileLMSBusinessLogicTransactions
                 {
                     bool isVoidTransferDraft = BxMobileLMSBOFactoryImpl.Me.GetGeneral(tx).GetConfigBoolValue("BXCUVTD", false, false);
 
-                    foreach (var pair in transactionHeadRows)
+                    foreach (var transactionHeadRow in transactionHeadRows)
                     {
                         int docEntry = BxMobileLMSBOFactoryImpl.Me.GetInventoryTransfers(tx).
-                            StockTransfer_Post(pair, empId, false, userFields, null, mySequenceService, branchId, isVoidTransferDraft);
+                            StockTransfer_Post(transactionHeadRow, empId, false, userFields, null, mySequenceService, branchId, isVoidTransferDraft);
                         docEntries.Add(docEntry);
                     }
                     tx.Commit();
@@ -125,15 +125,15 @@ namespace BxMobileLMSBusinessLogicTransactions
             {
                 try
                 {
-                    foreach (var pair in headCodes)
+                    foreach (var headCode in headCodes)
                     {
-                        var rows = this.UserQueries_GetDocumentAdditionalExpenses(tx, empID, terminalID, pair, groupedHeadCodes, isDocumentLevel: false);
+                        var rows = this.UserQueries_GetDocumentAdditionalExpenses(tx, empID, terminalID, headCode, groupedHeadCodes, isDocumentLevel: false);
                         // A null result leaves the code out of the dictionary, so callers must
                         // handle a missing key. A duplicate code in headCodes makes Add throw
                         // ArgumentException, which rolls back and rethrows. The private overload
                         // prevents duplicates by deduplicating first.
                         if (rows != null)
-                            queryResult.Add(pair, rows);
+                            queryResult.Add(headCode, rows);
                     }
                     tx.Commit();
                 }
@@ -179,13 +179,13 @@ namespace BxMobileLMSBusinessLogicTransactions
             {
                 try
                 {
-                    foreach (var pair in headCodes)
+                    foreach (var headCode in headCodes)
                     {
-                        var rows = this.UserQueries_GetDocumentAdditionalExpenses(tx, empID, terminalID, pair, groupedHeadCodes, isDocumentLevel: true);
+                        var rows = this.UserQueries_GetDocumentAdditionalExpenses(tx, empID, terminalID, headCode, groupedHeadCodes, isDocumentLevel: true);
                         // A null result omits the key, and a repeated code in headCodes throws on
                         // Add.
                         if (rows != null)
-                            queryResult.Add(pair, rows);
+                            queryResult.Add(headCode, rows);
                     }
                     tx.Commit();
                 }
@@ -220,9 +220,8 @@ namespace BxMobileLMSBusinessLogicTransactions
 
             // isDocumentLevel selects between the header-level and line-level expense queries;
             // both live under the BXMOBILEWH9 group.
-            List<Dictionary<string, object>> queryResult = this.UserQueryExecute(
+            return this.UserQueryExecute(
                 tx, isDocumentLevel ? "bx_mobile_wh9_document_additionalexpenses" : "bx_mobile_wh9_documentlines_additionalexpenses", "BXMOBILEWH9", null, replacements);
-            return queryResult;
         }
         #endregion Over UserQueries
 
@@ -232,7 +231,7 @@ namespace BxMobileLMSBusinessLogicTransactions
         private List<PickListsRow> PickLists_GetWithLinesAndSBBs(BxDALInterfaces.BxDBConnectionParams session,
             List<int> pickEntries, int branchId)
         {
-            List<BxMobileLMSDataSet.PickListsRow> exeResult = new List<BxMobileLMSDataSet.PickListsRow>();
+            List<BxMobileLMSDataSet.PickListsRow> pickListsWithLines = new List<BxMobileLMSDataSet.PickListsRow>();
             using (var tx = this.StartReadOnlyTransaction(session))
             {
                 try
@@ -256,7 +255,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                             // line number, because line numbers repeat across pick lists.
                             line.SerBatBins = pickListLinesSBBins.Where(sbb => sbb.AbsoluteEntrySBO == pickList.AbsoluteEntrySBO && sbb.LineNumberSBO == line.LineNumberSBO).ToList();
                         }
-                        exeResult.Add(pickList);
+                        pickListsWithLines.Add(pickList);
                     }
                 }
                 catch
@@ -266,7 +265,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 }
             }
 
-            return exeResult;
+            return pickListsWithLines;
         }
 
         public List<int> Deliveries_PostForPickLists(BxDALInterfaces.BxDBConnectionParams session,
@@ -274,7 +273,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             bool isReserveInvoice,
             Dictionary<string, object> userFields, int branchId)
         {
-            var pickList = PickLists_GetWithLinesAndSBBs(session, pickEntries, branchId);
+            var pickLists = PickLists_GetWithLinesAndSBBs(session, pickEntries, branchId);
 
             List<BxMobileLMSDataSet.MobileTransactionHeadRow> transactionHeadRows = new List<BxMobileLMSDataSet.MobileTransactionHeadRow>();
 
@@ -287,11 +286,11 @@ namespace BxMobileLMSBusinessLogicTransactions
                 {
                     // An invoice reservation uses Invoices as the primary hint, and a plain
                     // delivery uses Orders. DeliveryNotes is the alternative hint in both cases.
-                    transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickList,
+                    transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickLists,
                         warehouseCodeTo: null, binCodeTo: null, binNumberTo: 0, transLineBaseDocType: isReserveInvoice ? BxMobileLMSDataSet.VVDocumentTypeEnum.Invoices : BxMobileLMSDataSet.VVDocumentTypeEnum.Orders, transLineDocType: BxMobileLMSDataSet.VVDocumentTypeEnum.DeliveryNotes, branchId: branchId);
                     // Only the commit is wrapped by the bottleneck detector, so its timing
                     // excludes the generation step above.
-                    using (BxLibCore.BXPerformanceBottleneckDetector detectCommit = new BxLibCore.BXPerformanceBottleneckDetector("Deliveries_PostForPickLists__tx.Commit()"))
+                    using (new BxLibCore.BXPerformanceBottleneckDetector("Deliveries_PostForPickLists__tx.Commit()"))
                     {
                         tx.Commit();
                     }
@@ -306,16 +305,14 @@ namespace BxMobileLMSBusinessLogicTransactions
             // Null is passed for the grouped head codes, so the [%4] placeholder is replaced with
             // an empty string rather than a quoted list.
             var additionalExpenses = UserQueries_GetDocumentAdditionalExpensesForHeadCodes(session, transactionHeadRows, empID, terminalID, null);
-            var docEntries = this.Deliveries_PostFromTransactionsForPickListOrCashAndCarry(session, transactionHeadRows, empID, terminalID, isReserveInvoice, userFields, additionalExpenses, branchId);
-
-            return docEntries;
+            return this.Deliveries_PostFromTransactionsForPickListOrCashAndCarry(session, transactionHeadRows, empID, terminalID, isReserveInvoice, userFields, additionalExpenses, branchId);
         }
 
         public List<int> IssueForProductions_PostForPickLists(BxDALInterfaces.BxDBConnectionParams session,
             List<int> pickEntries, int empId, string terminalId,
             Dictionary<string, object> userFields, int branchId)
         {
-            var pickList = PickLists_GetWithLinesAndSBBs(session, pickEntries, branchId);
+            var pickLists = PickLists_GetWithLinesAndSBBs(session, pickEntries, branchId);
 
             List<BxMobileLMSDataSet.MobileTransactionHeadRow> transactionHeadRows;
 
@@ -325,7 +322,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             {
                 try
                 {
-                    transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickList,
+                    transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickLists,
                         warehouseCodeTo: null, binCodeTo: null, binNumberTo: 0, transLineBaseDocType: VVDocumentTypeEnum.ProductionOrders, transLineDocType: VVDocumentTypeEnum.ProductionIssue, branchId: branchId);
                     tx.Commit();
                 }
@@ -336,9 +333,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 }
             }
 
-            var docEntries = this.IssueForProductions_PostFromTransactionsForPickList(session, transactionHeadRows, empId, userFields, branchId);
-
-            return docEntries;
+            return this.IssueForProductions_PostFromTransactionsForPickList(session, transactionHeadRows, empId, userFields, branchId);
         }
 
         public List<int> InventoryTransfers_PostForPickLists(
@@ -350,7 +345,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             int binNumber,
             Dictionary<string, object> userFields, int branchId)
         {
-            var pickList = PickLists_GetWithLinesAndSBBs(session, pickEntries, branchId);
+            var pickLists = PickLists_GetWithLinesAndSBBs(session, pickEntries, branchId);
 
             List<BxMobileLMSDataSet.MobileTransactionHeadRow> transactionHeadRows = new List<BxMobileLMSDataSet.MobileTransactionHeadRow>();
             // The target warehouse and bin are passed to the generator. The posting step receives
@@ -359,7 +354,7 @@ namespace BxMobileLMSBusinessLogicTransactions
             {
                 try
                 {
-                    transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickList,warehouseCode, null, binNumber
+                    transactionHeadRows = BxMobileLMSBOFactoryImpl.Me.GetPickLists(tx).GenerateTransactionsFromPickLists(this.mySequenceService, pickLists,warehouseCode, null, binNumber
                         , transLineBaseDocType: VVDocumentTypeEnum.InventoryTransferRequest, transLineDocType: VVDocumentTypeEnum.StockTransfers, branchId: branchId);
                     tx.Commit();
                 }
@@ -370,9 +365,7 @@ namespace BxMobileLMSBusinessLogicTransactions
                 }
             }
 
-            var docEntries = this.InventoryTransfers_PostFromTransactionsForPickList(session, transactionHeadRows, empId, userFields, branchId);
-
-            return docEntries;
+            return this.InventoryTransfers_PostFromTransactionsForPickList(session, transactionHeadRows, empId, userFields, branchId);
         }
         #endregion Pick List
 
@@ -397,30 +390,30 @@ namespace BxMobileLMSBusinessLogicTransactions
             {
                 try
                 {
-                    DateTime d = DateTime.Now;
+                    DateTime postingStart = DateTime.Now;
 
                     // The void-transfer-draft flag is read once per call, inside the same
                     // transaction, and applied to every head in the loop.
                     bool isVoidTransferDraft = BxMobileLMSBOFactoryImpl.Me.GetGeneral(tx).GetConfigBoolValue("BXCUVTD", false, false);
 
-                    foreach (var pair in transactionHeadRows)
+                    foreach (var transactionHeadRow in transactionHeadRows)
                     {
                         // Heads in status L or B are skipped without producing a document entry,
                         // so the returned list can be shorter than transactionHeadRows. It can
                         // also be empty.
-                        if (pair.TransactionStatus == VVTransactionStatusEnum.L || pair.TransactionStatus == VVTransactionStatusEnum.B)
+                        if (transactionHeadRow.TransactionStatus == VVTransactionStatusEnum.L || transactionHeadRow.TransactionStatus == VVTransactionStatusEnum.B)
                             continue;
 
                         // Every posted transfer shares the one DI transaction, so a failure on any
                         // head rolls back the transfers already posted in this call.
                         int docEntry = BxMobileLMSBOFactoryImpl.Me.GetInventoryTransfers(tx).
-                            StockTransfer_Post(pair, empId, false, userFields, null, this.mySequenceService, branchId, isVoidTransferDraft);
+                            StockTransfer_Post(transactionHeadRow, empId, false, userFields, null, this.mySequenceService, branchId, isVoidTransferDraft);
                         docEntries.Add(docEntry);
                     }
 
                     // This times only the posting loop; the commit that follows is not included in
                     // DIUpdateTime.
-                    DIUpdateTime = (DateTime.Now - d).ToString();
+                    DIUpdateTime = (DateTime.Now - postingStart).ToString();
 
                     tx.Commit();
                 }
