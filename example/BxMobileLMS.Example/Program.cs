@@ -70,11 +70,11 @@ namespace BxMobileLMS.Example
 
             // The handheld service shows the order's lines with what was prepared.
             var service = new BxMobileLMSBusinessTransactions();
-            var handhelds = new BXMobileLMSBLL.BXMobileLMSBLL();
+            var handheldService = new BXMobileLMSBLL.BXMobileLMSBLL();
             var request = new BLRequestContext { AuthenticationContext = "handheld-1", ContextUser = "1" };
-            handhelds.Sessions[request.AuthenticationContext] = session;
-            handhelds.FensanixScanBLLs[request.AuthenticationContext] = service;
-            foreach (var line in handhelds.GetPurchaseOrderLines(request, orderEntry))
+            handheldService.Sessions[request.AuthenticationContext] = session;
+            handheldService.FensanixScanBLLs[request.AuthenticationContext] = service;
+            foreach (var line in handheldService.GetPurchaseOrderLines(request, orderEntry))
                 Console.WriteLine("Purchase order line {0}: received {1}", line.LineNumber, line.Received);
 
             // Posted: the goods receipt PO as the DI API holds it.

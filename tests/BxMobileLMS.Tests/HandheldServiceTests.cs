@@ -13,7 +13,7 @@ using Service = BXMobileLMSBLL.BXMobileLMSBLL;
 
 namespace BxMobileLMS.Tests
 {
-    /// <summary>The service for handheld clients (001): transfer requests, drafts, order lines. Documents use DocEntry 7000-7999.</summary>
+    /// <summary>The service for handheld clients (BXMobileLMSBLL): transfer requests, drafts, order lines. Documents use DocEntry 7000-7999.</summary>
     public class HandheldServiceTests
     {
         private const string CustomQuery = "bx_mobile_wh9_stocktransferrequest_query_custom";

@@ -25,8 +25,7 @@ namespace BxDALforADONET
 
         public BxADONETTransaction(BxDBConnectionParams session, bool readOnly)
         {
-            string connectionString = session.ConnectionString.Contains("=") ? session.ConnectionString : "Data Source=" + session.ConnectionString;
-            myConnection = new SqliteConnection(connectionString);
+            myConnection = new SqliteConnection(session.ConnectionString.Contains("=") ? session.ConnectionString : "Data Source=" + session.ConnectionString);
             myConnection.Open();
             using (SqliteCommand pragma = myConnection.CreateCommand())
             {

@@ -40,13 +40,13 @@ namespace BxMobileLMSBOImplementations
         public virtual int GoodsReceipt_PostForPurchaseOrderOrAPReserveInvoice(List<MobileTransactionHeadRow> transactionHeadRows, int empID, bool isConsignmentHead, Dictionary<string, object> userFields, Dictionary<string, List<Dictionary<string, object>>> additionalExpenses, Dictionary<string, List<Dictionary<string, object>>> lineAdditionalExpenses, int branchId, bool udfCopy)
         {
             Dictionary<string, object> fields = userFields;
-            MobileTransactionLineRow baseLine = transactionHeadRows.SelectMany(h => h.Lines).FirstOrDefault(BoPostingHelper.HasBaseDocument);
-            if (udfCopy && baseLine != null)
+            MobileTransactionLineRow lineWithBaseDoc = transactionHeadRows.SelectMany(h => h.Lines).FirstOrDefault(BoPostingHelper.HasBaseDocument);
+            if (udfCopy && lineWithBaseDoc != null)
             {
                 fields = new Dictionary<string, object>();
-                using (COMObjRef<Documents> baseDoc = new COMObjRef<Documents>(myTransaction, (BoObjectTypes)baseLine.BaseDocType))
+                using (COMObjRef<Documents> baseDoc = new COMObjRef<Documents>(myTransaction, (BoObjectTypes)lineWithBaseDoc.BaseDocType))
                 {
-                    if (baseDoc.Obj.GetByKey(baseLine.BaseDocEntry))
+                    if (baseDoc.Obj.GetByKey(lineWithBaseDoc.BaseDocEntry))
                     {
                         for (int i = 0; i < baseDoc.Obj.UserFields.Fields.Count; i++)
                             fields[baseDoc.Obj.UserFields.Fields.Item(i).Name] = baseDoc.Obj.UserFields.Fields.Item(i).Value;

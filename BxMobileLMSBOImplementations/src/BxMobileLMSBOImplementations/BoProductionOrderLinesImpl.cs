@@ -43,9 +43,8 @@ namespace BxMobileLMSBOImplementations
 
         private List<ProductionOrders_LinesRow> QueryForOrder(int absEntry, string condition)
         {
-            ProductionOrders_LinesDataTable lines = myTransaction.QueryDataTableWithParameters<ProductionOrders_LinesDataTable>(
-                "SELECT * FROM [WOR1] WHERE [DocEntry] = @p0" + condition + " ORDER BY [LineNum]", absEntry);
-            return new List<ProductionOrders_LinesRow>(lines);
+            return new List<ProductionOrders_LinesRow>(myTransaction.QueryDataTableWithParameters<ProductionOrders_LinesDataTable>(
+                "SELECT * FROM [WOR1] WHERE [DocEntry] = @p0" + condition + " ORDER BY [LineNum]", absEntry));
         }
     }
 }

@@ -1,5 +1,6 @@
--- The company database of BxMobileLMS in its plainest form: SAP Business One tables under their SAP names
--- (only the columns the code uses), the add-on's own tables under their DataSet names.
+-- The company database of BxMobileLMS in its plainest form, for SQLite, which stands in for SAP Business One's
+-- SQL Server database: SAP Business One tables under their SAP names (only the columns the code uses), the
+-- add-on's own tables under their DataSet names.
 -- Bools are stored as Y/N, dates as ISO text (yyyy-MM-dd HH:mm:ss), times as HHMM integers.
 
 -- MobileTransactionHead
