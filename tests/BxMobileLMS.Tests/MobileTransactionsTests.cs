@@ -168,7 +168,7 @@ namespace BxMobileLMS.Tests
                 Assert.Equal(new List<string> { draftHead }, Mt(tx).MobileTransactionHeads_QueryDraftsForHeadCodes(new List<string> { head, draftHead }));
 
                 List<MobileTransactionLineRow> lines = Mt(tx).MobileTransactionLines_QueryForHeadCodes(new List<string> { head }, true, true);
-                Assert.Equal(3, Mt(tx).MobileTransactionLines_GetPreparedOrPendingForDocuments(new List<int> { 3101 }, 22).Count);
+                Assert.Equal(3, Mt(tx).MobileTransactionLines_GetPreparedOrPendingForDocuments(new List<int> { 3101 }, (int)ist_PurchaseOrder).Count);
                 Assert.Equal(2, Mt(tx).MobileTransactionEntries_QueryForLineCodeAsList(lines[1].Code, true).Count);
                 Assert.Equal(new[] { "S1", "S2" }, Mt(tx).MobileTransactionEntries_GetForDocLine(lines[1].Code, true).Select(e => e.SerialNumber));
                 Assert.Equal(3, Mt(tx).MobileTransactionEntries_GetForLineCodes(lines.Select(l => l.Code).ToList(), true).Count);
@@ -191,26 +191,26 @@ namespace BxMobileLMS.Tests
 
                 string batch = Prepare(tx, P(itInventoryTransfer, ist_SalesOrder, 3130, BxMobileLMSTransientDocTypes.DraftBatchTransfer, "A", 1m));
                 string plain = Prepare(tx, P(itInventoryTransfer, ist_SalesOrder, 3130, 0, "A", 1m));
-                Assert.Equal(batch, Mt(tx).MobileTransactionHead_GetHeadCodeForSalesOrder(3130, 67, true, false, true, false));
-                Assert.Equal(plain, Mt(tx).MobileTransactionHead_GetHeadCodeForSalesOrder(3130, 67, true, false, false, false));
+                Assert.Equal(batch, Mt(tx).MobileTransactionHead_GetHeadCodeForSalesOrder(3130, (int)itInventoryTransfer, true, false, true, false));
+                Assert.Equal(plain, Mt(tx).MobileTransactionHead_GetHeadCodeForSalesOrder(3130, (int)itInventoryTransfer, true, false, false, false));
 
                 Set(tx, "BXTSFPR", "Y");
                 string receipt7 = Prepare(tx, P(itReceiptFromProduction, ist_ProductionOrder, 3140, -1, "A", 1m, 7));
                 string byProduct8 = Prepare(tx, P(itReceiptFromProduction, ist_ProductionOrder, 3140, 1, "B", 1m, 8));
-                Assert.Equal(receipt7, Mt(tx).MobileTransactionHead_GetHeadCodeForProductionOrder(3140, 1059, true, false, false, 7));
-                Assert.Null(Mt(tx).MobileTransactionHead_GetHeadCodeForProductionOrder(3140, 1059, true, false, false, 8));
-                Assert.Equal(byProduct8, Mt(tx).MobileTransactionHead_GetHeadCodeForProductionOrder(3140, 1059, true, false, true, 7));
+                Assert.Equal(receipt7, Mt(tx).MobileTransactionHead_GetHeadCodeForProductionOrder(3140, (int)itReceiptFromProduction, true, false, false, 7));
+                Assert.Null(Mt(tx).MobileTransactionHead_GetHeadCodeForProductionOrder(3140, (int)itReceiptFromProduction, true, false, false, 8));
+                Assert.Equal(byProduct8, Mt(tx).MobileTransactionHead_GetHeadCodeForProductionOrder(3140, (int)itReceiptFromProduction, true, false, true, 7));
 
-                Func<int, bool, bool, int> forLine = (line, isBatch, isSerial) => Mt(tx).MobileTransactionEntries_GetForDocLine(3101, line, 22, 20, isBatch, isSerial, true, 0).Count;
+                Func<int, bool, bool, int> forLine = (line, isBatch, isSerial) => Mt(tx).MobileTransactionEntries_GetForDocLine(3101, line, (int)ist_PurchaseOrder, (int)itGoodsReceiptPO, isBatch, isSerial, true, 0).Count;
                 Assert.Equal(new[] { 1, 2, 1 }, new[] { forLine(0, false, false), forLine(1, false, true), forLine(2, true, false) });
-                Assert.Single(Mt(tx).MobileTransactionEntries_GetForDocLine(3140, -1, 202, 1059, false, false, true, 0));
+                Assert.Single(Mt(tx).MobileTransactionEntries_GetForDocLine(3140, -1, (int)ist_ProductionOrder, (int)itReceiptFromProduction, false, false, true, 0));
 
                 BxDictionary<string, List<MobileTransactionEntryRow>> byLine = Mt(tx).MobileTransactionEntries_GetForBaseEntriesAndBaseLines(
-                    new List<Tuple<int, int>> { Tuple.Create(3101, 0), Tuple.Create(3101, 1) }, 22, 20, true);
+                    new List<Tuple<int, int>> { Tuple.Create(3101, 0), Tuple.Create(3101, 1) }, (int)ist_PurchaseOrder, (int)itGoodsReceiptPO, true);
                 Assert.Equal(new[] { 1, 2 }, new[] { byLine["3101*0"].Count, byLine["3101*1"].Count });
-                byLine = Mt(tx).MobileTransactionEntries_GetForBaseEntriesAndBaseLines(new List<Tuple<int, int>> { Tuple.Create(3101, 2), Tuple.Create(3130, 0) }, 22, -1, true);
+                byLine = Mt(tx).MobileTransactionEntries_GetForBaseEntriesAndBaseLines(new List<Tuple<int, int>> { Tuple.Create(3101, 2), Tuple.Create(3130, 0) }, (int)ist_PurchaseOrder, (int)ist_None, true);
                 Assert.Equal(new[] { "3101*2" }, byLine.Keys);
-                byLine = Mt(tx).MobileTransactionEntries_GetForBaseEntriesAndBaseLines(new List<Tuple<int, int>> { Tuple.Create(3140, 1) }, 202, 1059, true);
+                byLine = Mt(tx).MobileTransactionEntries_GetForBaseEntriesAndBaseLines(new List<Tuple<int, int>> { Tuple.Create(3140, 1) }, (int)ist_ProductionOrder, (int)itReceiptFromProduction, true);
                 Assert.Equal(new[] { "3140*1" }, byLine.Keys);
             }
         }
@@ -299,8 +299,8 @@ namespace BxMobileLMS.Tests
                 Set(tx, "BXTSFPI", "Y");
                 Prepare(tx, P(itIssueForProduction, ist_ProductionOrder, 3160, 0, "A", 1m, 7));
                 Prepare(tx, P(itIssueForProduction, ist_ProductionOrder, 3160, 0, "A", 2m, 8));
-                Mt(tx).MobileTransactions_DeletePreparedEntriesAndLinesForDocLine(3160, 0, 202, 1060, 7);
-                Assert.Equal(new[] { 8 }, Mt(tx).MobileTransactionEntries_GetForDocLine(3160, 0, 202, 1060, false, false, false, 0).Select(e => e.EmployeeID));
+                Mt(tx).MobileTransactions_DeletePreparedEntriesAndLinesForDocLine(3160, 0, (int)ist_ProductionOrder, (int)itIssueForProduction, 7);
+                Assert.Equal(new[] { 8 }, Mt(tx).MobileTransactionEntries_GetForDocLine(3160, 0, (int)ist_ProductionOrder, (int)itIssueForProduction, false, false, false, 0).Select(e => e.EmployeeID));
                 Mt(tx).MobileTransactions_DeleteEntriesAndLinesForDocLine(3160, 0, ist_ProductionOrder, ist_None, null);
                 Assert.Equal(0, entries("[MobileTransactionLine].[BaseDocEntry] = 3160"));
 
